@@ -659,7 +659,7 @@ namespace CardsCore
             }
         }
         public delegate void CardNotifier(Card p0);
-        public class CardBatch
+        public partial class CardBatch
         {
             private int count;
             public bool IsLoaded;

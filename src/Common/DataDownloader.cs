@@ -157,7 +157,7 @@ namespace Common {
 				hadError = true;
 				if (showErrorDetails) {
 					Log.e("Error during download: " + failure);
-					errorMessage = error.Message;
+					errorMessage = failure;
 				} else {
 					Log.e("Error during download: " + failure);
 					errorMessage = "No response received.";

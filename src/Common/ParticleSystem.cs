@@ -40,7 +40,7 @@ namespace Common
         private Microsoft.Xna.Framework.Vector3 attractorDirection = Microsoft.Xna.Framework.Vector3.Zero;
         private int spreadWarningCount = 0;
         private GameContext context = null;
-        private App.Pictures.QuadBuffer quadList = null;
+        private App.Pictures.FrameRenderer quadList = null;
 
         public bool IsCreated()
         {
@@ -164,11 +164,11 @@ namespace Common
                 {
                     start = FloatCompare.A(parameters.StartColourMax.A(i), parameters.StartColourMin.A(i), false);
                 }
-                particle.Colour.A(i, start + FloatCompare.A(colourJitter[i], false));
+                particle.Colour.SetChannel(i, start + FloatCompare.A(colourJitter[i], false));
             }
             particle.Colour.bvy = 1.0f;
             particle.RenderColour.a();
-            particle.Colour.B();
+            particle.Colour.Clamp();
             for (int i = 0; i < 3; i++)
             {
                 float end;
@@ -187,7 +187,7 @@ namespace Common
                 // This is a per-unit-time rate that brings the channel to its end value at
                 // Lifetime. For example, a start of 0.2, an end of 1.0 and a Lifetime of 2 give
                 // 0.4.
-                particle.ColourDelta.A(i, (end - particle.Colour.A(i)) / particle.Lifetime);
+                particle.ColourDelta.SetChannel(i, (end - particle.Colour.Channel(i)) / particle.Lifetime);
             }
             particle.AlphaValue = parameters.AlphaStart + FloatCompare.A(alphaJitter, false);
             FloatCompare.a(ref particle.AlphaValue, 0.0f, 1.0f);
@@ -467,7 +467,7 @@ namespace Common
                 particle.Colour.bvy = particle.AlphaValue;
                 particle.RenderColour.bvy = particle.AlphaValue;
             }
-            particle.Colour.B();
+            particle.Colour.Clamp();
             return true;
         }
 
@@ -637,7 +637,7 @@ namespace Common
                 Log.e("Too many particles. Reducing...");
                 maxParticles = 32767;
             }
-            quadList = new App.Pictures.QuadBuffer(context, App.Pictures.QuadBuffer.QuadBatchKind.BcW, (short)maxParticles, null);
+            quadList = new App.Pictures.FrameRenderer(context, App.Pictures.FrameRenderer.FrameStyle.BcW, (short)maxParticles, null);
             return true;
         }
 
@@ -756,6 +756,59 @@ namespace Common
                 }
             }
             return 1;
+        }
+
+        /// <summary>
+        /// Bursts the foundation stars at a position; a size, when given, is the area they spread
+        /// over. The system is created with the star settings on first use.
+        /// </summary>
+        public void A(ref Microsoft.Xna.Framework.Vector3 position, ref Microsoft.Xna.Framework.Vector3? size)
+        {
+            if (!created)
+            {
+                ParticleParameters stars = new ParticleParameters();
+                stars.BurstRate = 24;
+                stars.EmitMode = 1;
+                stars.LifetimeBase = 0.5f;
+                stars.LifetimeRandom = 1.0f;
+                stars.StartColourMin = Engine.Colour.YellowB;
+                stars.EndColourMin = Engine.Colour.White;
+                stars.AlphaStart = 1.0f;
+                stars.SizeStart = 0.04f;
+                stars.SizeEnd = 0.01f;
+                stars.SpreadScale = 1.0f;
+                stars.UseVelocityRandom = true;
+                stars.VelocityRandomizer.X.Spread = 0.3f;
+                stars.VelocityRandomizer.Y.Spread = 0.3f;
+                stars.VelocityRandomizer.Z.Base = 0.2f;
+                stars.VelocityRandomizer.Z.Spread = 0.2f;
+                if (!Create(stars.BurstRate * 4, stars, false))
+                {
+                    return;
+                }
+            }
+            float spread = size.HasValue ? Math.Max(size.Value.X, size.Value.Y) / 2.0f : 0.05f;
+            parameters.SpreadMin = -spread;
+            parameters.SpreadMax = spread;
+            parameters.SourcePosition = position;
+            lastSourcePosition = position;
+            UpdateEmission((float)context.TotalAppTime, 1);
+        }
+
+        /// <summary>
+        /// Ends every live particle at once.
+        /// </summary>
+        public void E()
+        {
+            if (particles == null)
+            {
+                return;
+            }
+            for (int i = 0; i < maxParticles; i++)
+            {
+                particles[i].Age = -1.0f;
+            }
+            liveCount = 0;
         }
 
         /// <summary>

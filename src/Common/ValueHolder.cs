@@ -13,6 +13,18 @@ namespace Common {
 			set { this.value = value; }
 		}
 
+		public T Get () {
+			return value;
+		}
+
+		public void Set (T value) {
+			this.value = value;
+		}
+
+		public T A () => Get ();
+
+		public void A (T value) => Set (value);
+
 		public override String ToString () {
 			return value.ToString ();
 		}

@@ -2,6 +2,9 @@ using Microsoft.Xna.Framework;
 using CardsCore;
 using Solitaire.Core;
 using System;
+using Tutorials;
+using Game = Tutorials.GameSession;
+using Utility = Tutorials.Utility;
 
 namespace Core2
 {
@@ -44,6 +47,7 @@ namespace Core2
             State = Gen.CurrentGameState;
             Cards = Game_.g();
             Common.Log.B(Cards != null, "No cards.");
+            Cards.A(new Cards.CardMoveAction(OnCardMoved));
             IsAutoPlaying = false;
             EnableListeners = true;
             // Moves into columns, and from the deck, run at 1.3 times the requested speed.
@@ -75,6 +79,8 @@ namespace Core2
             Game.g().A(Game.B(false).gq);
         }
 
+        public void b() => UndoLastMove();
+
         /// <summary>
         /// Will do nothing if cards are still moving.
         /// </summary>
@@ -92,6 +98,8 @@ namespace Core2
             Gen.BU();
         }
 
+        public void Reset() => ResetBoard(0);
+
         public void SetCardsLocked(bool Locked)
         {
             Gen.bs();
@@ -104,6 +112,8 @@ namespace Core2
         {
             Game.g().f();
         }
+
+        public void bvm() => EndMoveSession();
 
         public void ProcessAutoPlayDelay()
         {
@@ -147,6 +157,8 @@ namespace Core2
         {
             return Game.g().H();
         }
+
+        public bool d() => IsBusy();
 
         public bool IsAwaitingDealResult()
         {
@@ -249,8 +261,8 @@ namespace Core2
             if (DealData.Cards.Length <= 0)
                 return;
 
-            // The current state is loaded from the backup before dealing and written back after,
-            // so the backup holds the dealt layout.
+            // The current state is copied to the backup before dealing and copied back from it
+            // once the moves are queued, so the queued moves change the piles when the batch runs.
             Gen.CopyGameState(Gen.BackupGameState, ref Gen.CurrentGameState, true, true);
 
             // If the animation batch cannot be started for this many cards, nothing is dealt and
@@ -966,11 +978,11 @@ namespace Core2
             sbyte Direction = 1;
             // The direction is 0 when the reserve's first card has the same flag as the deck's,
             // else 1.
-            if (State.aKc.A(0).iX == State.aKC.A(0, true).iX)
+            if (State.aKc.A(0).iX == (State.aKC.A(0, true)?.iX ?? false))
             {
                 Direction = 0;
             }
-            Cards.A(Cards_, O, Direction, State.aKc, State.aKC, State.aKC.A(0, true).iX, Speed_, null, false);
+            Cards.A(Cards_, O, Direction, State.aKc, State.aKC, (State.aKC.A(0, true)?.iX ?? false), Speed_, null, false);
             RegisterMoveCallbacks(false);
         }
 
@@ -1131,7 +1143,7 @@ namespace Core2
                 {
                     // Each card is placed at the deck count plus the number already gathered, so
                     // the gathered cards stack above the existing deck in order.
-                    Cards.A(Pile, Pile.Jk.NumCards - 1 - j, State.aKC, State.aKC.Jk.NumCards + Dealt_, State.aKC.A(0, true).iX, false);
+                    Cards.A(Pile, Pile.Jk.NumCards - 1 - j, State.aKC, State.aKC.Jk.NumCards + Dealt_, (State.aKC.A(0, true)?.iX ?? false), false);
                     Dealt_++;
                 }
             }
@@ -1157,7 +1169,7 @@ namespace Core2
                 CardGroup Pile = State.aKE.a(i);
                 for (int j = 0; j < Pile.Jk.NumCards; j++)
                 {
-                    Cards.A(Pile, Pile.Jk.NumCards - 1 - j, State.aKC, State.aKC.Jk.NumCards + Dealt_, State.aKC.A(0, true).iX, false);
+                    Cards.A(Pile, Pile.Jk.NumCards - 1 - j, State.aKC, State.aKC.Jk.NumCards + Dealt_, (State.aKC.A(0, true)?.iX ?? false), false);
                     Dealt_++;
                 }
             }
@@ -1187,7 +1199,7 @@ namespace Core2
                 CardGroup Pile = State.aKe.a(i);
                 for (int j = 0; j < Pile.Jk.NumCards; j++)
                 {
-                    Cards.A(Pile, Pile.Jk.NumCards - 1 - j, State.aKC, State.aKC.Jk.NumCards + Dealt_, State.aKC.A(0, true).iX, false);
+                    Cards.A(Pile, Pile.Jk.NumCards - 1 - j, State.aKC, State.aKC.Jk.NumCards + Dealt_, (State.aKC.A(0, true)?.iX ?? false), false);
                     Dealt_++;
                 }
             }
@@ -1208,7 +1220,7 @@ namespace Core2
                 State.aKC.C(a.Jk.NumCards);
             }
 
-            Cards.A(a.Jk.NumCards, 1, 0, a, State.aKC, State.aKC.A(0, true).iX, Speed_, null, false);
+            Cards.A(a.Jk.NumCards, 1, 0, a, State.aKC, (State.aKC.A(0, true)?.iX ?? false), Speed_, null, false);
             RegisterMoveCallbacks(false);
         }
 
@@ -1220,7 +1232,7 @@ namespace Core2
                 State.aKC.C(a.Jk.NumCards);
             }
 
-            Cards.A(a.Jk.NumCards, 1, 0, a, State.aKC, State.aKC.A(0, true).iX, Speed_, null, false);
+            Cards.A(a.Jk.NumCards, 1, 0, a, State.aKC, (State.aKC.A(0, true)?.iX ?? false), Speed_, null, false);
             RegisterMoveCallbacks(false);
         }
 
@@ -1470,5 +1482,7 @@ namespace Core2
             // again.
             WaitForInput = 3;
         }
+
+        public void J() => ResetDelay();
     }
 }

@@ -76,6 +76,12 @@ namespace Engine {
 			H = 0;
 		}
 
+		public void Set([In] ref Dimension d) => CopyFrom(ref d);
+
+		public void Clear() => Zero();
+
+		public void A([In] ref Dimension d) => CopyFrom(ref d);
+
 		public bool IsEqualTo(Dimension d) {
 			if (d.X == X && d.Y == Y && d.W == W && d.H == H) return true;
 			return false;
@@ -161,6 +167,23 @@ namespace Engine {
 		public float HalfHeight {
 			get { return H/2; }
 		}
+
+		[JsonIgnore]
+		public float CentreX => CenterX;
+		[JsonIgnore]
+		public float CentreY => CenterY;
+		[JsonIgnore]
+		public Vector2 Centre => Center;
+		[JsonIgnore]
+		public float bav => Right;
+		[JsonIgnore]
+		public float baw => Bottom;
+		[JsonIgnore]
+		public float baX => CenterX;
+		[JsonIgnore]
+		public float bax => CenterY;
+		[JsonIgnore]
+		public Size bay => Size;
 
 		#endregion
 
@@ -384,6 +407,10 @@ namespace Engine {
 			TU2 = tcs.TU2;
 			TV2 = tcs.TV2;
 		}
+
+		public void A(in TexCoords tcs) {
+			this = tcs;
+		}
 		
 		public void Set(float tu1, float tv1, float tu2, float tv2) {
 			TU1 = tu1;
@@ -409,6 +436,8 @@ namespace Engine {
 			if (TU1 == 0 && TV1 == 0 && TU2 == 1 && TV2 == 1) return true;
 			return false;
 		}
+
+		public bool a() => IsFullRegion();
 
 		#endregion
 

@@ -85,6 +85,12 @@ namespace Engine
             }
         }
 
+        [JsonIgnore]
+        public float baT => HalfWidth;
+
+        [JsonIgnore]
+        public float bat => HalfHeight;
+
         public static Size operator -( Size a )
         {
             return new Size( -a.W, -a.H );

@@ -45,6 +45,8 @@ namespace Tutorials
             return _messageEmitter;
         }
 
+        public AwardManager A() => GetAwards();
+
         public void UpdateSoundVolume()
         {
             _messageEmitter.SetVolume(_main.Settings(false).Sounds.AwardsSoundsOn ? _main.Settings(false).Sounds.AwardsSoundsVol : 0.0f);
@@ -351,6 +353,8 @@ namespace Tutorials
             _fileData.Games.Add(gc, new AwardsTracker.FileDataGame());
             return (_fileData.Games[gc]);
         }
+
+        public void a(bool sendInformation) => RecordShares(sendInformation);
 
         /// <summary>
         /// Counts the number of shares done.

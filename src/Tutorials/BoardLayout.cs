@@ -1,3 +1,4 @@
+using Game = Tutorials.GameSession;
 using Common;
 
 namespace Tutorials
@@ -125,7 +126,7 @@ namespace Tutorials
 
 			this.ArrangeBoard(0.0f, 0.0f, o_Layout);
 
-			Solitaire.Core.Player player = this.game.Y();
+			App.Options.bL player = this.game.Y();
 			if (player != null)
 			{
 				player.A(this.game.F().aEW.aeJ.BoardTexQuality);
@@ -191,14 +192,14 @@ namespace Tutorials
 			{
 				if (Platform2.IsDesktopOrUnset() == true)
 				{
-					Solitaire.Core.Player player = this.game.Y();
+					App.Options.bL player = this.game.Y();
 					if (player != null)
 					{
 						player.a();
 					}
 				}
 
-				Solitaire.Core.Player player2 = this.game.Y();
+				App.Options.bL player2 = this.game.Y();
 				if (player2 != null)
 				{
 					player2.G();
@@ -918,5 +919,16 @@ namespace Tutorials
 
 			return;
 		}
+
+		// Names the callers use.
+		public bool A() => this.IsFourColumnsLocked();
+
+		public void A(CardsCore.CardGroup o_CardGroup, bool o_AssignCardSet) => this.PlaceGroup(o_CardGroup, o_AssignCardSet);
+
+		public void A(short o_Rank, short o_Type) => this.ApplySpaceType(o_Rank, o_Type);
+
+		public void A(CardsCore.Cards.Rank o_Rank, short o_Type) => this.ApplySpaceType(o_Rank, o_Type);
+
+		public void A(sbyte o_DeckType) => this.SetDeckType(o_DeckType);
 	}
 }

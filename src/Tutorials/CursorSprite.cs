@@ -266,7 +266,7 @@ namespace Tutorials {
             // Immediate mode with its own Begin and End draws the cursor right away, so it is not
             // reordered with other sprites.
             this.spriteBatch.Begin(SpriteSortMode.Immediate, this.blendState, SamplerState.LinearWrap, DepthStencilState.None, RasterizerState.CullNone, null, null);
-            this.spriteBatch.Draw(this.texture.Texture(), this.destRect, new Rectangle?(this.sourceRect), this.colour);
+            this.spriteBatch.Draw(this.texture.Texture, this.destRect, new Rectangle?(this.sourceRect), this.colour);
             this.spriteBatch.End();
             if (wasActive) {
                 this.context.Loader.ResumeBatch();

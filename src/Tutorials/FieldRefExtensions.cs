@@ -22,5 +22,13 @@ namespace Tutorials {
         public static ref sbyte Flag4Ref(this App.Options.HighScoreTable.ScoreEntry entry) {
             return ref entry.Flag4;
         }
+
+        public static ref int A(App.Options.HighScoreTable.ScoreEntry entry) => ref entry.ScoreRef();
+        public static ref int a(App.Options.HighScoreTable.ScoreEntry entry) => ref entry.BonusRef();
+        public static ref uint B(App.Options.HighScoreTable.ScoreEntry entry) => ref entry.TimeRef();
+        public static ref sbyte b(App.Options.HighScoreTable.ScoreEntry entry) => ref entry.Flag1Ref();
+        public static ref sbyte C(App.Options.HighScoreTable.ScoreEntry entry) => ref entry.Flag2Ref();
+        public static ref sbyte c(App.Options.HighScoreTable.ScoreEntry entry) => ref entry.Flag3Ref();
+        public static ref sbyte D(App.Options.HighScoreTable.ScoreEntry entry) => ref entry.Flag4Ref();
     }
 }

@@ -1,3 +1,4 @@
+using Game = Tutorials.GameSession;
 using System;
 
 using Common;
@@ -293,5 +294,19 @@ namespace Tutorials
 
             return displayText;
         }
+
+        // Names the callers use.
+        public void A() => Start();
+        public void A(Boolean notify) => Pause(notify);
+        public Boolean A(String tag) => CheckPlayTime(tag);
+        public Boolean a() => IsActive();
+        public void a(Boolean force) => Refresh(force);
+        public void b() => Restart();
+        public void C() => Resume();
+        public Boolean c() => IsPaused();
+        public void d() => Disable();
+        public void Update() => UpdateThrottled();
+        public LocalizedText GetTimeLeftDisplayText() => GetDisplayText();
+        public LocalizedText Format(Int32 deciSecs, Boolean showTenths) => FormatTime(deciSecs, showTenths);
     }
 }

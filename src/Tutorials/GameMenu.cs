@@ -1,4 +1,4 @@
-using CardsCore.Cards;
+using static CardsCore.Cards;
 using Common;
 using App.Options;
 using App.Pictures;
@@ -338,7 +338,14 @@ namespace Tutorials {
 			/// <summary> Tutorial win back by close, or exit solitaire. </summary>
 			TutorialClose,
 			/// <summary> No back guide. </summary>
-			NoBackGuide
+			NoBackGuide,
+			// Names the callers use.
+			akk = NormalWin,
+			akl = Lost,
+			akL = AfterLayoutSave,
+			akM = ExitTutorial,
+			akN = SettingChanged,
+			akp = Exit
 		}
 		/// <summary>
 		/// The result is saved only for win, loss, after-layout-save, setting-change,
@@ -396,7 +403,7 @@ namespace Tutorials {
 					game.bvp(false).k().G();
 					return true;
 				}
-				if (windowInput.h().Activate()) {
+				if (windowInput.h().IsSet()) {
 					windowInput.A((sbyte)-1);
 				} else {
 					windowInput.N();
@@ -442,6 +449,10 @@ namespace Tutorials {
 
 		}
 
+		public bool A(GameEventKind kind) => ReturnToMenu(kind);
+
+		public void A(uint? seed) => NewGame(seed);
+
 		public void OpenInGameMenu() {
 			if (Platform2.IsMobileDetected()) {
 				game.P().a(true);
@@ -471,9 +482,8 @@ namespace Tutorials {
 				}
 				game.F(false);
 			} else if (index >= 0) {
-				// o() is dereferenced here before the null check on the next line.
-				game.o().aEe.Current = index;
 				if (game.o() != null) {
+					game.o().aEe.Current = index;
 					game.o().a(-1);
 				}
 				game.F(false);

@@ -10,8 +10,6 @@ using Microsoft.Xna.Framework.Input;
 using Common;
 using App.Pictures;
 using Engine;
-using Engine.Graphics;
-using Engine.UI;
 
 namespace Tutorials
 {

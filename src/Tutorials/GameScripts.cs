@@ -148,7 +148,7 @@ namespace Tutorials {
             // and setting index to SoundCount ends the loop early.
             soundsLoaded = false;
             for (index = 0; index < SoundCount; index++) {
-                if (soundIds[index] > 0) {
+                if (soundIds[index] >= 0) {
                     soundsLoaded = true;
                     index = SoundCount;
                 }
@@ -279,6 +279,9 @@ namespace Tutorials {
                 soundBank.A(soundIds[index], false);
             }
         }
+        public void A(int soundId) => PlayCardSound(soundId);
+        public void PlayEffect(int soundId) => PlayCardSound(soundId);
+
         // Foundation sound for a card rank.
         public void PlayFoundationSound(CardsCore.Cards.Rank rank) {
             if (!game.F().aEW.aeJ.SoundOn) {
@@ -316,6 +319,8 @@ namespace Tutorials {
                 soundBank.A(soundIds[index], false);
             }
         }
+
+        public void A(CardsCore.Cards.Rank rank) => PlayFoundationSound(rank);
 
         public void Notify(bool value) {
             // Nothing right now.
@@ -428,6 +433,8 @@ namespace Tutorials {
         }
 
         // Get if the music is paused.
+        public void StopMusic(bool fadeOut) => StopGameMusic(fadeOut);
+
         public bool IsPaused() {
             return false;
         }
@@ -539,6 +546,9 @@ namespace Tutorials {
             return false;
         }
 
+        public void A(bool completed, bool abandoned, int score = 0) => RecordGame(completed, abandoned, score);
+        public bool a() => HasReachedPlayLimit();
+
         public void ResetStats() {
             dailyStats.DeleteFile();
         }
@@ -642,7 +652,7 @@ namespace Tutorials {
             if (gameEntries == null) {
                 return true;
             }
-            if (!dailyStats.LoadTallies(gameEntries)) {
+            if (!dailyStats.UpgradeFromNameFiles(gameEntries)) {
                 gameEntries.Clear();
                 // The entry list is cleared and the GC is forced, to drop the loaded entries
                 // before returning.

@@ -17,6 +17,8 @@ namespace Tutorials
             return text;
         }
 
+        public string A() => GetText();
+
         private void SetText(string value)
         {
             text = value;

@@ -1,3 +1,4 @@
+using Game = Tutorials.GameSession;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -16,8 +17,8 @@ namespace Tutorials
         private App.Options.GameBoard program; // Program.
         private Game game; // Game.
         private App.Pictures.WindowInput mainWindow; // MainWindow.
-        private App.Menus.InGameControls inGameControls; // InGameCC.
-        private App.Menus.StatusBarControls statusBarControls; // StatbarCC.
+        private App.Menus.cH inGameControls; // InGameCC.
+        private App.Menus.ck statusBarControls; // StatbarCC.
 
         private bool showMenu; // Show menu.
         private bool showStatusBar; // Show stat bar.
@@ -542,7 +543,7 @@ namespace Tutorials
 
                 // Either target may be absent, so each call is made only when its object exists.
                 this.game.bU?.SetBounds(ref smudgeRect);
-                this.game.bu?.A(ref smudgeRect);
+                this.game.bu?.SetBounds(ref smudgeRect);
             }
 
             // Change menu style.
@@ -1017,5 +1018,8 @@ namespace Tutorials
             this.Layout();
             this.inGameControls.D();
         }
+
+        // Names the callers use.
+        public void A(sbyte mode) => SetHideDelay(mode);
     }
 }

@@ -153,7 +153,7 @@ namespace Tutorials
                 // The panel is narrowed by the screen scale while its centre is kept, so the
                 // viewport stays centred on the video panel.
                 float centreX = bounds.CentreX;
-                bounds.W /= program.Screen.Scale;
+                bounds.W /= program.Screen.Scale.X;
                 bounds.X = centreX - bounds.W / 2f;
 
                 viewport = Common.ContentLoader.ToViewport(bounds);
@@ -232,7 +232,7 @@ namespace Tutorials
 
             // The game has to be started with the recorded seed before StartPlayback, because
             // StartPlayback rejects a deck whose shuffle seed differs from the header.
-            game.GetScreens(false).GetGameScreen().StartGame(
+            game.GetScreens(false).GetGameScreen().StartGameSession(
                 false, this.GetRecordedSeed(), false, gen.CurrentGame);
 
             if (onLoaded != null)
@@ -311,7 +311,7 @@ namespace Tutorials
             this.recordingPath = null;
             this.source = GameSource.Unset;
             gen.ClearReplayMode();
-            gen.SelectGame(game.GetScreens(false).GetGameScreen().GetGameIndex());
+            gen.SelectGame(game.GetScreens(false).GetGameScreen().GetStartGameIndex());
 
             exitHandler = null;
             isSetup = false;
@@ -827,6 +827,7 @@ namespace Tutorials
                             state.ToString());
 
                         file.Close();
+                        ClearLoaded();
                         return false;
                     }
 
@@ -894,23 +895,24 @@ namespace Tutorials
             {
                 if (gameSource == GameSource.Normal)
                 {
-                    return RecordingFolders.Normal;
+                    return ContentPaths.TutorialVideosFolder;
                 }
                 if (gameSource == GameSource.Intro)
                 {
-                    return RecordingFolders.Intro;
+                    return ContentPaths.SampleVideosFolder;
                 }
                 if (Platform2.IsMobileDetected())
                 {
                     if (gameSource == GameSource.Advanced)
                     {
-                        return RecordingFolders.Advanced;
+                        return ContentPaths.MobileSampleVideosFolder;
                     }
                 }
             }
 
             return App.Pictures.FolderPaths.Get("Solitaire 3D", "Recordings", true);
         }
+        public string GetRecordingsFolder(GameSource gameSource, sbyte location) => GetGameSourceLabel(gameSource, location);
         public string GetRecordingPath(uint seed, sbyte location)
         {
             if (location != 0)
@@ -985,7 +987,7 @@ namespace Tutorials
                 Log.Error("Already playing.");
                 return false;
             }
-            if (!Common.StringUtil.AreEqual(header.GetGameCode(), gen.GetGameCode(gen.CurrentGame)))
+            if (!Common.StringUtil.AreEqual(header.GetGameCode(), gen.GetGameCode(gen.CurrentGame)?.ToString()))
             {
                 Log.Error("Not correct _game. [" +
                     header.GetGameCode() + " not " + gen.GetGameCode(gen.CurrentGame) + "]");
@@ -1051,6 +1053,7 @@ namespace Tutorials
             this.Tick(true);
             this.ChangeSpeed(0);
         }
+        public sbyte C(bool step) => Tick(step);
         public sbyte Tick(bool step = true)
         {
             if (header.RecordedLength == 0)
@@ -1287,7 +1290,7 @@ namespace Tutorials
                         header.GetGameCode() + ", " + header.Seed + "].");
                 }
                 int gameIndex = gen.FindGame(header.GetGameCode(), true);
-                game.GetScreens(false).GetGameScreen().StartGame(
+                game.GetScreens(false).GetGameScreen().ApplyGameStart(
                     gameIndex, false, header.Seed);
                 this.ChangeSpeed(0);
                 this.ShowTutorialHint();
@@ -1402,6 +1405,7 @@ namespace Tutorials
             }
         }
 
+        public void g() => DrawOverlay();
         public void DrawOverlay()
         {
             if (header.RecordedLength == 0)
@@ -1415,7 +1419,7 @@ namespace Tutorials
                 if (header.GameType == 87 ||
                     header.GameType == 77)
                 {
-                    if (game.GetTutorialOverlay().Pointer.IsLoaded())
+                    if (game.GetTutorialOverlay().Pointer.HasTexture())
                     {
                         program.Renderer.ResetMatrix();
 
@@ -1437,14 +1441,14 @@ namespace Tutorials
                         program.Renderer.SetTransform(
                             ref gen.CursorPos, ref rotation);
 
-                        game.GetTutorialOverlay().Pointer.SetColour(
+                        game.GetTutorialOverlay().Pointer.SetTintRgba(
                             1f, 1f, 1f, 1f);
 
-                        game.GetTutorialOverlay().Pointer.SetRect(
+                        game.GetTutorialOverlay().Pointer.SetBounds(
                             -width, -height / 2f,
                             width, height);
 
-                        game.GetTutorialOverlay().Pointer.Draw(
+                        game.GetTutorialOverlay().Pointer.DrawRect(
                             0f, 0.5f,
                             0.5f, 0.75f, true);
 
@@ -1517,6 +1521,8 @@ namespace Tutorials
         {
             return playState != 0;
         }
+        public bool I() => IsPlaying();
+        public bool HasTimeTrialInfo() => IsPlaying();
         public sbyte GetPlayState()
         {
             return playState;
@@ -1734,6 +1740,7 @@ namespace Tutorials
         {
             return seeking;
         }
+        public bool m() => IsSeeking();
 
         public void RefreshCurrentAnim()
         {
@@ -1796,6 +1803,7 @@ namespace Tutorials
             return false;
         }
 
+        public void d(bool byUser) => Exit2(byUser);
         /// <summary>
         /// This clears the handler before closing the screen, so Tick will not call it again. The
         /// loaded recording is dropped, and any later tick returns 0 because RecordedLength is then

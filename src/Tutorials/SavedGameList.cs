@@ -73,7 +73,7 @@ namespace Tutorials
         {
           string gamecodeName = "";
 
-          string gamecodeNameForFile = FileHandle.GetFileName(i);
+          string gamecodeNameForFile = FileStorage.GetFileName(i);
 
           // A position in the raw file name, used later as a cut point in the name with
           // non-alphanumeric characters removed. The underscore is stripped from that name, so the
@@ -110,7 +110,7 @@ namespace Tutorials
 
           if (okit)
           {
-            if (_which == ReplayPlayer.GameSource.Default ||
+            if (_which == ReplayPlayer.GameSource.Normal ||
               _which == ReplayPlayer.GameSource.Intro || _which == ReplayPlayer.GameSource.Advanced)
             {
               string ourfirstfull = null;
@@ -178,14 +178,14 @@ namespace Tutorials
               var tobj = new ReplayPlayer.SetupOptions()
               {
                 Source = _which,
-                GameCode = FileHandle.GetFileName(gamecodeNameForFile),
+                GameCode = FileStorage.GetFileName(gamecodeNameForFile),
                 ExpectedGameCode = gamecodeName,
                 Description = u.GetGameCodes().GetDescription(gamecodeName)
               };
 
               tobj.ExpectedFileSize = null;
 
-              long? fpsize = FileHandle.GetSize(arr.GetFullPath(gamecodeNameForFile), false);
+              long? fpsize = FileStorage.GetSize(arr.GetFullPath(gamecodeNameForFile), false);
               // The size is stored in whole kilobytes, rounded down. For example, 5000 bytes gives
               // 4.
               if (fpsize.HasValue)

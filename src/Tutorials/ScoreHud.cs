@@ -52,7 +52,7 @@ namespace Tutorials
             // FontScale of 1 each box is 100x40 on mobile and 70x20 elsewhere.
             if (Platform2.IsMobileDetected())
             {
-                _bottomButtonWidth = 100.0f * _game.Display.FontScale;
+                _bottomButtonWidth = 100.0f * _game.Display.FontScale.X;
                 _bottomButtonTop = 40.0f;
                 _bottomButtonLeft = 0.0f;
                 _textYOffset = 0.0f;
@@ -62,7 +62,7 @@ namespace Tutorials
             }
             else
             {
-                _bottomButtonWidth = 70.0f * _game.Display.FontScale;
+                _bottomButtonWidth = 70.0f * _game.Display.FontScale.X;
                 _bottomButtonTop = 20.0f;
                 _bottomButtonLeft = 0.0f;
                 _textYOffset = 0.0f;
@@ -101,7 +101,7 @@ namespace Tutorials
 
             if (setInputTime)
             {
-                _main.GetContext()?.MenuButtonPressed();
+                _main.r()?.SetHideDelay(-1);
             }
         }
 
@@ -120,7 +120,7 @@ namespace Tutorials
                 this.GetClockText();
                 return;
             }
-            else if (_main.GetRenderer().IsWebBrowserControlVisible())
+            else if (_main.GetRenderer().IsAdOpen())
             {
                 return;
             }
@@ -217,7 +217,7 @@ namespace Tutorials
             }
             // The browser check here can never be true, because DrawHud already returned when the
             // browser control was visible.
-            if (_main.Settings(false).Misc.ShowClock && !_main.GetRenderer().IsWebBrowserControlVisible())
+            if (_main.Settings(false).Misc.ShowClock && !_main.GetRenderer().IsAdOpen())
             {
                 switch (clockMode)
                 {
@@ -256,7 +256,7 @@ namespace Tutorials
             {
                 return;
             }
-            else if (_main.GetRenderer().IsWebBrowserControlVisible())
+            else if (_main.GetRenderer().IsAdOpen())
             {
                 return;
             }
@@ -368,7 +368,7 @@ namespace Tutorials
                 _lastClockUpdateAt = _game.TotalAppTime;
                 if (Platform2.IsMobileDetected())
                 {
-                    _main.GetPlatform(false).GetExternalView().UpdateText(_timeLine);
+                    _main.bvp(false).M().A(_timeLine);
                 }
             }
             return (_timeLine);
@@ -383,7 +383,7 @@ namespace Tutorials
             {
                 return;
             }
-            else if (_main.GetPlatform(false).GetInactivity().NextAutoShowAfter.HasValue && _game.TotalAppTime < _main.GetPlatform(false).GetInactivity().NextAutoShowAfter.Value + 0.5)
+            else if (_lastInputAt > 0.0 && _game.TotalAppTime < _lastInputAt + 0.5)
             {
                 return;
             }
@@ -440,7 +440,7 @@ namespace Tutorials
             {
                 // The timed helper is not updated when the battery option is FullResult, or before
                 // the check time. ResetClockTimer sets that time to 0, which lets it run at once.
-                if (_main.Settings(false).Misc.BatteryShowType != GG.BatteryForceOption.FullResult && _game.TotalAppTime >= _inPuzzleInactivityCheck)
+                if ((GG.BatteryForceOption)_main.Settings(false).Misc.BatteryShowType != GG.BatteryForceOption.FullResult && _game.TotalAppTime >= _inPuzzleInactivityCheck)
                 {
                     _main.GetTimed().Update();
                 }
@@ -458,7 +458,7 @@ namespace Tutorials
             }
 
             bool hadUpdate = false;
-            if (_showMenuButton && !noUpdates && _main.GetState() == GameSession.GameState.Playing && !_main.GetRenderer().IsWebBrowserControlVisible())
+            if (_showMenuButton && !noUpdates && _main.GetState() == GameSession.GameState.Playing && !_main.GetRenderer().IsAdOpen())
             {
                 if (_menuFadeLevel < 1.0f)
                 {
@@ -482,7 +482,7 @@ namespace Tutorials
                     }
                     if (_game.TotalAppTime - _lastInputAt > 0.5)
                     {
-                        _main.GetMenuControl().Back();
+                        _main.D(false).A();
                         _lastInputAt = 0.0;
                         _hiding = false;
                         hadUpdate = true;
@@ -512,6 +512,21 @@ namespace Tutorials
             }
             return hadUpdate;
         }
+
+        /// <summary>
+        /// Colour of the HUD texts.
+        /// </summary>
+        public void SetColour(float r, float g, float b)
+        {
+            _menuButtonColour = new ColourRGB(r, g, b);
+        }
+
+        // Names the callers use.
+        public void A(bool setInputTime) => EndFrame(setInputTime);
+        public void a() => LoadLabels();
+        public void a(bool fast) => StartMenuFade(fast);
+        public void C() => Tick();
+        public void E() => ResetMenuFade();
 
         static readonly ColourRGB _scoreTimeColourMobile = new ColourRGB(0.7f, 0.65f, 0.5f);
         static readonly ColourRGB _scoreTimeColour = new ColourRGB(0.7f, 0.6f, 0.4f);

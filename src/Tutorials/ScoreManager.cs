@@ -63,6 +63,12 @@ namespace Tutorials
 		
 		public int highlightGameNum = -1;
 		
+		public int Hj
+		{
+			get { return this.highlightIndex; }
+			set { this.highlightIndex = value; }
+		}
+		
 		public const int MinPlaysToSave = 2;
 		
 		private HighScoreTable.ScoreEntry submittingScore = null;
@@ -73,6 +79,8 @@ namespace Tutorials
 		{
 			return this.scoreTable;
 		}
+		
+		public HighScoreTable A() => this.GetScoreTable();
 		
 		internal ScoreManager(GameSession game)
 		{
@@ -100,6 +108,8 @@ namespace Tutorials
 			this.CloseScoreTable();
 		}
 		
+		public void a() => this.ResetScore();
+		
 		public void ResetScore()
 		{
 			this.game.B(false).F().GameScore = 0;
@@ -107,12 +117,16 @@ namespace Tutorials
 			this.RecalculateScore();
 		}
 		
+		public void B() => this.ClearScore();
+		
 		public void ClearScore()
 		{
 			this.game.B(false).F().GameScore = 0;
 			this.UpdateScoreText();
 			this.RecalculateScore();
 		}
+		
+		public void b() => this.RecalculateScore();
 		
 		/// <summary>
 		/// Rebuilds the deal's score from scratch from the board state and the current variant's
@@ -260,6 +274,8 @@ namespace Tutorials
 			return this.scoreText;
 		}
 		
+		public LocalizedText GetScoreDisplayText() => this.GetScoreText();
+		
 		public void UpdateScoreText()
 		{
 			this.scoreText.ReplaceText(this.game.B(false).F().GameScore.ToString());
@@ -268,6 +284,8 @@ namespace Tutorials
 				this.game.bvp(false).M().b(this.scoreText);
 			}
 		}
+		
+		public void D() => this.SaveScoresIfPlayed();
 		
 		/// <summary>
 		/// Only games played at least MinPlaysToSave times are stored, without submitting.
@@ -284,6 +302,8 @@ namespace Tutorials
 		{
 			this.AddGameScore(true);
 		}
+		
+		public void d() => this.AddAndSubmitScore();
 		
 		/// <summary>
 		/// Returns null for a game number outside 0 to GameCount-1; createFolder is passed to the
@@ -456,6 +476,8 @@ namespace Tutorials
 			this.SaveScoreFile();
 		}
 		
+		public HighScoreTable.ScoreEntry a(bool logMissing) => this.GetLastAddedScore(logMissing);
+		
 		public HighScoreTable.ScoreEntry GetLastAddedScore(bool logMissing = true)
 		{
 			// An entry with zero or negative points stands for "nothing added yet", as
@@ -470,6 +492,8 @@ namespace Tutorials
 			}
 			return this.lastAddedScore;
 		}
+		
+		public bool A(HighScoreTable.ScoreEntry first, HighScoreTable.ScoreEntry second, bool ignoreCode) => this.ScoresEqual(first, second, ignoreCode);
 		
 		/// <summary>
 		/// Compares the fields that identify a stored score; FacebookId is never compared and the
@@ -1436,6 +1460,8 @@ namespace Tutorials
 			this.filteredScores[num2].FacebookId = this.GetUserId();
 			return this.filteredScores[num2];
 		}
+		
+		public HighScoreTable.ScoreEntry a(HighScoreTable.Range range) => this.GetBestLocalScore(range);
 		
 		public HighScoreTable.ScoreEntry GetBestLocalScore(HighScoreTable.Range range)
 		{

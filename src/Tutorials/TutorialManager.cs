@@ -74,6 +74,8 @@ namespace Tutorials
 
         public ManagedTexture Overlay;
 
+        public ManagedTexture Pointer => this.Overlay;
+
         private const float HalfU = 0.5f;
 
         private const float HalfV = 0.5f;
@@ -238,6 +240,10 @@ namespace Tutorials
             this.pendingAction = action;
         }
 
+        public void A(sbyte action) => SetPendingAction(action);
+
+        public bool A(bool allowPending) => CanShowTutorial(allowPending);
+
         public bool CanShowTutorial(bool allowPending)
         {
             if (this.game.m().a())
@@ -256,11 +262,17 @@ namespace Tutorials
             return this.active;
         }
 
+        public bool b() => IsActive();
+
+        public void C() => Deactivate();
+
         public void Deactivate()
         {
             this.active = false;
             this.ReleaseOverlay();
         }
+
+        public void c() => ResumePlaying();
 
         public void ResumePlaying()
         {
@@ -287,6 +299,11 @@ namespace Tutorials
             return true;
         }
 
+        /// <summary>
+        /// The recorded-tutorial player opens and closes the overlay under these names.
+        /// </summary>
+        public bool Open() => EnsureOverlayReady();
+
         public bool EnsureOverlayReady()
         {
             if (!this.active && (!this.game.R().IsPlaying()))
@@ -299,6 +316,8 @@ namespace Tutorials
             }
             return true;
         }
+
+        public void Close() => ReleaseOverlay();
 
         public void ReleaseOverlay()
         {
@@ -766,6 +785,8 @@ namespace Tutorials
             }
         }
 
+        public void WrapText(LocalizedText text, float maxWidth) => FocusCamera(text, maxWidth);
+
         /// <summary>
         /// Applies the device's text scale; with text and a positive maxWidth, shrinks the
         /// horizontal scale so the text fits, e.g. 300 wide text in 240 gives a 0.8 factor.
@@ -880,6 +901,8 @@ namespace Tutorials
                 this.board.Qb.aK();
             }
         }
+
+        public void DrawBackground([ParamTag] ref Engine.Dimension dim, float alpha) => DrawPanel(ref dim, alpha);
 
         /// <summary>
         /// Draws a panel from the top-left quarter of the overlay texture (UV 0 to 0.5) with 8-unit
@@ -1046,6 +1069,8 @@ namespace Tutorials
             board.QB.B(ref centre);
             return true;
         }
+
+        public bool I() => CanAdvance();
 
         /// <summary>
         /// The game may not advance while the intro or the mode choice is on screen.
@@ -1248,6 +1273,8 @@ namespace Tutorials
             this.SetHighlight(true, minX, -maxY, maxX, -minY);
         }
 
+        public sbyte K() => GetGameKind();
+
         /// <summary>
         /// Returns 1 or 2 for the games that have a related tutorial and 0 for the rest; the kind
         /// decides how OpenOtherTutorials finds it.
@@ -1314,6 +1341,8 @@ namespace Tutorials
             Common.Log.c(null);
             return null;
         }
+
+        public void L() => OpenOtherTutorials();
 
         /// <summary>
         /// Only runs from the main menu's main state. Kind 1 plays the recorded tutorial at once;

@@ -165,6 +165,8 @@ namespace Tutorials
 			}
 		}
 
+		public bool a() => HasPendingTutorial();
+
 		/// <summary>
 		/// The checks here must stay in line with the branches in BuildSteps. A game that returns
 		/// true here but matches no branch there ends up with no steps.
@@ -319,9 +321,15 @@ namespace Tutorials
 			return true;
 		}
 
+		public bool B() => CanShowHints();
+
 		public void ResetHints()
 		{
 		}
+
+		public void b() => ResetHints();
+
+		public void C() => RefreshAndBuild();
 
 		/// <summary>
 		/// Moves are only gathered when at least one step was added.
@@ -1912,6 +1920,8 @@ namespace Tutorials
 			return score;
 		}
 
+		public void e() => UpdateHints();
+
 		/// <summary>
 		/// Advances the fade and caption timers each frame. When the tutorial is Completed with no
 		/// hints left, it shows the play-over popup.
@@ -1998,11 +2008,15 @@ namespace Tutorials
 			}
 		}
 
+		public void F() => ShowWon();
+
 		public void ShowWon()
 		{
 			game.M().State = TutorialManager.TutorialState.ChoosingMode;
 			game.M().ShowPopup(Localizer.D("Tutorials_GameWon"), 1, 1, TutorialManager.PopupAlignment.Center, -1);
 		}
+
+		public void f() => DrawHintBanner();
 
 		/// <summary>
 		/// Draws nothing while aKG.ajy holds cards or any of the overlay checks holds. The caption

@@ -1,3 +1,4 @@
+using Game = Tutorials.GameSession;
 using System;
 
 using Common;

@@ -7,6 +7,10 @@ namespace Tutorials
 {
   using Common;
   using App.Options;
+  using ResourceManager = App.Options.bi;
+  using CardSets = App.Options.bL;
+  using DeckManager = App.Options.bO;
+  using ScreenSettings = App.Options.bj;
 
   /// <summary>
   /// Converts an older binary user file into the current profile, options, favourites and
@@ -373,10 +377,10 @@ namespace Tutorials
       )
     {
 
-      if (!FileHandle.Exists(OldFile, true))
+      if (!FileStorage.Exists(OldFile, true))
         return false;
 
-      if (FileHandle.Exists(NewFile, false))
+      if (FileStorage.Exists(NewFile, false))
       {
         Log.ToFile("New user file exists already: " + NewFile);
         return false;
@@ -389,7 +393,7 @@ namespace Tutorials
         // Marshalled size of the whole header, or zero if it cannot be measured. With zero, the
         // size check below fails unless the file is exactly 16 bytes.
         long sizeofUser = Utility.GetStructSizeOrZero(u);
-        filesize = FileHandle.GetSize(OldFile, true);
+        filesize = FileStorage.GetSize(OldFile, true);
         if (!filesize.HasValue)
         {
           Log.ToFile("Cannot get old user file size.");
@@ -527,7 +531,7 @@ namespace Tutorials
           {
             ColourSet = (LightPresets.ColourSet)light.ColourScheme,
             MainColour = new Engine.ColourRGB(light.MainColour.ColourR, light.MainColour.ColourG, light.MainColour.ColourB),
-            System = light.ColourSet == 1 ? LightPresets.System.Night : LightPresets.System.Day,
+            System = light.ColourSet == 1 ? LightPresets.System.Point : LightPresets.System.Directional,
             DirectionalAmbientLevel = light.DirectionalAmbientLevel
           };
         }
@@ -716,11 +720,11 @@ namespace Tutorials
         // Favourites and statistics files share the old file's base name with a different
         // extension.
         var oldfavsfile = FileNameUtil.WithoutExtension(OldFile, false) + ".fav";
-        if (FileHandle.Exists(oldfavsfile, false))
+        if (FileStorage.Exists(oldfavsfile, false))
         {
           LegacyFavouritesFile oldfavs = default(LegacyFavouritesFile);
           // An unreadable favourites file is treated as empty, so no favourites file is written.
-          if (!FileHandle.RestoreStruct<LegacyFavouritesFile>(oldfavsfile, ref oldfavs))
+          if (!FileStorage.RestoreStruct<LegacyFavouritesFile>(oldfavsfile, ref oldfavs))
             oldfavs.EntryCount = 0;
 
           if (oldfavs.EntryCount > 0)
@@ -754,11 +758,11 @@ namespace Tutorials
       }
       // Statistics are copied unchanged. The copy result is not checked.
       string StatisticsPath = FileNameUtil.WithoutExtension(OldFile, false) + ".sta";
-      if (FileHandle.Exists(StatisticsPath, false))
+      if (FileStorage.Exists(StatisticsPath, false))
       {
         string newstatfile = userFiles.GetUserFilePath(dpath, "sta", false, false);
 
-        FileHandle.Copy(StatisticsPath, newstatfile, false);
+        FileStorage.Copy(StatisticsPath, newstatfile, false);
       }
       return true;
     }

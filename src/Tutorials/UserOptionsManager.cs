@@ -273,7 +273,7 @@ namespace Tutorials
 
 		/// <summary>
 		/// Discards all per-game options, including scores, times and play counts, and creates one
-		/// default entry for each of 123 game-table slots. Slots with no game code are logged and
+		/// default entry for each game of the game table. Slots with no game code are logged and
 		/// skipped.
 		/// </summary>
 		public void RebuildAllGamesOptions()
@@ -284,7 +284,7 @@ namespace Tutorials
 				Games = new List<UserOptionsManager.UserSingleGameOptions>()
 			};
 			int num = 0;
-			while (num < 123)
+			while (num < this.game.K().GameCount)
 			{
 				if ((int)this.game.K().ep[num].ajI != 0)
 				{
@@ -883,6 +883,17 @@ namespace Tutorials
 			this.lastGameIndex = this.allGamesOptions.Games.Count - 1;
 			return this.allGamesOptions.Games[this.allGamesOptions.Games.Count - 1];
 		}
+
+		// Names the callers use.
+		public UserOptionsManager.UserSingleGameOptions F() => this.GetCurrentGameOptions();
+
+		public UserOptionsManager.UserSingleGameOptions Current() => this.GetCurrentGameOptions();
+
+		public void C() => this.ApplyFrameDelay();
+
+		public void E() => this.UpdateLastGameSeed();
+
+		public Engine.FloatHolder gq => this.FrameDelay;
 
 		public class MiscOptions
 		{

@@ -1,7 +1,9 @@
+using Game = Tutorials.GameSession;
 using System;
 using Microsoft.Xna.Framework;
 using Solitaire.Core;
 using CardsCore;
+using Core2;
 using Engine;
 using Common;
 using App.Options;
@@ -318,7 +320,7 @@ namespace Tutorials {
             // scene.
             if (Platform2.IsMobileDetected()) {
                 for (int i = 0; i < 3; ++i)
-                    fLightColLogo[i] *= this.game.GetEffects(false).GetLighting().GetBrightness();
+                    fLightColLogo[i] *= (this.game.GetSettings(false).Misc.OverallBrightnessMobile / 100f);
             }
             double sppeedMult = 1.0;
             double delayMult = 1.0;
@@ -654,9 +656,9 @@ namespace Tutorials {
                 FloatCompare.RandomRange(30.0f, 180.0f, true);
                 for (i = 0; i < this.game.GetCards().Decks[0].Count(); ++i) {
                     CardsCore.Cards.CardAnimation layout = this.game.GetCards().Decks[0].CardArray[i];
-                    layout.Tilt.X = this.gen.CurrentGameState.PileLayout.Deck.Pos.X;
-                    layout.Tilt.Y = this.gen.CurrentGameState.PileLayout.Deck.Pos.Y;
-                    layout.Tilt.Z = this.gen.CurrentGameState.PileLayout.Deck.Pos.Z + (this.game.GetLayout().CardDepth * this.gen.CurrentGameState.DeckSettings.TotalCards);
+                    layout.Tilt.X = this.gen.CurrentGameState.aKC.Jk.Pos.X;
+                    layout.Tilt.Y = this.gen.CurrentGameState.aKC.Jk.Pos.Y;
+                    layout.Tilt.Z = this.gen.CurrentGameState.aKC.Jk.Pos.Z + (this.game.GetLayout().CardDepth * this.gen.CurrentGameState.DeckSettings.TotalCards);
                     layout.Timestamp = this.base2d.GameTime;
                 }
                 this.animState = 1;
@@ -718,7 +720,7 @@ namespace Tutorials {
                         // pile holding i cards per deck, so the remaining stack visibly shrinks.
                         for (int j = i - 1; j >= 0; j--) {
                             this.game.GetCards().Decks[0].CardArray[j].Tilt.Z =
-                                this.gen.CurrentGameState.PileLayout.Deck.Pos.Z +
+                                this.gen.CurrentGameState.aKC.Jk.Pos.Z +
                                 (this.game.GetLayout().CardDepth * i * numOfDecks);
                         }
                     }
@@ -1535,7 +1537,7 @@ namespace Tutorials {
                 if (this.colTransition <= 0.0f) {
                     this.colTransition = 0.0f;
                     this.colPhase = 1;
-                    this.game.GetHud().SetColour(1.0f, 1.0f, GameContext.Layout.Unset);
+                    this.game.GetHud().SetColour(1.0f, 1.0f, 1.0f);
                 }
             } else if (this.colPhase == 1) {
                 this.colTransition += 0.3f * this.base2d.FrameTime;
@@ -1656,6 +1658,8 @@ namespace Tutorials {
             }
             uEnd = uStart + 3.0f;
             vEnd = vStart + 3.0f;
+            // Mobile draws the window mirrored; the scroll position is put back at the end.
+            float scrollU = uStart, scrollV = vStart;
 
             if (Platform2.IsMobileDetected()) {
                 vStart = 1.0f - vStart;
@@ -1683,7 +1687,7 @@ namespace Tutorials {
                         ) * 0.5f + 0.2f;
                     }
                     if (Platform2.IsMobileDetected()) {
-                        tempBrightness *= this.game.GetEffects(false).GetLighting().GetBrightness();
+                        tempBrightness *= (this.game.GetSettings(false).Misc.OverallBrightnessMobile / 100f);
                     }
                     if (j == 0) {
                         this.colour[i].R = tempBrightness;
@@ -1786,11 +1790,11 @@ namespace Tutorials {
             // During the first fade the card piles are still drawn. After that only the auto-play
             // card render runs.
             if (this.colPhase == 0) {
-                this.game.GetTable().BeginDraw(true);
+                this.game.P().A(true);
                 this.game.GetCards().BeginRender();
                 this.gen.DrawPiles();
                 this.game.GetCards().EndRender();
-                this.game.GetTable().EndDraw();
+                this.game.P().C();
                 if (Platform2.IsMobileDetected()) {
                     bool retCode =
                            this.base2d.Graphics.BeginRenderTarget(true);
@@ -1824,6 +1828,8 @@ namespace Tutorials {
             if (this.colPhase <= 1) {
                 this.fader.SetValue(this.colTransition);
             }
+            uStart = scrollU;
+            vStart = scrollV;
         }
         /// <summary>
         /// True only while the card system reports running and a style has been chosen.
@@ -2055,5 +2061,11 @@ namespace Tutorials {
             public int switchCount;
             public int switchLimit;
         }
+
+        // Names the callers use.
+        public bool a() => UpdateWin();
+        public bool bvn() => CanAnimateCards();
+        public bool D() => IsSettled();
+        public void E(int gameNo) => Stop(gameNo);
     }
 }

@@ -29,7 +29,7 @@ namespace App.CameraWindows
 			return false;
 		}
 
-		public ButtonControl(WindowInput input, string id, MenuGroup group, string text, string tooltip, float x, float y, float width, float height) : base(input, id, group, MenuItem.MenuItemKind.Button, text, tooltip, x, y, width, height)
+		public ButtonControl(WindowInput input, string id, ButtonGroup group, string text, string tooltip, float x, float y, float width, float height) : base(input, id, group, MenuItem.MenuItemKind.Button, text, tooltip, x, y, width, height)
 		{
 			this.boardView = input.Context.GetBoardView();
 			this.ResetState();

@@ -25,6 +25,7 @@ public class CameraSettingsPage : GI.EventListener
 	public OptionSlider				LookFromX;	// FromX
 	public GI.MenuItem	CenterFromXButton;	// Snap
 	public OptionSlider			LookFromY;	// FromY
+	public OptionSlider			Box => LookFromY;	// FromY, as the camera editor calls it
 	public OptionSlider				LookFromZ;	// FromZ
 	public OptionSlider			SideBox;	// Side
 	public GI.MenuItem		CenterSideButton;	// Snap

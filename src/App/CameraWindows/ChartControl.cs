@@ -114,7 +114,7 @@ namespace App.CameraWindows {
 		public List<Series> SeriesList = new List<Series>();
 
 		
-		public ChartControl(WindowInput input, string name, MenuGroup group, string text,
+		public ChartControl(WindowInput input, string name, ButtonGroup group, string text,
 			float x, float y, float width, float height
 		) : base(input, name, group, MenuItemKind.Chart, text, null, x, y, width, height) {
 			gridLines = new TriangleBuffer(input.Device, TriangleBuffer.VertexKind.PositionColor, 4);

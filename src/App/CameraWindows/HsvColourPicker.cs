@@ -29,7 +29,7 @@ namespace App.CameraWindows {
         public HsvColourPicker(
                 WindowInput input,
                 string name,
-                MenuGroup posType,
+                ButtonGroup posType,
                 string optionalSettingsFileSection,
                 string optionalSettingsPath,
                 float posX0,
@@ -405,7 +405,7 @@ namespace App.CameraWindows {
             // one stays active.
             if (focusedInner < 0) {
                 for (int i = 0; i < 3; ++i) {
-                    if (this.scrollbars[i] != null && i != mouseOverout && this.scrollbars[i].IsEngaged() && !this.IsDragging()) {
+                    if (this.scrollbars[i] != null && i != mouseOverout && this.scrollbars[i].IsEngaged && !this.IsDragging()) {
                         this.scrollbars[i].Disengage();
                     }
                 }
@@ -414,7 +414,7 @@ namespace App.CameraWindows {
                 this.scrollbars[focusedInner].ActivateScrollbar();
                 return true;
             } else if (mouseOverout >= 0) {
-                if (!this.scrollbars[mouseOverout].IsEngaged()) {
+                if (!this.scrollbars[mouseOverout].IsEngaged) {
                     this.scrollbars[mouseOverout].Engage();
                 }
                 this.scrollbars[mouseOverout].ActivateScrollbar();
@@ -541,7 +541,7 @@ namespace App.CameraWindows {
                     // bound colour are still updated below.
                     try {
                         if (this.textures[idx] != null && this.textures[idx].HasTexture()) {
-                            this.textures[idx].Texture().SetData(this.pixelBuffers[idx].Pixels);
+                            this.textures[idx].Texture.SetData(this.pixelBuffers[idx].Pixels);
                         }
                     } catch (Exception ex) {
                         Log.LogException(ex, "Col " + idx);

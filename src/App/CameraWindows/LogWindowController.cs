@@ -213,7 +213,7 @@ namespace App.CameraWindows
 		{
 			if (window == null)
 			{
-				Log.Warn((LogCategory)null);
+				Log.Warn((Log.LogCategory)null);
 				return false;
 			}
 			bool handled = false;
@@ -487,9 +487,7 @@ namespace App.CameraWindows
 				CopySelectionButton.SetTint(1f, 1f, 1f, 0.7f);
 				CopySelectionButton.SetTextScale(1f, 1f);
 				CopySelectionButton.SetAlignment(FontFace.Alignment.Center);
-				// The copy buttons here use the "Log_" key prefix, while the title and Clear use
-				// "Logs_". Both keys must exist for the text to be localised.
-				CopySelectionButton.SetTextKey("Log_CopySel");
+				CopySelectionButton.SetTextKey("Logs_CopySel");
 			}
 			else
 			{
@@ -515,7 +513,7 @@ namespace App.CameraWindows
 				CopyAllButton.SetTint(1f, 1f, 1f, 0.7f);
 				CopyAllButton.SetTextScale(1f, 1f);
 				CopyAllButton.SetAlignment(FontFace.Alignment.Center);
-				CopyAllButton.SetTextKey("Log_CopyAll");
+				CopyAllButton.SetTextKey("Logs_CopyAll");
 			}
 			else
 			{
@@ -626,7 +624,7 @@ namespace App.CameraWindows
 				CopySelectionButton.SetTint(1f, 1f, 1f, 0.7f);
 				CopySelectionButton.SetTextScale(1f, 1f);
 				CopySelectionButton.SetAlignment(FontFace.Alignment.Center);
-				CopySelectionButton.SetTextKey("Log_CopySel");
+				CopySelectionButton.SetTextKey("Logs_CopySel");
 			}
 			else
 			{
@@ -651,7 +649,7 @@ namespace App.CameraWindows
 				CopyAllButton.SetTint(1f, 1f, 1f, 0.7f);
 				CopyAllButton.SetTextScale(1f, 1f);
 				CopyAllButton.SetAlignment(FontFace.Alignment.Center);
-				CopyAllButton.SetTextKey("Log_CopyAll");
+				CopyAllButton.SetTextKey("Logs_CopyAll");
 			}
 			else
 			{
@@ -761,7 +759,7 @@ namespace App.CameraWindows
 				CopySelectionButton.SetTint(1f, 1f, 1f, 0.7f);
 				CopySelectionButton.SetTextScale(1f, 1f);
 				CopySelectionButton.SetAlignment(FontFace.Alignment.Center);
-				CopySelectionButton.SetTextKey("Log_CopySel");
+				CopySelectionButton.SetTextKey("Logs_CopySel");
 			}
 			else
 			{
@@ -787,7 +785,7 @@ namespace App.CameraWindows
 				CopyAllButton.SetTint(1f, 1f, 1f, 0.7f);
 				CopyAllButton.SetTextScale(1f, 1f);
 				CopyAllButton.SetAlignment(FontFace.Alignment.Center);
-				CopyAllButton.SetTextKey("Log_CopyAll");
+				CopyAllButton.SetTextKey("Logs_CopyAll");
 			}
 			else
 			{
@@ -899,7 +897,7 @@ namespace App.CameraWindows
 				CopySelectionButton.SetTint(1f, 1f, 1f, 0.7f);
 				CopySelectionButton.SetTextScale(1f, 1f);
 				CopySelectionButton.SetAlignment(FontFace.Alignment.Center);
-				CopySelectionButton.SetTextKey("Log_CopySel");
+				CopySelectionButton.SetTextKey("Logs_CopySel");
 			}
 			else
 			{
@@ -925,7 +923,7 @@ namespace App.CameraWindows
 				CopyAllButton.SetTint(1f, 1f, 1f, 0.7f);
 				CopyAllButton.SetTextScale(1f, 1f);
 				CopyAllButton.SetAlignment(FontFace.Alignment.Center);
-				CopyAllButton.SetTextKey("Log_CopyAll");
+				CopyAllButton.SetTextKey("Logs_CopyAll");
 			}
 			else
 			{

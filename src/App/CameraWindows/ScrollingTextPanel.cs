@@ -127,7 +127,7 @@ namespace App.CameraWindows {
 		/// <summary>
 		/// The scroll bar.
 		/// </summary>
-		ButTex pihCUIib_SCROLLBAR = null;
+		OptionSlider pihCUIib_SCROLLBAR = null;
 
 
 		/// <summary>
@@ -155,7 +155,7 @@ namespace App.CameraWindows {
 		/// <summary>
 		/// Constructor.
 		/// </summary>
-		public ScrollingTextPanel (WindowInput thl, string tag, MenuGroup par, string dciBackgr,
+		public ScrollingTextPanel (WindowInput thl, string tag, ButtonGroup par, string dciBackgr,
 		  float x, float y, float w, float h) : base (thl, tag, par, MenuItem.MenuItemKind.TextPanel, dciBackgr, "",
 		  x, y, w, h) {
 			
@@ -169,7 +169,7 @@ namespace App.CameraWindows {
 				// The scroll bar sits along the right edge at full height and starts hidden.
 				// UpdateLayout may replace or drop it.
 				WindowInput.ItemMetrics metrics = thl.MetricsTable [(int)thl.GetMetricsIndex ()];
-				pihCUIib_SCROLLBAR = new ButTex (thl, ScrollBarId, par, "MWIN_TEXBUT_DEFAULT", null,
+				pihCUIib_SCROLLBAR = new OptionSlider (thl, ScrollBarId, par, "MWIN_TEXBUT_DEFAULT", null,
 				  x + w - metrics.ScrollBarWidth, y, metrics.ScrollBarWidth, h);
 				pihCUIib_SCROLLBAR.Configure_Vert_Slider (0, 1, 0.1, 0.01);
 				pihCUIib_SCROLLBAR.AddValue (0, false);
@@ -676,7 +676,7 @@ namespace App.CameraWindows {
 
 			// Create scroll bar.
 			if (pihCUIib_SCROLLBAR == null) {
-				pihCUIib_SCROLLBAR = new ButTex (Screen, ScrollBarId,
+				pihCUIib_SCROLLBAR = new OptionSlider (Screen, ScrollBarId,
 				  Group, "MWIN_TEXBUT_DEFAULT", null, 0, 0, 1, 1);
 				pihCUIib_SCROLLBAR.Configure_Vert_Slider (0, 1, 0.1, 0.01);
 				pihCUIib_SCROLLBAR.AddValue (0, false);
@@ -699,7 +699,7 @@ namespace App.CameraWindows {
 			// Narrows the text area by the bar's width so text does not draw under it.
 			piDims.W = Bounds.W - border_horiz - border_horiz - pihCUIib_SCROLLBAR.Area.W;
 
-			if (base.IsEngaged ()) {
+			if (base.IsEngaged) {
 				pihCUIib_SCROLLBAR.Engage ();
 			}
 

@@ -4,6 +4,7 @@ using App.Pictures;
 using Common;
 using Engine;
 using Tutorials;
+using Ch = App.CameraWindows.OptionSlider;
 
 namespace App.Menus
 {
@@ -299,9 +300,9 @@ namespace App.Menus
 			}
 			else if (item == RestoreButton)
 			{
-				// Restores the current camera through CameraRig.A, then rebinds the sliders to the
-				// restored values.
-				CameraRig.A(rig.aEe, rig.aEe.Current);
+				// Restores the current camera's preset, then rebinds the sliders to the restored
+				// values.
+				CameraPresets.ApplyCameraPreset(rig.aEe, rig.aEe.Current);
 				refreshCallback?.Invoke();
 				this.ApplyLayout();
 			}

@@ -123,7 +123,7 @@ namespace App.Menus
 			{
 				return "";
 			}
-			return flags.countries[index].Bnj;
+			return flags.countries[index].Name;
 		}
 
 		public override bool OnControlChanged(MenuItem item, MenuItem.ChangeRecord change)
@@ -146,7 +146,7 @@ namespace App.Menus
 			return true;
 		}
 
-		private void ConfirmSelection(WindowInput input, CountrySelectPanel panel)
+		private void ConfirmSelection(Desktop input, CountrySelectPanel panel)
 		{
 			Log.B(input != null, "No mwin");
 			Log.B(panel != null, "No controller");
@@ -156,13 +156,12 @@ namespace App.Menus
 				return;
 			}
 			int num = panel.BPZ.bA();
-			// Index 0 counts as no selection, so the first country entry can never be confirmed.
-			if (num <= 0)
+			if (num < 0)
 			{
 				input.A((LocalizedText)null, Localizer.B("Country_PleaseSelectACountryFirst", "Please select a country first", false));
 				return;
 			}
-			SelectedCountryCode = flags.countries[num].BnK;
+			SelectedCountryCode = flags.countries[num].Code;
 			if (!keepLoaded)
 			{
 				flags.Unload();

@@ -62,7 +62,7 @@ namespace App.Menus
             {
                 aqz.CloseItem();
             }
-            aRa.A(Tutorials.Localizer.D("Scores_ScoreTitle")?.A() + ": " + game.B(false).GetCurrentGameOptions().GameScore + "   " + Tutorials.Localizer.D("Scores_TimeTitle")?.A() + ": " + game.l().A(game.B(false).GetCurrentGameOptions().GameTimeDeciSecs, true));
+            aRa.A(Tutorials.Localizer.D("Scores_ScoreTitle")?.A() + ": " + game.B(false).GetCurrentGameOptions().GameScore + "   " + Tutorials.Localizer.D("Scores_TimeTitle")?.A() + ": " + game.l().Format(game.B(false).GetCurrentGameOptions().GameTimeDeciSecs, true));
             aRc.aF();
             HandleMenuItem(new MenuItem.ChangeRecord{
                     Bed = aqz
@@ -353,11 +353,11 @@ namespace App.Menus
                     game.b(false).Sounds.GameMusicOn = !game.b(false).Sounds.GameMusicOn;
                     if (!game.b(false).Sounds.GameMusicOn)
                     {
-                        game.s().B(false);
+                        game.s().StopGameMusic(false);
                     }
                     else
                     {
-                        game.s().D();
+                        game.s().PlayGameMusic();
                     }
                 }
                 aqz.A(Tutorials.Localizer.D("GameOver_Music")?.A() + ": " + Tutorials.Localizer.a("Common_OffOnList", game.b(false).Sounds.GameMusicOn ? 1 : 0)?.A());
@@ -423,6 +423,7 @@ namespace App.Menus
             }
             return true;
         }
+        public void A(bool delayed) => Restart(delayed);
         public void Restart(bool delayed)
         {
             if (delayed)

@@ -716,6 +716,7 @@ namespace App.Menus
             }
         }
         //	-- AUTO PLAY
+        public bool A(out string message) => ChangeAutoplayLevel(out message);
         public bool ChangeAutoplayLevel(out string message)
         {
             int total = 0;
@@ -858,15 +859,15 @@ namespace App.Menus
         }
         public void ShowInGameRules()
         {
-            Yd.A(MainMenuScreen.StateHelp, null);
+            Yd.A(App.Options.MainMenuScreen.StateHelp, null);
         }
         public void ShowTutorial()
         {
-            Yd.A(MainMenuScreen.StateScores, null);
+            Yd.A(App.Options.MainMenuScreen.StateScores, null);
         }
         public void ShowHelpHint()
         {
-            Yd.A(MainMenuScreen.StateStats, null);
+            Yd.A(App.Options.MainMenuScreen.StateStats, null);
         }
         public void UpdateViewport()
         {
@@ -874,7 +875,7 @@ namespace App.Menus
             {
                 return;
             }
-            if (!Yd.n() || (Yd.h() != MainMenuScreen.StateMain))
+            if (!Yd.n() || (Yd.h() != App.Options.MainMenuScreen.StateMain))
             {
                 return;
             }

@@ -490,7 +490,7 @@ namespace App.Menus
 
 			// In these states, backing out of the screen is enough, and the game state is not set
 			// to Playing.
-			if (Platform2.IsMobileDetected() && session.D(false).h() == MainMenuScreen.StateHelp && session.v() == GameSession.GameState.MainMenu)
+			if (Platform2.IsMobileDetected() && session.D(false).h() == App.Options.MainMenuScreen.StateHelp && session.v() == GameSession.GameState.MainMenu)
 			{
 				session.D(false).A();
 				return;
@@ -499,8 +499,8 @@ namespace App.Menus
 			if (session.v() == GameSession.GameState.MainMenu && ((Context)session.bvp(false)).h())
 			{
 				CacheKey any = ((Context)session.bvp(false)).f();
-				if (any == MainMenuScreen.StateAbout || any == bK.aeK || any == MainMenuScreen.StatePause || any == MainMenuScreen.StateHelp || any == bK.aeN || any == bK.aeO
-					|| any == MainMenuScreen.StateFinish || any == MainMenuScreen.StateVideos || any == bn.aGI || any == bn.aGi || any == bn.aGJ
+				if (any == App.Options.MainMenuScreen.StateAbout || any == bK.aeK || any == App.Options.MainMenuScreen.StatePause || any == App.Options.MainMenuScreen.StateHelp || any == bK.aeN || any == bK.aeO
+					|| any == App.Options.MainMenuScreen.StateFinish || any == App.Options.MainMenuScreen.StateVideos || any == bn.aGI || any == bn.aGi || any == bn.aGJ
 					|| any == bn.aGj || any == bK.aeM)
 				{
 					session.D(false).A();
@@ -522,13 +522,13 @@ namespace App.Menus
 			{
 				if (session.D(false).n())
 				{
-					if (session.D(false).h() == MainMenuScreen.StateInGame)
+					if (session.D(false).h() == App.Options.MainMenuScreen.StateInGame)
 					{
 						session.D(false).A(-1);
 					}
 					else
 					{
-						session.D(false).A(MainMenuScreen.StateInGame, null);
+						session.D(false).A(App.Options.MainMenuScreen.StateInGame, null);
 					}
 				}
 			}
@@ -553,7 +553,7 @@ namespace App.Menus
 		private bool OnInputCommand(InputCommand command)
 		{
 			// The oK command closes help only when message state StateHelp is active.
-			if (command == InputCommand.oK && Yd.A(MainMenuScreen.StateHelp, false))
+			if (command == InputCommand.oK && Yd.A(App.Options.MainMenuScreen.StateHelp, false))
 			{
 				StartPlaying();
 				return true;

@@ -434,7 +434,7 @@ namespace App.Menus
 
 				ary.SetTopKeepingBottom (aSk.s ().baw + 4.0f);
 
-				float top = ary.s ().baW + 7.0f;
+				float top = ary.s ().Top + 7.0f;
 				arY.SetTop (top);
 				arz.SetTop (top);
 				aSc.SetTopKeepingBottom (arz.W ());
@@ -867,21 +867,21 @@ namespace App.Menus
 					if (arR.al ()) {
 						((EventListener)screens.Help ()).A ();
 						screens.Help ().b (panel);
-						((EventListener)screens.Help ()).A (null);
+						((EventListener)screens.Help ()).A ((object)null);
 					} else {
 						((EventListener)screens.Help ()).A ();
 						screens.Help ().C (panel);
-						((EventListener)screens.Help ()).A (null);
+						((EventListener)screens.Help ()).A ((object)null);
 					}
 				} else {
 					if (arR.al ()) {
 						((EventListener)screens.Help ()).A ();
 						screens.Help ().a (panel);
-						((EventListener)screens.Help ()).A (null);
+						((EventListener)screens.Help ()).A ((object)null);
 					} else {
 						((EventListener)screens.Help ()).A ();
 						screens.Help ().B (panel);
-						((EventListener)screens.Help ()).A (null);
+						((EventListener)screens.Help ()).A ((object)null);
 					}
 				}
 			} else {
@@ -889,22 +889,22 @@ namespace App.Menus
 				case 0:
 					((EventListener)screens.Help ()).A ();
 					((App.Options.bx)screens.Help ()).A (panel);
-					((EventListener)screens.Help ()).A (null);
+					((EventListener)screens.Help ()).A ((object)null);
 					break;
 				case 1:
 					((EventListener)screens.Options ()).A ();
 					screens.Options ().A (panel);
-					((EventListener)screens.Options ()).A (null);
+					((EventListener)screens.Options ()).A ((object)null);
 					break;
 				case 2:
 					((EventListener)screens.Scores ()).A ();
 					screens.Scores ().A (panel);
-					((EventListener)screens.Scores ()).A (null);
+					((EventListener)screens.Scores ()).A ((object)null);
 					break;
 				case 3:
 					((EventListener)screens.Statistics ()).A ();
 					screens.Statistics ().A (panel);
-					((EventListener)screens.Statistics ()).A (null);
+					((EventListener)screens.Statistics ()).A ((object)null);
 					break;
 				}
 			}
@@ -935,11 +935,11 @@ namespace App.Menus
 			var misc = session.b ().Misc;
 
 			int index = -1;
-			if (misc.GamesPanelGameCode != GamesClass.bqj.BLw) {
+			if (misc.GamesPanelGameCode != Solitaire.Core.GenClass.GameCode.Unknown) {
 				index = games.B (misc.GamesPanelGameCode, true);
 			}
 			if (index < 0 || index >= games.GameCount) {
-				if (misc.GamesPanelGameCode != GamesClass.bqj.BLw) {
+				if (misc.GamesPanelGameCode != Solitaire.Core.GenClass.GameCode.Unknown) {
 					Common.Log.e ("Misc games panel pos has a bad value of " +
 					misc.GamesPanelGameCode.ToString () + ".");
 				}
@@ -1314,7 +1314,7 @@ namespace App.Menus
 			((Context)session.bvp ()).f () == App.Options.MainMenuScreen.StateMain)) {
 				RefreshGameList (true);
 				if (session.b ().Menus.McType == 2) {
-					((EventListener)session.bvp ().Scores ()).A (null);
+					((EventListener)session.bvp ().Scores ()).A ((object)null);
 				}
 			}
 
@@ -1485,7 +1485,7 @@ namespace App.Menus
 
 		public void OpenAwards ()
 		{
-			((Context)session.bvp ()).A (App.Options.MainMenuScreen.StateAwards, null);
+			((Context)session.bvp ()).A (App.Options.MainMenuScreen.StateAwards, (object)null);
 		}
 
 		public void PromptShareUnlock ()
@@ -2007,6 +2007,17 @@ namespace App.Menus
 		{
 			session.O ().a (true);
 		}
+
+		// Names other classes call these under.
+		public void A (int menuType) => SetMenuType (menuType);
+		public void A (sbyte refresh) => StartNewGame (refresh);
+		public void A (uint seed) => ContinueSeededGame (seed);
+		public void A (int gameIndex, bool resume, uint seed) => ApplyGameStart (gameIndex, resume, seed);
+		public void B (bool fromButton) => TryStartGame (fromButton);
+		public void b () => HideNewBadge ();
+		public void N () => OpenNewGame ();
+		public void n () => ResumeAfterGame ();
+		public bool IsWebBrowserControlVisible () => IsAdOpen ();
 
 		GameSession session;
 

@@ -109,9 +109,7 @@ namespace App.Menus
 			// to 1000 for maxZoom.
 			float? range = cameraProvider?.Invoke().b();
 			maxZoom = (range.HasValue ? range.Value : 1000f);
-			// range.Value is read directly here, so a null range throws even though maxZoom has
-			// its fallback.
-			ZoomBox.A(20f, range.Value, 0f, 0f);
+			ZoomBox.A(20f, maxZoom, 0f, 0f);
 			// The slider runs opposite to camera length so that moving it right brings the camera
 			// closer. With maxZoom 1000 and length 100, the slider shows 920, and 920 maps back to
 			// length 100 in OnWidgetEvent.

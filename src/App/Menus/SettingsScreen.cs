@@ -379,7 +379,7 @@ namespace App.Menus
 				// If the end-game event is refused away from the main menu, nothing is stored and
 				// the speed stays as before.
 				if (session.v() != GameSession.GameState.MainMenu && !session.L().A(GameMenu.GameEventKind.akN)) return;
-				session.bvp(false).C().A(-1);
+				session.bvp(false).C().A((sbyte)-1);
 				session.b(false).GameSpeed = speedSetting;
 				// speedMessageShown is never cleared, so the message appears at most once for each
 				// screen instance.
@@ -537,10 +537,10 @@ namespace App.Menus
 			}
 
 			// With instant false, such as from ConfirmClose, only the language is stored. The
-			// language menu is not cleaned up and E().C() is not called.
+			// language menu is not cleaned up and the page is not closed.
 			if (!instant) return;
 			ApplyPendingSave();    // Clean up after the language menu.
-			session.bvp(false).E().C();
+			Yd.A();
 		}
 
 		private void OnUndoLevelChanged(MenuItem item)

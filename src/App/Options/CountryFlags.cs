@@ -24,7 +24,7 @@ namespace App.Options
         public const float HalfScale = 0.5f;
         public const float FullScale = 1f;
 
-        public const string TexturePath = "Content/Common/Misc/CountryFlags.xnb";
+        public const string TexturePath = "Content/Common/Misc/CountryFlags.png";
 
         private ManagedTexture FlagTexture;
 
@@ -303,6 +303,7 @@ namespace App.Options
             }
             return TryLoad();
         }
+        public bool a() => TryLoad();
         public bool TryLoad()
         {
             bool LoadedNow;
@@ -316,6 +317,7 @@ namespace App.Options
         /// Returns true when a texture is available afterwards. LoadedNow is true only when this
         /// call loaded it. A texture that already exists is kept and never reloaded.
         /// </summary>
+        public bool A(out bool LoadedNow) => LoadFlags(out LoadedNow);
         public bool LoadFlags(out bool LoadedNow)
         {
             // We either have the flags or we don't.
@@ -354,6 +356,7 @@ namespace App.Options
         /// <summary>
         /// Only drops the reference. The next LoadFlags call creates and loads a new texture.
         /// </summary>
+        public void B() => Unload();
         public void Unload()
         {
             this.FlagTexture = null;
@@ -503,6 +506,7 @@ namespace App.Options
         /// </summary>
         /// <param name="code">The Country Code (2 Characters) of the item we want.</param>
         /// <returns>The position this country is located, -1 is invalid.</returns>
+        public int A(string code, bool ConvertGBCodeToUKCode) => FindIndexByCode(code, ConvertGBCodeToUKCode);
         public int FindIndexByCode(string code, bool ConvertGBCodeToUKCode = true)
         {
             if (code == null || StringUtil.A(code))
@@ -676,6 +680,7 @@ namespace App.Options
         /// scaled to fill the button along one side. UnitSpacer is the gap the callers leave
         /// between button and flag.
         /// </summary>
+        public void A(Size Button, bool Center, out Size FlagSize, out float UnitSpacer) => FitFlagSize(Button, Center, out FlagSize, out UnitSpacer);
         public void FitFlagSize(Size Button, bool Center, out Size FlagSize, out float UnitSpacer)
         {
             float FixedMarginSize;
@@ -802,6 +807,7 @@ namespace App.Options
         /// Reads the texture area of the flag from the 16 x 16 flag image.
         /// The unknown country index selects the flag used for an unknown country.
         /// </summary>
+        public bool A(int Cou, out TexCoords TexCoords) => GetFlagTexCoords(Cou, out TexCoords);
         public bool GetFlagTexCoords(int Cou, out TexCoords TexCoords)
         {
             // Sprite sheet is a 16 x 16 grid, so sprite numbers 0 to 255 are valid. Worked
@@ -849,6 +855,7 @@ namespace App.Options
         /// Returns null, after logging, when there is no object or no loaded texture, so callers
         /// must check before use.
         /// </summary>
+        public ManagedTexture E() => GetLoadedSprite();
         public ManagedTexture GetLoadedSprite()
         {
             if (FlagTexture == null)

@@ -23,7 +23,6 @@ namespace App.Options {
 		internal GamePadCursor cursor;
 		internal int? publishTestStep;
 		internal DateTime? publishTestTime;
-		public FileStore Store;
 
 		private readonly DateTime startTime = DateTime.Now;
 
@@ -204,7 +203,7 @@ namespace App.Options {
 			}
 
 			Log.B(this.game != null, "");
-			if (game.A() == false) {
+			if (game.LoadContent() == false) {
 				result = false;
 			}
 
@@ -224,7 +223,7 @@ namespace App.Options {
 
 		protected override void b() {
 			if (game != null) {
-				game.bvp();
+				game.UnloadContent();
 			}
 
 			UnloadContentParts();

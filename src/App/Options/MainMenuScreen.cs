@@ -103,7 +103,7 @@ namespace App.Options {
             return pausePage;
         }
         public Menus.cJ Debug() {
-            Common.Log.B(pausePage != null, "");
+            Common.Log.B(popupPage != null, "");
             return popupPage;
         }
         public Menus.cD DlcOverview() {
@@ -147,11 +147,33 @@ namespace App.Options {
             return inputManager;
         }
         public bp Mouse() {
-            Common.Log.B(inputManager != null, "");
+            Common.Log.B(effectsManager != null, "");
             return effectsManager;
         }
         public NullStateHandler NullStateAccessor() {
             return nullStateHandler;
+        }
+        public new Menus.MainMenuScreen C() => PageCache();
+        public Menus.cj D() => Statistics();
+        public Menus.HelpScreen E() => Options();
+        public Menus.GameplayScreen F() => Help();
+        public new Menus.GameOverScreen f() => Display();
+        public Menus.cC G() => Sounds();
+        public Menus.cH H() => Credits();
+        public Menus.cJ J() => Debug();
+        public Menus.ce k() => FinishScreen();
+        public Menus.cd L() => Players();
+        public Menus.ck M() => GameOver();
+        public bk m() => Menu();
+        public bK N() => Settings();
+        public Menus.MainMenuScreen GetGameScreen() => PageCache();
+        public Menus.ci GetReplayScreen() => Video();
+
+        /// <summary>Closes the given number of open pages, the most recent first.</summary>
+        public void a(int count) {
+            for (int i = 0; i < count; i++) {
+                GetOwnerDesktop().A();
+            }
         }
 
         // Constructors/destructors.
@@ -205,7 +227,7 @@ namespace App.Options {
            optionsManager = new bK(gameBoard, settings, this, input, gameAccessor.game.Y(), gameAccessor.game.t(), true, !Platform2.IsMobileDetected(), false,
               true, !Platform2.IsMobileDetected(), true, Platform2.IsDesktopOrUnset(), true,
               true, !Platform2.IsMobileDetected(), true, false, true, new Menus.cp.bst(gameAccessor.GetOptions), new Menus.cp.bsu(gameAccessor.IsMainMenu), SettingsProvider.cachedOptions ?? (SettingsProvider.cachedOptions = new Menus.cp.bsv(SettingsProvider.instance.IsOptionsEnabled)), new Menus.cp.bsw(gameAccessor.TryAdvanceDay),
-              new Menus.cQ.btd(gameAccessor.ApplyDimension), new bK.bsb(gameAccessor.ApplyFlag),
+              new bK.bsb(gameAccessor.ApplyDimension), new Menus.cQ.btd(gameAccessor.ApplyFlag),
               new Menus.CameraEditorPanel.CameraProvider(gameAccessor.GetCameraRig), new Menus.CameraEditorPanel.RefreshCallback(gameAccessor.StopGameMusic),
               new Menus.co.bsr(gameAccessor.GetLightOptions), new Menus.co.bss(gameAccessor.StartGameMusic), new Menus.cQ.btc(gameAccessor.GetBoardView), null,
               new Menus.cO.bsp(GetKeyBindings), new Menus.cO.bsq(ShowMouseControls));
@@ -478,15 +500,15 @@ namespace App.Options {
 
 
             // Only the page for the current state gets its per-frame update.
-            if (f() == StateMain) {
+            if (base.f() == StateMain) {
                 PageCache().ShowNewBadge();
-            } else if (f() == StateFriends) {
+            } else if (base.f() == StateFriends) {
                 Players().D();
-            } else if (f() == StateDlcOverview) {
+            } else if (base.f() == StateDlcOverview) {
                 DlcOverview().A(false);
             }
             // The ads page is checked separately, so its failure also makes the result false.
-            if (f() == StateAds) {
+            if (base.f() == StateAds) {
                 if (!adsPage.b()) {
                     ok = false;
                 }
@@ -514,7 +536,7 @@ namespace App.Options {
             DlcOverview().b();
 
 
-            if (f() == StateAds) {
+            if (base.f() == StateAds) {
                 adsPage.C();
             }
         }
@@ -561,7 +583,7 @@ namespace App.Options {
         private sealed class GameAccessor {
             public GameSession game;
 
-            internal DisplaySettings.Options GetOptions() {
+            internal bi.Options GetOptions() {
                 return game.x();
             }
 
@@ -609,8 +631,7 @@ namespace App.Options {
             }
 
             internal LightPresets.Options GetLightOptions() {
-                // The null check uses game.a(false), but the value is read from game.b(false).
-                if (game == null || game.a(false) == null) {
+                if (game == null || game.b(false) == null) {
                     return null;
                 }
                 return game.b(false).LightOptions;

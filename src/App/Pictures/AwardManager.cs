@@ -81,6 +81,11 @@ namespace App.Pictures
 
             public long Amount { get; set; }
 
+            public void SetValue(long amount)
+            {
+                this.Amount = amount;
+            }
+
             public AwardTask(string titleKey, string titleText, string descriptionKey, string descriptionText)
             {
                 this.titleKey = titleKey;
@@ -1149,7 +1154,7 @@ namespace App.Pictures
             {
                 return;
             }
-            this.texture.SetTintRgba(this.highlightColour.R, this.highlightColour.G, this.highlightColour.G, this.highlightColour.bvy * alpha);
+            this.texture.SetTintRgba(this.highlightColour.R, this.highlightColour.G, this.highlightColour.bvx, this.highlightColour.bvy * alpha);
             this.texture.SetTexCoords(ref this.highlightCoords);
             this.texture.DrawNineSlice(bounds, 10f, 10f, 0.04f, 0.04f, true, false);
         }

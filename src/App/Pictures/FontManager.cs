@@ -648,6 +648,14 @@ namespace App.Pictures
 			return -2;
 		}
 
+		public int FindFont(string id, bool reportMissing = true) => FindFontIndex(id, reportMissing);
+		public FontFace GetDefaultFont(bool reportMissing = true) => GetStandardFontGraphics(reportMissing);
+		public FontFace A(bool reportMissing) => GetStandardFontGraphics(reportMissing);
+		internal FontFace GetFont(int fontNum) => GetFontGraphics(fontNum);
+		internal FontFace Get(int fontNum) => GetFontGraphics(fontNum);
+		internal FontFace A(int fontNum) => GetFontGraphics(fontNum);
+		public FontFace a(int index) => GetFontGraphicsByIndex(index);
+
 		/// <summary>
 		/// Runs on the finalizer thread, so the graphics are released there at an unpredictable
 		/// time.

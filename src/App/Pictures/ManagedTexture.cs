@@ -50,7 +50,7 @@ namespace App.Pictures
 		}
 		private GameContext context;
 		private ContentLoader contentLoader;
-		private Camera camera;
+		private BoardView camera;
 		private bool premultipliedAlpha;
 		private ManagedTexture.AlphaType alphaType;
 		private Texture2D texture;
@@ -110,7 +110,7 @@ namespace App.Pictures
 		}
 		public void SetTintRgba(float r, float g, float b, float a)
 		{
-			this.tint = ColourFactory.A(r, g, b, a);
+			this.tint = ColourHelper.ToXna(r, g, b, a);
 			this.ApplyTint();
 		}
 		/// <summary>
@@ -302,6 +302,7 @@ namespace App.Pictures
 			if (!this.EnsureQuad(true)) {
 				return false;
 			}
+			if (fileName.EndsWith(".xnb", StringComparison.OrdinalIgnoreCase)) fileName = Path.ChangeExtension(fileName, ".png");
 			// FileStorage.J decides whether the name is game content or a loose file; both paths
 			// divert .tga names to the TGA reader before anything else.
 			if (FileStorage.J(fileName)) {

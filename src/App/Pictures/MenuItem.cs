@@ -48,7 +48,7 @@ namespace App.Pictures
 		/// Returns false if there's something wrong and we should not render at all.
 		protected bool CanDraw()
 		{
-			if (!IsEnabled) return false;
+			if (!IsEnabled()) return false;
 			// Skip invisible objects.
 			if (HasTint && Tint.bvy == 0) return false;
 			if (!SubmitDraw()) return false;
@@ -684,7 +684,7 @@ namespace App.Pictures
 
 		internal bool TryReleaseCheck()
 		{
-			if (!IsEnabled) return false;
+			if (!IsEnabled()) return false;
 
 			if (Kind == MenuItemKind.BEC)
 			{
@@ -1001,7 +1001,7 @@ namespace App.Pictures
 		}
 
 
-		void ResetState()
+		public virtual void ResetState()
 		{
 			IsChecked = false;
 			ScrollOffset = 0;
@@ -1407,7 +1407,7 @@ namespace App.Pictures
 			}
 			if (Choices.BEv)
 			{
-				if (IsShown && IsEnabled)
+				if (IsShown && IsEnabled())
 				{
 					if (Choices.BEW > 0)
 					{
@@ -1556,7 +1556,7 @@ namespace App.Pictures
 
 		// WARNING: Instead use the one that takes in LocalizedText[] overload where translation is done!
 		/// Meaningful only for a list selector.
-		public void SetCallback(int count, WindowInput.ItemSourceCallback callback)
+		public void SetCallback(int count, WindowInput.bno callback)
 		{
 			if (Choices == null)
 			{

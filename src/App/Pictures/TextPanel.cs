@@ -186,12 +186,12 @@ namespace App.Pictures {
 			}
 			frame = new FrameRenderer(context, FrameRenderer.FrameStyle.Bordered, 5);
 			LayoutText();
-			ColourRGB rgb = ColourConverter2.ToColourRGB(backgroundColour);
+			ColourRGB rgb = ColourHelper.ToColourRGB(backgroundColour);
 			ColourRGBA colour = new ColourRGBA(ref rgb, opacity);
 			// Part 0 is the background fill; parts 1 to 4 are the border strips set in LayoutText.
 			frame.SetColour(0, ref colour);
 			for (int num = 1; num < 5; num++) {
-				rgb = ColourConverter2.ToColourRGB(borderColour);
+				rgb = ColourHelper.ToColourRGB(borderColour);
 				colour = new ColourRGBA(ref rgb, opacity);
 				frame.SetColour(num, ref colour);
 			}

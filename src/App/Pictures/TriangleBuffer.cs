@@ -58,7 +58,7 @@ namespace App.Pictures
         /// count goes straight to Allocate. A count that is out of range leaves the new buffer
         /// empty and not ready.
         /// </summary>
-        public TriangleBuffer(GameContext gameContext, VertexKind kind, short count, ManagedTexture tex = null)
+        public TriangleBuffer(GameContext gameContext, VertexKind kind, short count = 0, ManagedTexture tex = null)
         {
             context = gameContext;
             ready = false;
@@ -428,24 +428,24 @@ namespace App.Pictures
                 {
                     case VertexKind.PositionTexture:
                         if (texture != null)
-                            loader.A(texture.Texture());
-                        // For the two texture layouts without colour, nH.B(false) is set for the
-                        // draw and nH.B(true) is set again after it. The colour-texture layouts
-                        // leave nH.B untouched.
-                        loader.nH.B(false);
+                            loader.A(texture.Texture);
+                        // For the two texture layouts without colour, vertex colours are turned
+                        // off for the draw and on again after it. The colour-texture layouts
+                        // leave them untouched.
+                        loader.nH.VertexColorEnabled = false;
                         break;
                     case VertexKind.PositionColorTexture:
                         if (texture != null)
-                            loader.A(texture.Texture());
+                            loader.A(texture.Texture);
                         break;
                     case VertexKind.PositionNormalTexture:
                         if (texture != null)
-                            loader.A(texture.Texture());
-                        loader.nH.B(false);
+                            loader.A(texture.Texture);
+                        loader.nH.VertexColorEnabled = false;
                         break;
                     case VertexKind.FullVertex:
                         if (texture != null)
-                            loader.A(texture.Texture());
+                            loader.A(texture.Texture);
                         break;
                 }
                 // loader.E runs after the texture is chosen and before any pass is applied.
@@ -487,14 +487,14 @@ namespace App.Pictures
                             break;
                     }
                 }
-                // Texture release and the nH.B reset mirror the setup switch case for case, so the
+                // Texture release and the colour reset mirror the setup switch case for case, so the
                 // loader is left as it was for the next buffer drawn.
                 switch (vertexKind)
                 {
                     case VertexKind.PositionTexture:
                         if (texture != null)
                             loader.d();
-                        loader.nH.B(true);
+                        loader.nH.VertexColorEnabled = true;
                         break;
                     case VertexKind.PositionColorTexture:
                         if (texture != null)
@@ -503,7 +503,7 @@ namespace App.Pictures
                     case VertexKind.PositionNormalTexture:
                         if (texture != null)
                             loader.d();
-                        loader.nH.B(true);
+                        loader.nH.VertexColorEnabled = true;
                         break;
                     case VertexKind.FullVertex:
                         if (texture != null)

@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using MX = Microsoft.Xna.Framework;
 using Common;
 using Tutorials;
+using Screen = App.Pictures.WindowInput;
 
 namespace App.Pictures
 {
@@ -123,19 +124,19 @@ namespace App.Pictures
 		private bool touchScrolling;
 		private object userData;
 		private MenuItem.ItemAction hideAction;
-		private ScrollInput scrollInput;
+		private TouchScroller scrollInput;
 		private bool fadingEnabled;
 		private MenuItem fadeButton;
 		private float fadeProgress;
 		private MenuItem.ItemAction extraAction;
 		internal Window.ScrollBar[] ScrollBars;
 		private Window.ClickHandler clickHandler;
-		private StateHandler stateHandler;
+		private EventListener stateHandler;
 		internal MX::Vector2 ContentOffset;
 		private bool snappedToTop;
 		private bool snappedToBottom;
 		public string Name;
-		public WindowCollection Owner;
+		public Collection Owner;
 		public G::List<ButtonGroup> Groups;
 		public Window.WindowOptions Options;
 		public Dimension Bounds;
@@ -143,6 +144,7 @@ namespace App.Pictures
 		public Dimension TitleBarBounds;
 		public Dimension TitleTextBounds;
 		public Dimension ClientBounds;
+		public Dimension ClipRect => this.RealBounds;
 		public bool DragLock;
 		public bool UsesScaling;
 		public MenuItem FocusedButton;
@@ -194,6 +196,7 @@ namespace App.Pictures
 		{
 			return this.Collapsed;
 		}
+		internal bool GetLayer() => this.IsCollapsed();
 		internal bool IsShown()
 		{
 			return this.shown;
@@ -202,11 +205,11 @@ namespace App.Pictures
 		{
 			return !this.shown;
 		}
-		internal WindowCollection GetOwner()
+		internal Collection GetOwner()
 		{
 			return this.Owner;
 		}
-		internal WindowCollection GetOwnerWindows()
+		internal Collection GetOwnerWindows()
 		{
 			return this.Owner;
 		}
@@ -246,6 +249,7 @@ namespace App.Pictures
 		{
 			return this.hideButton != null && (object)item == (object)this.hideButton;
 		}
+		internal bool A(MenuItem item) => this.IsHideButton(item);
 		internal bool IsExtraButton(MenuItem item)
 		{
 			return this.extraButton != null && (object)item == (object)this.extraButton;
@@ -311,7 +315,7 @@ namespace App.Pictures
 		{
 			return this.Name;
 		}
-		public Window(Screen manager, string name, WindowCollection owner, GameContext.Layout layout, Window.WindowOptions options)
+		public Window(Screen manager, string name, Collection owner, GameContext.Layout layout, Window.WindowOptions options)
 		{
 			Log.Assert(manager != null, "No mwin");
 			this.Manager = manager;
@@ -918,6 +922,12 @@ namespace App.Pictures
 			this.TintColourValue.B = blue;
 			this.TintColourValue.A = alpha;
 		}
+		public void a(float red, float green, float blue, float alpha) => this.SetTint(red, green, blue, alpha);
+		public ColourRGBA GetTint()
+		{
+			return new ColourRGBA(ref this.TintColourValue);
+		}
+		public ColourRGBA W() => this.GetTint();
 		public void SetTintColour(ColourRGBA colour)
 		{
 			this.TintColourValue.Set(ref colour);
@@ -1585,6 +1595,7 @@ namespace App.Pictures
 		{
 			this.keyHandler = handler;
 		}
+		public void A(Func<InputCommand, bool> handler, bool enable) => this.SetKeyHandler(enable && handler != null ? new Window.KeyHandler((command, window) => handler(command)) : null);
 		internal void ResetFade()
 		{
 			this.fadeButton = null;
@@ -2474,7 +2485,7 @@ namespace App.Pictures
 						this.RealBounds.H -= style.HorizontalScrollBarHeight;
 						if (this.scrollInput == null)
 						{
-							this.scrollInput = new ScrollInput(this.Manager.Context);
+							this.scrollInput = new TouchScroller(this.Manager.Context);
 						}
 						this.scrollInput.Configure(ref this.RealBounds, true, true, this.ScrollBars[0].Position, 0f, this.ScrollRange[0], this.RealBounds.W, 0f, true, false, 0f, 0f, 0f, 0f, 0f, false, 1f);
 						this.RealBounds.H += style.HorizontalScrollBarHeight;
@@ -2485,7 +2496,7 @@ namespace App.Pictures
 						this.RealBounds.W -= style2.VerticalScrollBarWidth;
 						if (this.scrollInput == null)
 						{
-							this.scrollInput = new ScrollInput(this.Manager.Context);
+							this.scrollInput = new TouchScroller(this.Manager.Context);
 						}
 						this.scrollInput.Configure(ref this.RealBounds, true, false, 0f, 0f, 0f, 0f, 0f, false, true, this.ScrollBars[1].Position, 0f, this.ScrollRange[1], this.RealBounds.H, 0f, true, 1f);
 						this.RealBounds.W += style2.VerticalScrollBarWidth;
@@ -3322,7 +3333,7 @@ namespace App.Pictures
 			}
 			switch (input.Code)
 			{
-			case Screen.InputAction.Cancel:
+			case Screen.InputCode.Cancel:
 				if (input.Pressed)
 				{
 					if (this.hideButton != null && this.hideButton.IsHovered())
@@ -3332,7 +3343,7 @@ namespace App.Pictures
 					}
 				}
 				break;
-			case Screen.InputAction.Extra:
+			case Screen.InputCode.Extra:
 				if (input.Pressed)
 				{
 					if (this.extraButton != null && this.extraButton.IsHovered())
@@ -3342,13 +3353,13 @@ namespace App.Pictures
 					}
 				}
 				break;
-			case Screen.InputAction.Confirm:
+			case Screen.InputCode.Confirm:
 				if (input.Pressed && this.ActivateDefaultButton())
 				{
 					return true;
 				}
 				break;
-			case Screen.InputAction.Left:
+			case Screen.InputCode.Left:
 				if (canMove)
 				{
 					if (input.Pressed)
@@ -3360,7 +3371,7 @@ namespace App.Pictures
 					return true;
 				}
 				break;
-			case Screen.InputAction.Right:
+			case Screen.InputCode.Right:
 				if (canMove)
 				{
 					if (input.Pressed)
@@ -3370,7 +3381,7 @@ namespace App.Pictures
 					return true;
 				}
 				break;
-			case Screen.InputAction.Up:
+			case Screen.InputCode.Up:
 				if (canMove)
 				{
 					if (input.Pressed)
@@ -3380,7 +3391,7 @@ namespace App.Pictures
 					return true;
 				}
 				break;
-			case Screen.InputAction.Down:
+			case Screen.InputCode.Down:
 				if (canMove)
 				{
 					if (input.Pressed)
@@ -3614,12 +3625,12 @@ namespace App.Pictures
 			}
 			return item.IsEnabled() && this.Manager.TriggerButton(item.Container.Owner.Name, item.Container.Name, item.Id, Screen.ButtonKind.Standard);
 		}
-		internal void SetStateHandler(StateHandler handler)
+		internal void SetStateHandler(EventListener handler)
 		{
 			this.stateHandler = handler;
 			this.hasStateHandler = true;
 		}
-		internal StateHandler GetStateHandler(bool check = true)
+		internal EventListener GetStateHandler(bool check = true)
 		{
 			if (check)
 			{

@@ -29,7 +29,7 @@ namespace Solitaire.Core {
         /// file name. If all checks pass, the result is the setup's IsSaveable flag.
         /// </summary>
         public bool IsCurrentGameValid() {
-            if (CurrentGame < 0 || CurrentGame > GameCount) {
+            if (CurrentGame < 0 || CurrentGame >= GameCount) {
                 Log.e("Invalid game num " + CurrentGame.ToString() + " (" + GameCount.ToString() + ")");
                 return false;
             }
@@ -94,7 +94,7 @@ namespace Solitaire.Core {
             state.aKE.C();
             state.aKe.C();
             state.aKF.C();
-            state.aKf.A();
+            state.aKf.ResetDeal();
             state.aKG.b();
             state.aKA = 0f;
             state.aKa = false;
@@ -354,11 +354,11 @@ namespace Solitaire.Core {
                 name = "Cell " + (pileId - 100).ToString();
             } else if (pileId == 200) {
                 name = "Tableau";
-            } else if (pileId > 200 && pileId < 200 + CurrentGameState.aKF.A()) {
+            } else if (pileId > 200 && pileId < 200 + CurrentGameState.aKE.A()) {
                 name = "Tableau " + (pileId - 200).ToString();
             } else if (pileId == 300) {
                 name = "Fan";
-            } else if (pileId > 300 && pileId < 300 + CurrentGameState.aKF.A()) {
+            } else if (pileId > 300 && pileId < 300 + CurrentGameState.aKe.A()) {
                 name = "Fan " + (pileId - 300).ToString();
             } else if (pileId == 400) {
                 name = "Deck";
@@ -366,7 +366,7 @@ namespace Solitaire.Core {
                 name = "Waste";
             } else if (pileId == 600) {
                 name = "Reserve";
-            } else if (pileId > 600 && pileId < 600 + CurrentGameState.aKF.A()) {
+            } else if (pileId > 600 && pileId < 600 + CurrentGameState.aKD.A()) {
                 name = "Reserve " + (pileId - 600).ToString();
             }
             if (StringUtil.A(name)) {
@@ -472,7 +472,7 @@ namespace Solitaire.Core {
             public string Label;
             public List<ConfigEntry> Entries = new List<ConfigEntry>();
         }
-        public class GameSetup {
+        public partial class GameSetup {
             public string FileName;
             public GameCode Code;
             public GameRules Kind;
@@ -802,7 +802,7 @@ namespace Solitaire.Core {
         }
         [ProtoBuf.ProtoContract]
         public class Deal {
-            [ProtoBuf.ProtoMember(1)]
+            [ProtoBuf.ProtoMember(1, OverwriteList = true)]
             public int[] Place;
             [ProtoBuf.ProtoMember(2)]
             public CardsCore.CardFacedBasicGroup Cards;
