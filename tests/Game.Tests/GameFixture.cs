@@ -1,0 +1,54 @@
+using System;
+using System.IO;
+using System.Reflection;
+using App.Options;
+using Common;
+using Tutorials;
+using Xunit;
+
+namespace Game.Tests {
+	/// <summary>
+	/// One real program for the tests that need it: the host window is started under Xvfb with a
+	/// fresh data folder, runs one frame (start-up, content, main menu), and is then driven by
+	/// the host's own frame pump.
+	/// </summary>
+	public sealed class GameFixture : IDisposable {
+		public readonly string DataFolder;
+		public readonly GameBoard Board;
+		public readonly GameSession Session;
+
+		public GameFixture() {
+			DataFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(DataFolder);
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", DataFolder);
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataFolder);
+			Environment.CurrentDirectory = AppContext.BaseDirectory;
+			Board = new GameBoard(false, null, "Tests", Path.Combine(DataFolder, "Game"), false, new GameContext.bip(1280, 720), "", false);
+			Board.RunOneFrame();
+			Session = (GameSession)typeof(GameBoard).GetField("game", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Board);
+		}
+
+		/// <summary>
+		/// Updates and draws frames of 20 ms, as the running program would.
+		/// </summary>
+		public void Frames(int count) {
+			int ms = Board.W();
+			for (int i = 0; i < count; i++) {
+				Board.A(ms);
+			}
+			Board.a(ms);
+		}
+
+		public void Dispose() {
+			Board.Dispose();
+			try {
+				Directory.Delete(DataFolder, true);
+			} catch (IOException) {
+			}
+		}
+	}
+
+	[CollectionDefinition("Game")]
+	public class GameCollection : ICollectionFixture<GameFixture> {
+	}
+}
