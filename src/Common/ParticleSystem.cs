@@ -792,6 +792,9 @@ namespace Common
             parameters.SpreadMax = spread;
             parameters.SourcePosition = position;
             lastSourcePosition = position;
+            // The burst spans the last frame: a first burst (no update has run on the new system)
+            // or one in the same tick as the update would otherwise age or spawn nothing.
+            lastUpdateTime = (float)context.TotalAppTime - Math.Max(context.FrameTime, 0.001f);
             UpdateEmission((float)context.TotalAppTime, 1);
         }
 
