@@ -107,6 +107,22 @@ namespace Game.Tests {
 			Assert.Equal(1, covered.f());
 		}
 
+		[Fact]
+		public void SavedGameReadsBackAsTheSamePosition() {
+			GenClass gen = Start(Code.SPID, 21u);
+			GenClass.LabeledText file = new GenClass.LabeledText();
+			file.Text = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "model-" + System.Guid.NewGuid().ToString("N") + ".sav");
+			Assert.True(gen.A(file, gen.CurrentGameState, true));
+			GenClass other = new GenClass(null);
+			other.SelectGame(other.B(Code.SPID));
+			GenClass.GameState loaded = other.A(file, true, null, true, out bool ok);
+			System.IO.File.Delete(file.Text);
+			Assert.True(ok);
+			Assert.Equal(Layout(gen.CurrentGameState), Layout(loaded));
+			Assert.Equal(gen.CurrentGameState.aKb.ShuffleSeed, loaded.aKb.ShuffleSeed);
+			Assert.Equal(104, loaded.aKb.TotalCards);
+		}
+
 		[Theory]
 		[InlineData(Code.KLON)]
 		[InlineData(Code.PYRA)]
