@@ -10,7 +10,7 @@ namespace App {
 	public static class Program {
 		[STAThread]
 		public static void Main(string[] args) {
-			string dataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), GameConstants.GameFolderName);
+			string dataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), GameConstants.GameFolderName);
 			using (App.Options.GameBoard game = new App.Options.GameBoard(false, null, GameConstants.GameTitle, dataFolder, true, new GameContext.bip(1280, 720), string.Join(" ", args), false)) {
 				game.Run();
 			}
