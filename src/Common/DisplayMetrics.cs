@@ -188,6 +188,13 @@ namespace Common {
 		}
 
 		/// <summary>
+		/// Wheel steps turned since the last frame, positive away from the user.
+		/// </summary>
+		public float GetWheelSteps() {
+			return (state.ScrollWheelValue - previousState.ScrollWheelValue) / 120f;
+		}
+
+		/// <summary>
 		/// Button 0 is left, 1 right, 2 middle.
 		/// </summary>
 		public bool IsDown(sbyte button) {

@@ -932,8 +932,8 @@ namespace Common {
 		/// <summary>
 		/// Turns this frame's mouse and keyboard changes into input events for A(ref state):
 		/// Located for a move, Bullet for a button (Count 0 left, 1 right, 2 middle; Dashing =
-		/// down), Kill for a key going down or repeating (Dashing = repeat) and Knockback for a
-		/// key going up.
+		/// down), Delay for the wheel (Time = steps), Kill for a key going down or repeating
+		/// (Dashing = repeat) and Knockback for a key going up.
 		/// </summary>
 		private void ReadInput() {
 			Actor.State state;
@@ -949,6 +949,11 @@ namespace Common {
 					state = new Actor.State { Kind = Actor.StateKind.Bullet, Position = mouse.GetPosition(), Count = button, Dashing = mouse.IsDown(button), Time = now };
 					A(ref state);
 				}
+			}
+
+			if (mouse.GetWheelSteps() != 0f) {
+				state = new Actor.State { Kind = Actor.StateKind.Delay, Position = mouse.GetPosition(), Time = mouse.GetWheelSteps() };
+				A(ref state);
 			}
 
 			previousKeyboard = keyboard;
@@ -1011,6 +1016,7 @@ namespace Common {
 				case Keys.Space:
 					return InputCommand.Activate;
 				case Keys.Escape:
+				case Keys.Back:
 					return InputCommand.Back;
 				case Keys.Tab:
 					return InputCommand.Tab;

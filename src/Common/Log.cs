@@ -58,6 +58,8 @@ namespace Common {
 		private static readonly object sync = new object();
 		private static StreamWriter file = null;
 		private static int errorCount = 0;
+		/// <summary>The log file's path, or null before Open.</summary>
+		public static string FilePath = null;
 
 		/// <summary>
 		/// True once any error has been logged.
@@ -87,6 +89,7 @@ namespace Common {
 						path = Path.Combine(folder, fileName);
 					}
 					file = new StreamWriter(path, !fresh);
+					FilePath = path;
 					file.AutoFlush = true;
 				} catch (System.Exception ex) {
 					file = null;

@@ -84,13 +84,23 @@ namespace App.Pictures
 			{
 				return true;
 			}
-			this.desktop.BeginBuild(page);
-			bool ok = page.A(this.YH);
-			this.desktop.EndBuild();
+			bool ok = this.Build(page);
 			if (!ok)
 			{
 				Log.Error("Could not build the windows of state " + key.ToString());
 			}
+			return ok;
+		}
+		/// <summary>
+		/// Builds a page's windows: its control references are dropped first, and collections it
+		/// built before are replaced by name.
+		/// </summary>
+		internal bool Build(EventListener page)
+		{
+			page.A();
+			this.desktop.BeginBuild(page);
+			bool ok = page.A(this.YH);
+			this.desktop.EndBuild();
 			return ok;
 		}
 		public bool Toggle(CacheKey key, EventListener page) => this.Bind(key, page);

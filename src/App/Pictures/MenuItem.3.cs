@@ -1608,7 +1608,7 @@ namespace App.Pictures
 				this.Invalidate();
 				return true;
 			}
-			int code = (int)command;
+			int code = command == InputCommand.Activate ? ' ' : (int)command;
 			if (code >= 0 && code < 128)
 			{
 				char c = (char)code;

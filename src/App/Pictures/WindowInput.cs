@@ -785,8 +785,8 @@ namespace App.Pictures
 		//==================
 
 		/// <summary>
-		/// One input event from the program: pointer moves and buttons go to the window and item
-		/// under the pointer, keys to the item in focus. True when the menus took it.
+		/// One input event from the program: pointer moves, buttons and the wheel go to the window
+		/// and item under the pointer, keys to the item in focus. True when the menus took it.
 		/// </summary>
 		public bool HandleInput(ref Actor.State state)
 		{
@@ -800,6 +800,8 @@ namespace App.Pictures
 					this.Pointer = this.Context.ToLayout(ref state.Position);
 					this.CursorPosition = this.Pointer;
 					return this.RouteButton(state.Count, state.Dashing) || this.IsModal() || this.on;
+				case Actor.StateKind.Delay:
+					return this.HandleWheel(state.Time) || this.IsModal();
 				case Actor.StateKind.Kill:
 					return this.HandleCommand(state.Target) || this.IsModal();
 				case Actor.StateKind.Knockback:
@@ -1069,6 +1071,8 @@ namespace App.Pictures
 				Log.Error("No page for state " + key.ToString());
 				return false;
 			}
+			// Each opening builds the page's windows anew, as the main menu does for its panels.
+			if (!this.IsStateOpen(key, false) && !this.context.Build(page)) Log.Error("Could not build the windows of state " + key.ToString());
 			bool wasOn = this.on;
 			if (this.context.HasCurrent())
 			{
