@@ -1016,8 +1016,9 @@ namespace Common {
 				case Keys.Space:
 					return InputCommand.Activate;
 				case Keys.Escape:
-				case Keys.Back:
 					return InputCommand.Back;
+				case Keys.Back:
+					return InputCommand.Delete;
 				case Keys.Tab:
 					return InputCommand.Tab;
 				case Keys.F1:

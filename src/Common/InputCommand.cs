@@ -49,6 +49,8 @@ namespace Common {
 		oK,
 		pK,
 		PQ,
+		/// <summary>Backspace: deletes the character before the caret.</summary>
+		Delete,
 
 		OZ = Digit0,
 		Oz = Digit1,

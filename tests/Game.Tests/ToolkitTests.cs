@@ -130,6 +130,20 @@ namespace Game.Tests {
 			Key(InputCommand.Back);
 		}
 
+		[Fact]
+		public void ANumberDialogTakesDigitsDeletesWithBackspaceAndConfirmsWithEnter() {
+			Engine.StringHolder number = new Engine.StringHolder("7");
+			List<WindowInput.DialogChoice> choices = new List<WindowInput.DialogChoice>();
+			input.GetDefaultDesktop().A(null, "Deal number", number, choices.Add, 10, null, MenuItem.bld.BEQ);
+			fixture.Frames(10);
+			foreach (InputCommand key in new[] { InputCommand.Digit1, InputCommand.KeyA, InputCommand.Digit2, InputCommand.Delete, InputCommand.Digit5, InputCommand.Confirm }) {
+				Key(key);
+			}
+			Assert.Equal(new[] { WindowInput.DialogChoice.Yes }, choices);
+			Assert.Equal("715", number.Get());
+			Assert.False(input.IsDialogOpen());
+		}
+
 		[DllImport("libSDL2-2.0.so.0")]
 		private static extern System.IntPtr SDL_GetClipboardText();
 

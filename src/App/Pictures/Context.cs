@@ -92,11 +92,12 @@ namespace App.Pictures
 			return ok;
 		}
 		/// <summary>
-		/// Builds a page's windows: its control references are dropped first, and collections it
-		/// built before are replaced by name.
+		/// Builds a page's windows (text is fitted, so the fonts are loaded first): its control
+		/// references are dropped first, and collections it built before are replaced by name.
 		/// </summary>
 		internal bool Build(EventListener page)
 		{
+			this.YH.EnsureFonts();
 			page.A();
 			this.desktop.BeginBuild(page);
 			bool ok = page.A(this.YH);

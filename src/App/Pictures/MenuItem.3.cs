@@ -403,22 +403,23 @@ namespace App.Pictures
 		public static void A(List<MenuItem> items) => MenuItem.MatchWidths(items);
 
 		/// <summary>
-		/// Scales the width of every item, each keeping its centre.
+		/// Fits the width of every item to its text with a margin on each side, each keeping its
+		/// centre; an item whose text cannot be measured keeps its width.
 		/// </summary>
-		public static void ScaleWidths(List<MenuItem> items, float factor)
+		public static void FitWidthsToText(List<MenuItem> items, float margin)
 		{
 			if (items == null) return;
 			foreach (MenuItem item in items)
 			{
-				if (item == null) continue;
+				if (item == null || item.Screen == null || item.MeasureText() <= 0f) continue;
 				Dimension bounds = item.GetBoundsCopy();
-				float width = bounds.W * factor;
+				float width = item.Screen.TextWidthToLayout(item.MeasureText()) + margin * 2f;
 				bounds.X = bounds.X + bounds.W / 2f - width / 2f;
 				bounds.W = width;
 				item.SetLocalBounds(ref bounds);
 			}
 		}
-		public static void A(List<MenuItem> items, float factor) => MenuItem.ScaleWidths(items, factor);
+		public static void A(List<MenuItem> items, float margin) => MenuItem.FitWidthsToText(items, margin);
 
 		//==================
 		// State.
@@ -1583,7 +1584,7 @@ namespace App.Pictures
 		}
 
 		/// <summary>
-		/// Keys while editing: characters are added, Back deletes, Accept or Confirm ends.
+		/// Keys while editing: characters are added, Delete (Backspace) deletes, Accept or Confirm ends.
 		/// </summary>
 		private bool HandleEditKey(InputCommand command)
 		{
@@ -1602,7 +1603,7 @@ namespace App.Pictures
 				this.EndEdit(1);
 				return true;
 			}
-			if (command == InputCommand.Back)
+			if (command == InputCommand.Delete)
 			{
 				if (text.Length > 0) this.Texts[0] = new LocalizedText(text.Substring(0, text.Length - 1));
 				this.Invalidate();

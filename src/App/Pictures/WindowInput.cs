@@ -769,7 +769,7 @@ namespace App.Pictures
 			this.redrawNeeded = false;
 		}
 
-		private void EnsureFonts()
+		internal void EnsureFonts()
 		{
 			if (this.Fonts.AreFontsLoaded()) return;
 			if (this.Context.MainFont == null || !this.IsReady()) return;
