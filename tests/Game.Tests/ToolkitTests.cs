@@ -95,6 +95,11 @@ namespace Game.Tests {
 			fixture.Frames(10);
 		}
 
+		private void Pad(GamePadCursor.CursorEventKind kind) {
+			fixture.Session.A(new GamePadCursor.CursorEvent(kind, GamePadCursor.PressState.Pressed));
+			fixture.Frames(10);
+		}
+
 		[Fact]
 		public void ClickOnAnItemReachesThePageWithItsChangeRecord() {
 			TestPage page = Open(new TestPage(input.GetContext()));
@@ -106,15 +111,20 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void ArrowKeysMoveTheFocusAndSpacePressesTheFocusedItem() {
+		public void ArrowKeysAndThePadMoveTheFocusAndPressTheFocusedItem() {
 			TestPage page = Open(new TestPage(input.GetContext()));
 			Point(page.Top);
 			Key(InputCommand.Down);
 			Assert.True(page.Bottom.IsHovered());
 			Assert.False(page.Top.IsHovered());
-			Key(InputCommand.Activate);
+			Key(InputCommand.Confirm);
 			Assert.Same(page.Bottom, Assert.Single(page.Changes).Bed);
-			Key(InputCommand.Back);
+			Pad(GamePadCursor.CursorEventKind.RightShoulderPressed);
+			Assert.True(page.Top.IsHovered());
+			Pad(GamePadCursor.CursorEventKind.APressed);
+			Assert.Same(page.Top, page.Changes[1].Bed);
+			Pad(GamePadCursor.CursorEventKind.BackPressed);
+			Assert.Equal(App.Options.MainMenuScreen.StateMain, input.GetState());
 		}
 
 		[Fact]

@@ -245,7 +245,9 @@ namespace App.Pictures
 			Back,
 			Start,
 			PadUp,
-			Confirm = ButtonA,
+			// Start presses a window's default button as Enter does; A presses the item under the
+			// pointer as Space does.
+			Confirm = Start,
 			Cancel = ButtonB,
 			Extra = ButtonY,
 			Left = DPadLeft,

@@ -871,7 +871,8 @@ namespace App.Pictures
 
 		/// <summary>
 		/// A key command: to the windows (default button, focus, the hovered item), then arrows
-		/// move the focus and Back presses the window's back button or goes back a page.
+		/// move the focus, Enter presses the focused item or the default button, and Back presses
+		/// the window's back button or goes back a page.
 		/// </summary>
 		public bool HandleCommand(InputCommand command)
 		{
@@ -911,6 +912,9 @@ namespace App.Pictures
 			}
 			if (code != InputCode.None)
 			{
+				// Enter presses the item in focus (under the pointer) as the pad's A does, else the
+				// window's default button.
+				if (code == InputCode.Confirm && top.HandleAction(new InputEvent { Code = InputCode.ButtonA, IsDown = true })) return true;
 				InputEvent input = new InputEvent { Code = code, IsDown = true };
 				if (top.HandleAction(input)) return true;
 			}
