@@ -25,6 +25,7 @@ namespace App.CameraWindows
 			Engine.Dimension area = LogTextBox.LocalBounds;
 			ScrollingTextPanel panel = new ScrollingTextPanel(input, LogTextBox.Id, group, "MWIN_TEXBUT_DEFAULT", area.X, area.Y, area.W, area.H);
 			panel.SetSelectable(true);
+			panel.SetAlignment(LogTextBox.Alignment);
 			group.Items[group.Items.IndexOf(LogTextBox)] = panel;
 			LogTextBox = panel;
 			return true;

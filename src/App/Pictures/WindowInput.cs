@@ -797,8 +797,9 @@ namespace App.Pictures
 					this.CursorPosition = this.Pointer;
 					return this.RoutePointerMove() || this.IsModal() || this.on;
 				case Actor.StateKind.Bullet:
-					this.Pointer = this.Context.ToLayout(ref state.Position);
-					this.CursorPosition = this.Pointer;
+					// A press away from the last position moves the pointer first; one where it is
+					// must not count as a move (a drag would take it as one).
+					if (this.Context.ToLayout(ref state.Position) != this.Pointer) this.MovePointerTo(this.Context.ToLayout(ref state.Position));
 					return this.RouteButton(state.Count, state.Dashing) || this.IsModal() || this.on;
 				case Actor.StateKind.Delay:
 					return this.HandleWheel(state.Time) || this.IsModal();
@@ -847,7 +848,6 @@ namespace App.Pictures
 				this.lastButtonPosition = this.Pointer;
 			}
 			if (this.IsInputSuppressed() && down) return true;
-			this.RoutePointerMove();
 			foreach (MWindow window in this.GetActiveWindows())
 			{
 				if (window.HandleInput(button, down, clicks, false)) return true;
