@@ -6,8 +6,8 @@ namespace App.Pictures
 
 	/// <summary>
 	/// The page registry: pages (event listeners) are registered under state keys, build their
-	/// windows on the context's desktop when registered, and are shown one state at a time by
-	/// the window input (open a key, go back, close). A subclass binds its keys in Validate and
+	/// windows on the context's desktop when registered and again each time they are opened,
+	/// and are shown one state at a time by the window input (open a key, go back, close). A subclass binds its keys in Validate and
 	/// hears about state changes through the virtual hooks.
 	/// </summary>
 	public class Context
