@@ -6,8 +6,8 @@ namespace App.Pictures
 
 	/// <summary>
 	/// The page registry: pages (event listeners) are registered under state keys, build their
-	/// windows on the context's desktop when registered, and are shown one state at a time by
-	/// the window input (open a key, go back, close). A subclass binds its keys in Validate and
+	/// windows on the context's desktop when registered and again each time they are opened,
+	/// and are shown one state at a time by the window input (open a key, go back, close). A subclass binds its keys in Validate and
 	/// hears about state changes through the virtual hooks.
 	/// </summary>
 	public class Context
@@ -84,13 +84,24 @@ namespace App.Pictures
 			{
 				return true;
 			}
-			this.desktop.BeginBuild(page);
-			bool ok = page.A(this.YH);
-			this.desktop.EndBuild();
+			bool ok = this.Build(page);
 			if (!ok)
 			{
 				Log.Error("Could not build the windows of state " + key.ToString());
 			}
+			return ok;
+		}
+		/// <summary>
+		/// Builds a page's windows (text is fitted, so the fonts are loaded first): its control
+		/// references are dropped first, and collections it built before are replaced by name.
+		/// </summary>
+		internal bool Build(EventListener page)
+		{
+			this.YH.EnsureFonts();
+			page.A();
+			this.desktop.BeginBuild(page);
+			bool ok = page.A(this.YH);
+			this.desktop.EndBuild();
 			return ok;
 		}
 		public bool Toggle(CacheKey key, EventListener page) => this.Bind(key, page);

@@ -769,7 +769,7 @@ namespace App.Pictures
 			this.redrawNeeded = false;
 		}
 
-		private void EnsureFonts()
+		internal void EnsureFonts()
 		{
 			if (this.Fonts.AreFontsLoaded()) return;
 			if (this.Context.MainFont == null || !this.IsReady()) return;
@@ -785,8 +785,8 @@ namespace App.Pictures
 		//==================
 
 		/// <summary>
-		/// One input event from the program: pointer moves and buttons go to the window and item
-		/// under the pointer, keys to the item in focus. True when the menus took it.
+		/// One input event from the program: pointer moves, buttons and the wheel go to the window
+		/// and item under the pointer, keys to the item in focus. True when the menus took it.
 		/// </summary>
 		public bool HandleInput(ref Actor.State state)
 		{
@@ -797,9 +797,12 @@ namespace App.Pictures
 					this.CursorPosition = this.Pointer;
 					return this.RoutePointerMove() || this.IsModal() || this.on;
 				case Actor.StateKind.Bullet:
-					this.Pointer = this.Context.ToLayout(ref state.Position);
-					this.CursorPosition = this.Pointer;
+					// A press away from the last position moves the pointer first; one where it is
+					// must not count as a move (a drag would take it as one).
+					if (this.Context.ToLayout(ref state.Position) != this.Pointer) this.MovePointerTo(this.Context.ToLayout(ref state.Position));
 					return this.RouteButton(state.Count, state.Dashing) || this.IsModal() || this.on;
+				case Actor.StateKind.Delay:
+					return this.HandleWheel(state.Time) || this.IsModal();
 				case Actor.StateKind.Kill:
 					return this.HandleCommand(state.Target) || this.IsModal();
 				case Actor.StateKind.Knockback:
@@ -845,7 +848,6 @@ namespace App.Pictures
 				this.lastButtonPosition = this.Pointer;
 			}
 			if (this.IsInputSuppressed() && down) return true;
-			this.RoutePointerMove();
 			foreach (MWindow window in this.GetActiveWindows())
 			{
 				if (window.HandleInput(button, down, clicks, false)) return true;
@@ -869,7 +871,8 @@ namespace App.Pictures
 
 		/// <summary>
 		/// A key command: to the windows (default button, focus, the hovered item), then arrows
-		/// move the focus and Back presses the window's back button or goes back a page.
+		/// move the focus, Enter presses the focused item or the default button, and Back presses
+		/// the window's back button or goes back a page.
 		/// </summary>
 		public bool HandleCommand(InputCommand command)
 		{
@@ -909,6 +912,9 @@ namespace App.Pictures
 			}
 			if (code != InputCode.None)
 			{
+				// Enter presses the item in focus (under the pointer) as the pad's A does, else the
+				// window's default button.
+				if (code == InputCode.Confirm && top.HandleAction(new InputEvent { Code = InputCode.ButtonA, IsDown = true })) return true;
 				InputEvent input = new InputEvent { Code = code, IsDown = true };
 				if (top.HandleAction(input)) return true;
 			}
@@ -1069,6 +1075,8 @@ namespace App.Pictures
 				Log.Error("No page for state " + key.ToString());
 				return false;
 			}
+			// Each opening builds the page's windows anew, as the main menu does for its panels.
+			if (!this.IsStateOpen(key, false) && !this.context.Build(page)) Log.Error("Could not build the windows of state " + key.ToString());
 			bool wasOn = this.on;
 			if (this.context.HasCurrent())
 			{
