@@ -5,8 +5,8 @@ namespace App.Options
 {
 	/// <summary>
 	/// The "go online" dialog: tells the player about the game's online page and opens it.
-	/// Opening a web page is an outside service: while none answers, the dialog says the page is
-	/// not reachable.
+	/// The page is asked of the local stand-in of the online service (bD.Fetch): while none
+	/// answers, the dialog says the page is not reachable.
 	/// </summary>
 	public static class bE
 	{
@@ -36,10 +36,10 @@ namespace App.Options
 			desktop.a("Online", message);
 		}
 
-		/// <summary>Outside service seam: no web browser answers here.</summary>
+		/// <summary>Asks the online service on this machine for the page.</summary>
 		private static bool OpenLink(string link)
 		{
-			return false;
+			return bD.Fetch(link) != null;
 		}
 	}
 }
