@@ -171,7 +171,8 @@ namespace App.Pictures
 			if (this.history.Count == 0) return default(CacheKey);
 			return this.history[this.history.Count - 1];
 		}
-		public CacheKey f() => this.GetPreviousState();
+		/// <summary>The state shown now (the page registry's per-frame updates and the back key ask it).</summary>
+		public CacheKey f() => this.GetCurrent();
 
 		/// <summary>
 		/// True when there is a state to go back to.
@@ -180,6 +181,6 @@ namespace App.Pictures
 		{
 			return this.history.Count > 0;
 		}
-		public bool h() => this.HasPreviousState();
+		public bool h() => this.HasCurrent();
 	}
 }
