@@ -651,21 +651,22 @@ namespace Tutorials {
 		}
 
 		/// <summary>
-		/// True when the unlock can be bought. The game has no store, so it never can.
+		/// True when the store (stubs/StoreService) answers that the unlock, the card decks pack, is paid.
 		/// </summary>
 		public bool aB() {
-			return false;
+			return StoreService.Billing.IsPaid(App.Menus.cD.DecksPackItem);
 		}
 
 		/// <summary>
-		/// Buys the unlock. Without a store nothing is paid, so nothing is unlocked; the refusal is
-		/// shown when showRefusal is set.
+		/// Buys the unlock: when the store answers paid the pack is the player's; otherwise nothing
+		/// is unlocked and the refusal is shown when showRefusal is set.
 		/// </summary>
 		public void G(bool showRefusal) {
 			if (aB()) {
+				C().HasDecksDLC = (BoolOneByte)true;
 				return;
 			}
-			Log.e("No store: the unlock was not bought.");
+			Log.e("The store answers not paid: the card decks pack was not bought.");
 			if (showRefusal) {
 				unlockHandler.ShowPurchaseError(UnlockHandler.UnlockAction.Unlock);
 			}
@@ -834,10 +835,16 @@ namespace Tutorials {
 		}
 
 		/// <summary>
-		/// The player of that name from the player's file, or a new player.
+		/// The player of that name from the player's file (converted first from an old user file
+		/// when only that one is there), or a new player.
 		/// </summary>
 		private UserProfile CreateProfile(string userName) {
-			string path = GameContext.A(GameContext.FolderKind.azW, UserProfile.UsersFolder) + "/" + userName + UserFileManager.UserFileExtension;
+			string folder = GameContext.A(GameContext.FolderKind.azW, UserProfile.UsersFolder);
+			string path = folder + "/" + userName + UserFileManager.UserFileExtension;
+			string oldPath = folder + "/" + userName + UserFileConverter.LegacyExtension;
+			if (!FileStorage.FileExists(path) && FileStorage.FileExists(oldPath)) {
+				UserFileConverter.Convert(board, resources, new UserFileManager(folder, userName), board.akU, oldPath, path);
+			}
 			if (FileStorage.FileExists(path)) {
 				bool ok;
 				UserProfile loaded = FileStorage.ReadJson<UserProfile>(path, out ok);

@@ -26,6 +26,11 @@ namespace Tutorials
     private const float SupportedVersion = 4.3f;
 
     /// <summary>
+    /// Extension of the old user file, beside the new one in the players' folder.
+    /// </summary>
+    public const string LegacyExtension = ".dat";
+
+    /// <summary>
     /// Pack = 1 with Sequential layout makes the marshalled size and field offsets match the old
     /// file byte for byte. Reordering, adding or removing any field in these structs shifts every
     /// later field and breaks the file size check in Convert.

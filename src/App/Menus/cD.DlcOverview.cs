@@ -7,8 +7,8 @@ namespace App.Menus
 	/// <summary>
 	/// DLC overview page (DLCO, the main menu's DLC button): what the card decks pack holds and
 	/// whether this player has it, the way on to the catalog, and a restore of an earlier
-	/// purchase. The store is an outside service: while none answers, a restore reports it is not
-	/// reachable and the pack stays not paid.
+	/// purchase. The store is an outside service, answered by its stand-in (stubs/StoreService):
+	/// while it answers not paid, the pack stays locked.
 	/// </summary>
 	public class cD : DlcLayout
 	{
@@ -51,14 +51,16 @@ namespace App.Menus
 		{
 		}
 
+		/// <summary>The store's name of the card decks pack.</summary>
+		public const string DecksPackItem = "CardDecksPack";
+
 		/// <summary>
-		/// Asks the store for an earlier purchase of the pack. Outside service seam: no store
-		/// answers here, so the pack stays not paid.
+		/// Asks the store whether the pack is paid (for a buy or a restore); message says why not.
 		/// </summary>
 		public static bool RequestStore(string request, out string message)
 		{
-			message = "The store is not reachable.";
-			return false;
+			message = "The store answers that the card decks pack is not paid.";
+			return StoreService.Billing.IsPaid(DecksPackItem);
 		}
 
 		public override void OnUpdate()
@@ -77,6 +79,8 @@ namespace App.Menus
 				string message;
 				if (!RequestStore("restore", out message)) {
 					Yd.a("Card Decks Pack", message);
+				} else {
+					session.C().HasDecksDLC = (Engine.BoolOneByte)true;
 				}
 				A(true);
 			} else if (MainWindow != null && MainWindow.IsHideButton(item)) {

@@ -5,9 +5,9 @@ using Tutorials;
 namespace App.Menus
 {
 	/// <summary>
-	/// DLC catalog page (DLCC): the card decks pack for sale. Buying asks the store (an outside
-	/// service, see cD.RequestStore); while none answers the purchase is refused as not
-	/// reachable and nothing is unlocked.
+	/// DLC catalog page (DLCC): the card decks pack for sale. Buying is the session's unlock (G),
+	/// which asks the store; while it answers not paid, UnlockHandler shows its purchase error and
+	/// nothing is unlocked.
 	/// </summary>
 	public class cc : DlcLayout
 	{
@@ -45,11 +45,17 @@ namespace App.Menus
 
 		public override bool OnWidgetEvent(MenuItem item, MenuItem.ChangeRecord change)
 		{
-			if (item == FirstButton || item == RestoreButton) {
+			if (item == FirstButton) {
+				session.G(true);
+				OnNotify(null);
+			} else if (item == RestoreButton) {
 				string message;
-				if (!cD.RequestStore(item == FirstButton ? "buy" : "restore", out message)) {
+				if (!cD.RequestStore("restore", out message)) {
 					Yd.a("Card Decks Pack", message);
+				} else {
+					session.C().HasDecksDLC = (Engine.BoolOneByte)true;
 				}
+				OnNotify(null);
 			} else if (MainWindow != null && MainWindow.IsHideButton(item)) {
 				Yd.A();
 			} else {

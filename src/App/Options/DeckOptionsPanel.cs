@@ -14,8 +14,8 @@ namespace App.Options
 	/// Card decks page of the deck manager (bn), over the generated DeckBuilderScreen layout: the
 	/// decks in the game's deck folder to choose and load, the four-colour lock and the texture
 	/// quality. Making, printing and uploading decks need the deck editor and online services the
-	/// game does not have here: those buttons stay hidden, and unlock asks the store, which is not
-	/// reachable.
+	/// game does not have here: those buttons stay hidden, and unlock asks the store, which answers
+	/// not paid.
 	/// </summary>
 	public class DeckOptionsPanel : DeckBuilderScreen
 	{

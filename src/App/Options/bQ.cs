@@ -4,7 +4,7 @@ namespace App.Options
 {
 	/// <summary>
 	/// Online account of the player, which the share service asks for. Signing in is an outside
-	/// service: while none answers, no account is signed in.
+	/// service, answered by its stand-in.
 	/// </summary>
 	public class bQ
 	{
@@ -29,10 +29,10 @@ namespace App.Options
 			return true;
 		}
 
-		/// <summary>Outside service seam: no sign-in service answers here.</summary>
+		/// <summary>Asks the share service stand-in (stubs/ShareService) for the account.</summary>
 		public bool IsSignedIn()
 		{
-			return false;
+			return ShareService.ShareClient.IsSignedIn();
 		}
 	}
 }

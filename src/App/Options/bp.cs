@@ -9,8 +9,8 @@ namespace App.Options
 	/// <summary>
 	/// Share manager: shares a link (a share request of the menus) through the online share
 	/// service, and counts the share when the request asks for it, which is what unlocks a game.
-	/// The service is outside the game: while none answers, a share reports that it is not
-	/// reachable, the callback gets false, and nothing is counted.
+	/// The service is outside the game and answered by its stand-in (stubs/ShareService): a share
+	/// it refuses reports that it is not reachable, the callback gets false, and nothing is counted.
 	/// </summary>
 	public class bp
 	{
@@ -67,8 +67,7 @@ namespace App.Options
 		}
 
 		/// <summary>
-		/// Outside service seam: hands the request to the share service as the current player.
-		/// No service answers here, so nothing is shared.
+		/// Hands the request to the share service as the current player.
 		/// </summary>
 		private bool RequestShare(cW.buq request, out string message)
 		{
@@ -81,7 +80,7 @@ namespace App.Options
 				return false;
 			}
 			message = "The share service is not reachable.";
-			return false;
+			return ShareService.ShareClient.Share(request.bam, request.bap);
 		}
 	}
 }
