@@ -526,6 +526,7 @@ namespace Tutorials {
 
             // NumPlays is incremented only for recorded games.
             game.B(false).F().GameOptions.NumPlays++;
+            game.O().RecordGamePlayed(game.K().BL());
 
             CalendarDate today = CalendarDate.f();
 

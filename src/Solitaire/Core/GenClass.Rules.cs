@@ -2213,6 +2213,7 @@ namespace Solitaire.Core {
             if (eq == null || replayMode) {
                 return true;
             }
+            eq.n().RecordGame(true, false, eq.B(false).F().GameScore);
             if (state.aKb.TutorialGame) {
                 eq.m()?.ShowWon();
             } else if (eq.q() != null) {

@@ -1,0 +1,93 @@
+using System.Reflection;
+using System.Text.RegularExpressions;
+using App.Menus;
+using App.Options;
+using App.Pictures;
+using Common;
+using Solitaire.Core;
+using Tutorials;
+using Xunit;
+
+namespace Game.Tests {
+	[Collection("Game")]
+	public class ScoresTests {
+		private readonly GameFixture fixture;
+
+		public ScoresTests(GameFixture fixture) {
+			this.fixture = fixture;
+		}
+
+		private GameSession Session => fixture.Session;
+
+		/// <summary>
+		/// Ends the current game as won with this score and time, the way GenClass.CheckWin does.
+		/// </summary>
+		private void FinishGame(int score, int deciSecs, bool tutorial = false) {
+			GenClass.GameState state = Session.K().CurrentGameState;
+			state.aKb.AddedToStats = 0;
+			state.aKb.TutorialGame = tutorial;
+			Session.B(false).F().GameScore = score;
+			Session.B(false).F().GameTimeDeciSecs = deciSecs;
+			Session.n().RecordGame(true, false, score);
+			state.aKb.TutorialGame = false;
+		}
+
+		private void AbandonGame(int moves) {
+			GenClass.GameState state = Session.K().CurrentGameState;
+			state.aKb.AddedToStats = 0;
+			state.aKb.NumPlays = moves;
+			Session.n().RecordGame(false, true);
+			state.aKb.NumPlays = 0;
+		}
+
+		[Fact]
+		public void FinishedGameAddsItsScoreSortedAndPruned() {
+			ScoreManager scores = Session.N();
+			for (int i = 1; i <= 101; i++) {
+				FinishGame(i * 10, 100);
+			}
+			scores.LoadScoreFile();
+			Assert.Equal(ScoreManager.MaxScores, scores.scores.Count);
+			Assert.Equal(1010, scores.scores[0].Score);
+			Assert.Equal(20, scores.scores[99].Score);
+			Assert.Equal(1010, scores.GetLastAddedScore().Score);
+		}
+
+		[Theory]
+		[InlineData(true, 100)]
+		[InlineData(false, 0)]
+		public void TutorialOrTimelessGameAddsNoScore(bool tutorial, int deciSecs) {
+			FinishGame(777, deciSecs, tutorial);
+			Assert.Null(Session.N().GetLastAddedScore(false));
+		}
+	
+		/// <summary>Played and won today, as the statistics page shows them.</summary>
+		private int[] Today() {
+			Match today = Regex.Match(Session.bvp().Scores().GetStatisticsText(Session.K().CurrentGame), "Today: played (\\d+), won (\\d+)");
+			return new int[] { int.Parse(today.Groups[1].Value), int.Parse(today.Groups[2].Value) };
+		}
+
+		[Fact]
+		public void DailyStatsTallyWinsAndLosses() {
+			int[] before = Today();
+			FinishGame(300, 100);
+			AbandonGame(8);
+			AbandonGame(2);
+			Assert.Equal(new int[] { before[0] + 2, before[1] + 1 }, Today());
+		}
+
+		[Fact]
+		public void AwardReachesBronzeAndIsSavedAndLoadedBack() {
+			AwardManager awards = (AwardManager)typeof(cY).GetField("awards", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Session.bvp().Deck());
+			CacheKey mystical = new CacheKey("Myst");
+			Assert.Equal(AwardManager.Level.Unlocked, awards.GetTaskById(mystical).Level2);
+			FinishGame(2222, 100);
+			Assert.Equal(AwardManager.Level.Bronze, awards.GetTaskById(mystical).Level2);
+			Session.ad();
+			object tracker = typeof(GameSession).GetMethod("O", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Session, null);
+			tracker.GetType().GetField("_fileData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tracker, null);
+			Session.U();
+			Assert.Equal(AwardManager.Level.Bronze, awards.GetTaskById(mystical).Level2);
+		}
+	}
+}
