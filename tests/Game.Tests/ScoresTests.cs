@@ -1,4 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using System.Text.RegularExpressions;
 using App.Menus;
 using App.Options;
@@ -88,6 +93,71 @@ namespace Game.Tests {
 			tracker.GetType().GetField("_fileData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tracker, null);
 			Session.U();
 			Assert.Equal(AwardManager.Level.Bronze, awards.GetTaskById(mystical).Level2);
+		}
+	
+		/// <summary>
+		/// Points the score client at a free loopback port and, unless serverMax is 0, starts the
+		/// stand-in score server there.
+		/// </summary>
+		private ScoreServer.Server StartServer(int serverMax) {
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			Environment.SetEnvironmentVariable("SOLITAIRE_SCORE_SERVER", "http://127.0.0.1:" + port + "/");
+			Session.N().CloseScoreTable();
+			ScoreServer.Server server = new ScoreServer.Server(port, serverMax, 0);
+			if (serverMax > 0) {
+				server.Start();
+			}
+			return server;
+		}
+
+		/// <summary>Downloads the world list as the scores page does; the poll's result.</summary>
+		private sbyte Download() {
+			Assert.True(Session.N().SyncScores());
+			sbyte result = 0;
+			for (int i = 0; i < 200 && result == 0; i++) {
+				Thread.Sleep(50);
+				result = Session.N().ReadScoreTable();
+			}
+			return result;
+		}
+
+		[Fact]
+		public void SubmittedScoreIsInTheDownloadedWorldList() {
+			using (StartServer(100)) {
+				FinishGame(4321, 150);
+				Assert.True(Session.N().SubmitScore(Session.N().GetLastAddedScore()));
+				Session.D(false).ak();
+				Assert.Equal(1, Download());
+				Assert.Contains(Session.N().GetScoreList(), e => e.Score == 4321 && e.Name == Session.a(false).A(true));
+			}
+		}
+
+		[Fact]
+		public void TooLowScoreGivesTheWorldMinimum() {
+			using (StartServer(1)) {
+				FinishGame(5000, 150);
+				Assert.True(Session.N().SubmitScore(Session.N().GetLastAddedScore()));
+				FinishGame(4000, 150);
+				Assert.False(Session.N().SubmitScore(Session.N().GetLastAddedScore()));
+				Session.D(false).ak();
+				Assert.Equal(5000, Session.B(false).F().MiscOptions.InternetMinHighScore);
+			}
+		}
+
+		[Fact]
+		public void UnreachableServerLeavesLocalScoresIntact() {
+			using (StartServer(0)) {
+				FinishGame(6543, 150);
+				List<int> local = Session.N().scores.ConvertAll(e => e.Score);
+				Assert.False(Session.N().SubmitScore(Session.N().GetLastAddedScore()));
+				Session.D(false).ak();
+				Assert.Equal(-1, Download());
+				Session.N().LoadScoreFile();
+				Assert.Equal(local, Session.N().scores.ConvertAll(e => e.Score));
+			}
 		}
 	}
 }
