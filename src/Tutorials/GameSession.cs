@@ -175,6 +175,7 @@ namespace Tutorials {
 			}
 
 			scoreHud.ReloadLabels();
+			awards.GetAwards().LoadOverlays();
 			F(false);
 			f(true);
 			mobileHud.Layout();
@@ -197,6 +198,7 @@ namespace Tutorials {
 			sets.Release();
 			tutorials.ReleaseOverlay();
 			winAnimation.UnloadWinScreen();
+			awards.GetAwards().UnloadOverlays();
 		}
 
 		/// <summary>

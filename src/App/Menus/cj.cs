@@ -38,6 +38,13 @@ namespace App.Menus
 				RangeChoice.SetStrings(HighScoreTable.RangeLabels.Length, HighScoreTable.RangeLabels);
 				RangeChoice.SetValue((sbyte)options.Range, OnRangeChanged, false);
 			}
+			if (options.Which == UserOptionsManager.ScoresWhich.World) {
+				// The saved list shows at once; with "Update world scores" on, a new one is fetched.
+				session.N().CloseScoreTable();
+				session.N().LoadScores();
+				downloading = true;
+			}
+			session.N().LoadScoreFile();
 			RefreshList();
 		}
 
@@ -122,6 +129,7 @@ namespace App.Menus
 		private void OnRangeChanged(MenuItem item)
 		{
 			session.b(false).Scores.Range = (HighScoreTable.Range)item.BG();
+			session.N().CloseScoreTable();
 			if (session.b(false).Scores.Which == UserOptionsManager.ScoresWhich.World) {
 				StartDownload();
 			}

@@ -187,10 +187,10 @@ namespace App.Options {
 		}
 
 		/// <summary>
-		/// True when the list keeps itself up to date from the server ("Update world scores").
+		/// True while a download has been started and PollDownload has not collected it yet.
 		/// </summary>
 		public bool IsUpdating() {
-			return setUp && updateAutomatically;
+			return setUp && download != null;
 		}
 
 		#endregion
@@ -600,6 +600,8 @@ namespace App.Options {
 				return result;
 			}
 			if (result == SubmitResult.AddedNew && setUp && setNum == setNumber && category == this.category) {
+				// A download started before the score was added would bring back a list without it.
+				download = null;
 				scores.Add(entry);
 				SortAndPrune(scores, maxFileScores);
 				SaveFile();
