@@ -35,6 +35,7 @@ namespace Game.Tests {
 			Session.B(false).F().GameTimeDeciSecs = deciSecs;
 			Session.n().RecordGame(true, false, score);
 			state.aKb.TutorialGame = false;
+			state.aKb.AddedToStats = 0;
 		}
 
 		private void AbandonGame(int moves) {
@@ -43,6 +44,7 @@ namespace Game.Tests {
 			state.aKb.NumPlays = moves;
 			Session.n().RecordGame(false, true);
 			state.aKb.NumPlays = 0;
+			state.aKb.AddedToStats = 0;
 		}
 
 		[Fact]
