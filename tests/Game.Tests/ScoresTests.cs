@@ -115,15 +115,20 @@ namespace Game.Tests {
 			return server;
 		}
 
-		/// <summary>Downloads the world list as the scores page does; the poll's result.</summary>
-		private sbyte Download() {
-			Assert.True(Session.N().SyncScores());
+		/// <summary>Collects the world list download, waiting up to tries x 50 ms.</summary>
+		private sbyte Poll(int tries) {
 			sbyte result = 0;
-			for (int i = 0; i < 200 && result == 0; i++) {
+			for (int i = 0; i < tries && result == 0; i++) {
 				Thread.Sleep(50);
 				result = Session.N().ReadScoreTable();
 			}
 			return result;
+		}
+
+		/// <summary>Downloads the world list as the scores page does; the poll's result.</summary>
+		private sbyte Download() {
+			Assert.True(Session.N().SyncScores());
+			return Poll(200);
 		}
 
 		[Fact]
@@ -159,6 +164,19 @@ namespace Game.Tests {
 				Assert.Equal(-1, Download());
 				Session.N().LoadScoreFile();
 				Assert.Equal(local, Session.N().scores.ConvertAll(e => e.Score));
+			}
+		}
+	
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void UpdateWorldScoresOptionDecidesTheDownloadWhenTheListShows(bool update) {
+			Session.b(false).Scores.Which = UserOptionsManager.ScoresWhich.World;
+			Session.b(false).Scores.UpdateAutomatically = update;
+			using (StartServer(100)) {
+				Session.D(false).A(App.Options.MainMenuScreen.StateScores, null);
+				Assert.Equal(update ? 1 : 0, Poll(update ? 200 : 20));
+				Session.D(false).A((sbyte)-1);
 			}
 		}
 	}
