@@ -906,10 +906,11 @@ namespace Tutorials {
 				user.afX = countryCode;
 			}
 			optionsManager = new UserOptionsManager(this, user);
-			bool ok = LoadUser();
+			// A new player has no files yet: its options start from the defaults.
+			LoadUser();
 			f(true);
 			SetState(GameState.MainMenu);
-			return ok;
+			return true;
 		}
 
 		/// <summary>

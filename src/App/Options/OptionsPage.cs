@@ -506,7 +506,7 @@ namespace App.Options
 				"GameNames",
 				MenuItem.MenuItemKind.Selector,
 				"MWIN_TEXBUT_DEFAULT",
-				"Game Speed",
+				"Game Names",
 				290.0f,
 				90.0f,
 				230.0f,
@@ -518,7 +518,7 @@ namespace App.Options
 				GameNamesValue.SetColour (1.0f, 1.0f, 1.0f, 0.7f);
 				GameNamesValue.SetTextScale (1.0f, 1.0f);
 				GameNamesValue.SetAlignment (FontFace.Alignment.Center);
-				GameNamesValue.SetTextKey ("General_GameSpeed");
+				GameNamesValue.SetTextKey ("General_GameNames");
 			} else {
 				succeeded = false;
 			}
@@ -1258,7 +1258,7 @@ namespace App.Options
 				"GameNames",
 				MenuItem.MenuItemKind.Selector,
 				"MWIN_TEXBUT_DEFAULT",
-				"Game Speed",
+				"Game Names",
 				240.0f,
 				70.0f,
 				300.0f,
@@ -1270,7 +1270,7 @@ namespace App.Options
 				GameNamesValue.SetColour (1.0f, 1.0f, 1.0f, 0.7f);
 				GameNamesValue.SetTextScale (1.0f, 1.0f);
 				GameNamesValue.SetAlignment (FontFace.Alignment.Center);
-				GameNamesValue.SetTextKey ("General_GameSpeed");
+				GameNamesValue.SetTextKey ("General_GameNames");
 			} else {
 				succeeded = false;
 			}
@@ -1732,7 +1732,7 @@ namespace App.Options
 				"GameNames",
 				MenuItem.MenuItemKind.Selector,
 				"MWIN_TEXBUT_DEFAULT",
-				"Game Speed",
+				"Game Names",
 				215.0f,
 				85.0f,
 				315.0f,
@@ -1743,7 +1743,7 @@ namespace App.Options
 				GameNamesValue.SetColour (1.0f, 1.0f, 1.0f, 0.7f);
 				GameNamesValue.SetTextScale (1.0f, 1.0f);
 				GameNamesValue.SetAlignment (FontFace.Alignment.Center);
-				GameNamesValue.SetTextKey ("General_GameSpeed");
+				GameNamesValue.SetTextKey ("General_GameNames");
 			} else {
 				succeeded = false;
 			}
@@ -2223,7 +2223,7 @@ namespace App.Options
 				"GameNames",
 				MenuItem.MenuItemKind.Selector,
 				"MWIN_TEXBUT_DEFAULT",
-				"Game Speed",
+				"Game Names",
 				215.0f,
 				85.0f,
 				320.0f,
@@ -2235,7 +2235,7 @@ namespace App.Options
 				GameNamesValue.SetColour (1.0f, 1.0f, 1.0f, 0.7f);
 				GameNamesValue.SetTextScale (1.0f, 1.0f);
 				GameNamesValue.SetAlignment (FontFace.Alignment.Center);
-				GameNamesValue.SetTextKey ("General_GameSpeed");
+				GameNamesValue.SetTextKey ("General_GameNames");
 			} else {
 				succeeded = false;
 			}
@@ -2865,7 +2865,7 @@ namespace App.Options
 				"GameNames",
 				MenuItem.MenuItemKind.Selector,
 				"MWIN_TEXBUT_DEFAULT",
-				"Game Speed",
+				"Game Names",
 				205.0f,
 				90.0f,
 				320.0f,
@@ -2877,7 +2877,7 @@ namespace App.Options
 				GameNamesValue.SetColour (1.0f, 1.0f, 1.0f, 0.7f);
 				GameNamesValue.SetTextScale (1.0f, 1.0f);
 				GameNamesValue.SetAlignment (FontFace.Alignment.Center);
-				GameNamesValue.SetTextKey ("General_GameSpeed");
+				GameNamesValue.SetTextKey ("General_GameNames");
 			} else {
 				succeeded = false;
 			}

@@ -47,7 +47,7 @@ namespace App.Options
 			if (PlayersCollection == null) {
 				return false;
 			}
-			MainWindow = PageLayout.AddWindow(PlayersCollection, "MainWin", "Players", null, false, 640, 480);
+			MainWindow = PageLayout.AddWindow(PlayersCollection, "MainWin", "Players", null, true, 640, 480);
 			if (MainWindow == null) {
 				return false;
 			}

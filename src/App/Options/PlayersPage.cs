@@ -113,6 +113,9 @@ namespace App.Options
 				Yd.A(CountryFlags.CacheKey, null);
 			} else if (item == CreateButton) {
 				CreatePlayer();
+			} else if (MainWindow != null && MainWindow.IsHideButton(item)) {
+				// Back: the player the menus were opened for plays on.
+				users.Play(users.GetCurrentPlayerName(), null, Yd);
 			} else {
 				return false;
 			}

@@ -158,6 +158,10 @@ namespace App.Options
 			if (options != null) {
 				options.OptionsSubScreenId = key;
 			}
+			// The camera pages edit the chosen view, as the game menu opens them (GameMenu.SelectGameType).
+			if (key == aek || key == ael) {
+				cameras?.Invoke()?.a(-1);
+			}
 			desktop.A(key, null);
 		}
 

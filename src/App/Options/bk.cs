@@ -105,6 +105,12 @@ namespace App.Options
 			return names ?? new string[0];
 		}
 
+		/// <summary>The player last loaded.</summary>
+		public string GetCurrentPlayerName()
+		{
+			return settings.aEW?.aeJ.LastUserName;
+		}
+
 		public string GetCountryName(string code)
 		{
 			return settings.aEx.GetNameForCode(code);

@@ -403,22 +403,23 @@ namespace App.Pictures
 		public static void A(List<MenuItem> items) => MenuItem.MatchWidths(items);
 
 		/// <summary>
-		/// Scales the width of every item, each keeping its centre.
+		/// Shrinks the text of every item that is wider than the item less the margin.
 		/// </summary>
-		public static void ScaleWidths(List<MenuItem> items, float factor)
+		public static void FitTexts(List<MenuItem> items, float margin)
 		{
 			if (items == null) return;
 			foreach (MenuItem item in items)
 			{
-				if (item == null) continue;
-				Dimension bounds = item.GetBoundsCopy();
-				float width = bounds.W * factor;
-				bounds.X = bounds.X + bounds.W / 2f - width / 2f;
-				bounds.W = width;
-				item.SetLocalBounds(ref bounds);
+				if (item == null || item.Screen == null) continue;
+				item.FitText();
+				float width = item.Screen.TextWidthToLayout(item.MeasureText());
+				float room = item.Bounds.W - margin;
+				if (width <= room || room <= 0f) continue;
+				item.ScaleX *= room / width;
+				item.ScaleY *= room / width;
 			}
 		}
-		public static void A(List<MenuItem> items, float factor) => MenuItem.ScaleWidths(items, factor);
+		public static void A(List<MenuItem> items, float margin) => MenuItem.FitTexts(items, margin);
 
 		//==================
 		// State.
