@@ -291,19 +291,40 @@ namespace Tutorials {
 			}
 			switch (inputState.Kind) {
 				case Actor.StateKind.Kill:
-					return menu.HandleCommand(inputState.Target);
+					return menu.HandleCommand(GameKey(inputState.Target));
 				case Actor.StateKind.Located:
 					gen.PointerX = pointer.X;
 					gen.PointerY = pointer.Y;
 					gen.UpdateCursor(false);
 					return true;
 				case Actor.StateKind.Bullet:
+					// The menu button in the top right corner opens the in-game menu.
+					if (pointer.X >= 640f - scoreHud.GetColumnWidth() && pointer.Y < 20f) {
+						menu.OpenInGameMenu();
+						return true;
+					}
 					gen.PointerX = pointer.X;
 					gen.PointerY = pointer.Y;
 					gen.HandlePress(inputState.Count, inputState.Dashing, inputState.Count == 1, inputState.Count == 2, false, default(ReplayPlayer.MousePressRecord), false, false);
 					return true;
 			}
 			return false;
+		}
+
+		/// <summary>
+		/// The letter keys the keys page lists for a game in play, as the game's commands.
+		/// </summary>
+		private static InputCommand GameKey(InputCommand key) {
+			switch ((int)key) {
+				case 'O': return InputCommand.GameOptions;
+				case 'P': return InputCommand.Pause;
+				case 'I': return InputCommand.GameInfo;
+				case 'S': return InputCommand.Scores;
+				case 'W': return InputCommand.SwapMouseButtons;
+				case 'A': return InputCommand.AutoPlay;
+				case 'H': return InputCommand.Hint;
+			}
+			return key;
 		}
 
 		/// <summary>

@@ -85,6 +85,26 @@ namespace Game.Tests {
 			BackToMainMenu();
 		}
 
+		[Theory]
+		[InlineData("P", "PAUS")]
+		[InlineData("O", "GMSo")]
+		[InlineData("menu button", "INGM")]
+		public void GameKeysAndTheMenuButtonOpenTheInGamePages(string input, string key) {
+			App.Menus.MainMenuScreen menu = screens.PageCache();
+			menu.A(menu.aSd, null);
+			fixture.Frames(3);
+			Assert.Equal(GameSession.GameState.Playing, session.GetState());
+			Actor.State state = input.Length == 1
+				? new Actor.State { Kind = Actor.StateKind.Kill, Target = (InputCommand)input[0] }
+				: new Actor.State { Kind = Actor.StateKind.Bullet, Count = 1, Position = new Microsoft.Xna.Framework.Vector2(1275f, 5f) };
+			session.A(ref state);
+			fixture.Frames(2);
+			Assert.Equal(key, desktop.h().ToString());
+			session.L().ReturnToMenu(GameMenu.GameEventKind.SettingChanged);
+			fixture.Frames(2);
+			Assert.Equal(GameSession.GameState.MainMenu, session.GetState());
+		}
+
 		[Fact]
 		public void OptionChangedOnTheGeneralPageIsSavedAndLoadedBack() {
 			Open(App.Options.MainMenuScreen.StateGeneralOptions);
