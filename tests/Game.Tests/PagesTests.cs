@@ -122,6 +122,24 @@ namespace Game.Tests {
 		}
 
 		[Fact]
+		public void ControllerOptionChangedOnItsPageIsSavedWithTheDeviceSettingsAndLoadedBack() {
+			Open(bK.aeN);
+			ControllerOptionsPanel page = (ControllerOptionsPanel)screens.GetPage(bK.aeN);
+			GamePadCursor cursor = session.t();
+			sbyte old = cursor.GetSettings().CursorSize;
+			page.cursorSizeToggle.b(old == 1 ? 2 : 1);
+			page.A(page.cursorSizeToggle, Change(page.cursorSizeToggle));
+			sbyte changed = cursor.GetSettings().CursorSize;
+			Assert.NotEqual(old, changed);
+			session.A(false, false);
+			cursor.SetCursorSize(old);
+			Assert.True(session.A().b());
+			Assert.Equal(changed, cursor.GetSettings().CursorSize);
+			cursor.SetCursorSize(old);
+			BackToMainMenu();
+		}
+
+		[Fact]
 		public void NewPlayerIsMadeWithTheNameAndTheCountryPicked() {
 			string start = session.a().A(true);
 			Open(bk.aFb);

@@ -141,6 +141,7 @@ namespace App.Options {
 			store = fileStore;
 			cursor = padCursor;
 			aEW = new bj(board, ref setup, fileStore);
+			aEW.Cursor = padCursor;
 		}
 
 		public GamePadCursor GetCursor() {

@@ -60,6 +60,7 @@ namespace App.Options {
 			public string LastUserName;
 			public sbyte BoardTexQuality;
 			public CalendarDate LastVersionCheckDate;
+			public GamePadCursor.Settings? CursorSettings;
 		}
 
 		/// <summary>
@@ -78,6 +79,10 @@ namespace App.Options {
 		/// Null: the game has no news source.
 		/// </summary>
 		public NewsInfo aej;
+		/// <summary>
+		/// The pad cursor, whose settings (the controllers page) are kept with these.
+		/// </summary>
+		public GamePadCursor Cursor;
 
 		public bj(GameContext context, ref bsa setup, FileStore store) {
 			this.context = context;
@@ -117,6 +122,10 @@ namespace App.Options {
 				return false;
 			}
 			aeJ = loaded;
+			if (aeJ.CursorSettings != null && Cursor != null) {
+				GamePadCursor.Settings cursorSettings = aeJ.CursorSettings.Value;
+				Cursor.SetSettings(ref cursorSettings);
+			}
 			return true;
 		}
 
@@ -133,6 +142,7 @@ namespace App.Options {
 				return true;
 			}
 			aeJ.FileVersion = FileVersion;
+			aeJ.CursorSettings = Cursor?.GetSettings();
 			return store.Serialize<DeviceOptions>(null, path, aeJ);
 		}
 
