@@ -403,7 +403,8 @@ namespace App.Pictures
 		public static void A(List<MenuItem> items) => MenuItem.MatchWidths(items);
 
 		/// <summary>
-		/// Shrinks the text of every item that is wider than the item less the margin.
+		/// Shrinks the text of every item that is wider than the item less the margin, and keeps
+		/// it shrunk to fit when the item is laid out again.
 		/// </summary>
 		public static void FitTexts(List<MenuItem> items, float margin)
 		{
@@ -411,9 +412,9 @@ namespace App.Pictures
 			foreach (MenuItem item in items)
 			{
 				if (item == null || item.Screen == null) continue;
-				item.FitText();
+				item.SetShrinkToFit(true);
 				float width = item.Screen.TextWidthToLayout(item.MeasureText());
-				float room = item.Bounds.W - margin;
+				float room = item.GetWidth() - margin;
 				if (width <= room || room <= 0f) continue;
 				item.ScaleX *= room / width;
 				item.ScaleY *= room / width;
