@@ -403,23 +403,24 @@ namespace App.Pictures
 		public static void A(List<MenuItem> items) => MenuItem.MatchWidths(items);
 
 		/// <summary>
-		/// Fits the width of every item to its text with a margin on each side, each keeping its
-		/// centre; an item whose text cannot be measured keeps its width.
+		/// Shrinks the text of every item that is wider than the item less the margin, and keeps
+		/// it shrunk to fit when the item is laid out again.
 		/// </summary>
-		public static void FitWidthsToText(List<MenuItem> items, float margin)
+		public static void FitTexts(List<MenuItem> items, float margin)
 		{
 			if (items == null) return;
 			foreach (MenuItem item in items)
 			{
-				if (item == null || item.Screen == null || item.MeasureText() <= 0f) continue;
-				Dimension bounds = item.GetBoundsCopy();
-				float width = item.Screen.TextWidthToLayout(item.MeasureText()) + margin * 2f;
-				bounds.X = bounds.X + bounds.W / 2f - width / 2f;
-				bounds.W = width;
-				item.SetLocalBounds(ref bounds);
+				if (item == null || item.Screen == null) continue;
+				item.SetShrinkToFit(true);
+				float width = item.Screen.TextWidthToLayout(item.MeasureText());
+				float room = item.GetWidth() - margin;
+				if (width <= room || room <= 0f) continue;
+				item.ScaleX *= room / width;
+				item.ScaleY *= room / width;
 			}
 		}
-		public static void A(List<MenuItem> items, float margin) => MenuItem.FitWidthsToText(items, margin);
+		public static void A(List<MenuItem> items, float margin) => MenuItem.FitTexts(items, margin);
 
 		//==================
 		// State.
