@@ -250,6 +250,7 @@ namespace Tutorials {
 			if (state == GameState.Playing) {
 				clock.UpdateThrottled();
 				moves.ProcessAutoPlayDelay();
+				tutorials.TryBegin();
 				tutorials.Update();
 				particles.UpdateEmission((float)board.TotalAppTime, 0);
 			}
@@ -298,6 +299,9 @@ namespace Tutorials {
 					gen.UpdateCursor(false);
 					return true;
 				case Actor.StateKind.Bullet:
+					if (tutorials.HandleConfirm(inputState.Count, !inputState.Dashing)) {
+						return true;
+					}
 					gen.PointerX = pointer.X;
 					gen.PointerY = pointer.Y;
 					gen.HandlePress(inputState.Count, inputState.Dashing, inputState.Count == 1, inputState.Count == 2, false, default(ReplayPlayer.MousePressRecord), false, false);

@@ -352,7 +352,7 @@ namespace Solitaire.Core {
             for (int i = 0; i < def.Reserves; i++) {
                 short max = 156;
                 CardGroup.AlignType align = CardGroup.AlignType.Stacked;
-                if (kind == GameRules.Algerian || kind == GameRules.Pyramid || kind == GameRules.TriPeaks) {
+                if (kind == GameRules.Algerian || kind == GameRules.TriPeaks) {
                     max = 1;
                 } else if (kind == GameRules.SirTommy) {
                     align = CardGroup.AlignType.VertFromTop;
@@ -1444,7 +1444,7 @@ namespace Solitaire.Core {
 
         /// <summary>An empty pile under its space rule and rank.</summary>
         private bool CanFillSpace(short rule, short rank, GameState state, Card card, int count) {
-            if (rule == RuleNoSpace || rule == RuleNone || rule == RuleCustom) {
+            if (rule == RuleNoSpace || rule == RuleCustom) {
                 return false;
             }
             if (rule == RuleSingleSpace && count != 1) {
@@ -2098,10 +2098,15 @@ namespace Solitaire.Core {
             return found >= 2 && (int)card.iW <= lowest + 1;
         }
 
-        /// <summary>Hint: the hint planner shows the best moves.</summary>
+        /// <summary>Hint: the hint planner shows the best moves; outside assisted play it turns assisted play on.</summary>
         public void bq() {
-            if (eq != null && eq.m() != null) {
+            if (eq == null || eq.m() == null) {
+                return;
+            }
+            if (eq.M().IsActive()) {
                 eq.m().C();
+            } else if (eq.m().a()) {
+                eq.M().A((sbyte)2);
             }
         }
 
@@ -2132,6 +2137,10 @@ namespace Solitaire.Core {
                         }
                     }
                 }
+            }
+            // In assisted play the hints follow the board.
+            if (eq != null && eq.M() != null && eq.M().IsActive()) {
+                eq.m().C();
             }
         }
 
