@@ -6,8 +6,8 @@ namespace App.Menus
 {
 	/// <summary>
 	/// Replay player page (PLYR): shows the recording the replay player plays in its panel, with
-	/// the tutorial hint, and pauses, changes the speed, restarts or stops it. Stopping returns to
-	/// the menu the recording was started from.
+	/// the tutorial hint and the subtitles, and pauses, changes the speed, seeks, restarts or stops
+	/// it. Stopping returns to the menu the recording was started from.
 	/// </summary>
 	public class ci : PlayerLayout
 	{
@@ -50,8 +50,22 @@ namespace App.Menus
 		{
 		}
 
+		/// <summary>
+		/// The draw pass: the recorded game in the video panel, with the replay pointer and the
+		/// cards in flight, then the subtitle over it.
+		/// </summary>
 		public override void OnPageEvent(Message message)
 		{
+			if (message != Message.Yc || !session.R().IsPlaying()) {
+				return;
+			}
+			session.R().SetViewport();
+			session.g().BeginRender();
+			session.K().DrawPiles();
+			session.Q().FinishAutoPlay();
+			session.g().EndRender();
+			session.R().ReleaseViewport();
+			session.R().DrawSubtitle();
 		}
 
 		public override bool OnWidgetEvent(MenuItem item, MenuItem.ChangeRecord change)
@@ -62,6 +76,10 @@ namespace App.Menus
 				session.R().ChangeSpeed(-1);
 			} else if (item == FasterButton) {
 				session.R().ChangeSpeed(1);
+			} else if (item == BackButton) {
+				session.R().SkipAnim(-1);
+			} else if (item == AheadButton) {
+				session.R().SkipAnim(1);
 			} else if (item == RestartButton) {
 				session.R().RestartPlayback();
 			} else if (item == StopButton) {

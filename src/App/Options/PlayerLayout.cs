@@ -6,7 +6,7 @@ namespace App.Options
 	/// <summary>
 	/// Generated layout of the replay player page: a window in the collection "Player" with the
 	/// hint line, the panel the recording is shown in, the speed line and the pause, slower,
-	/// faster, restart and stop buttons.
+	/// faster, seek back and ahead, restart and stop buttons.
 	/// </summary>
 	public class PlayerLayout : EventListener
 	{
@@ -21,6 +21,8 @@ namespace App.Options
 		public MenuItem PauseButton;
 		public MenuItem SlowerButton;
 		public MenuItem FasterButton;
+		public MenuItem BackButton;
+		public MenuItem AheadButton;
 		public MenuItem RestartButton;
 		public MenuItem StopButton;
 
@@ -65,12 +67,14 @@ namespace App.Options
 			bool ok = true;
 			HintPanel = PageLayout.AddItem(window, "Hint", MenuItem.MenuItemKind.Label, "", null, 10, 5, 620, 25, ref ok);
 			VideoPanel = PageLayout.AddItem(window, "Video", MenuItem.MenuItemKind.Static, " ", null, 10, 35, 620, 395, ref ok);
-			SpeedLabel = PageLayout.AddItem(window, "Speed", MenuItem.MenuItemKind.Display, "", null, 10, 440, 100, 30, ref ok);
-			PauseButton = PageLayout.AddItem(window, "Pause", MenuItem.MenuItemKind.Button, "Pause", null, 115, 440, 95, 30, ref ok);
-			SlowerButton = PageLayout.AddItem(window, "Slower", MenuItem.MenuItemKind.Button, "Slower", null, 215, 440, 95, 30, ref ok);
-			FasterButton = PageLayout.AddItem(window, "Faster", MenuItem.MenuItemKind.Button, "Faster", null, 315, 440, 95, 30, ref ok);
-			RestartButton = PageLayout.AddItem(window, "Restart", MenuItem.MenuItemKind.Button, "Restart", null, 415, 440, 95, 30, ref ok);
-			StopButton = PageLayout.AddItem(window, "Stop", MenuItem.MenuItemKind.Button, "Stop", null, 515, 440, 115, 30, ref ok);
+			SpeedLabel = PageLayout.AddItem(window, "Speed", MenuItem.MenuItemKind.Display, "", null, 10, 440, 80, 30, ref ok);
+			PauseButton = PageLayout.AddItem(window, "Pause", MenuItem.MenuItemKind.Button, "Pause", null, 95, 440, 70, 30, ref ok);
+			SlowerButton = PageLayout.AddItem(window, "Slower", MenuItem.MenuItemKind.Button, "Slower", null, 170, 440, 70, 30, ref ok);
+			FasterButton = PageLayout.AddItem(window, "Faster", MenuItem.MenuItemKind.Button, "Faster", null, 245, 440, 70, 30, ref ok);
+			BackButton = PageLayout.AddItem(window, "Back", MenuItem.MenuItemKind.Button, "<<", null, 320, 440, 70, 30, ref ok);
+			AheadButton = PageLayout.AddItem(window, "Ahead", MenuItem.MenuItemKind.Button, ">>", null, 395, 440, 70, 30, ref ok);
+			RestartButton = PageLayout.AddItem(window, "Restart", MenuItem.MenuItemKind.Button, "Restart", null, 470, 440, 75, 30, ref ok);
+			StopButton = PageLayout.AddItem(window, "Stop", MenuItem.MenuItemKind.Button, "Stop", null, 550, 440, 80, 30, ref ok);
 			return ok;
 		}
 
@@ -85,6 +89,8 @@ namespace App.Options
 			PauseButton = null;
 			SlowerButton = null;
 			FasterButton = null;
+			BackButton = null;
+			AheadButton = null;
 			RestartButton = null;
 			StopButton = null;
 		}
