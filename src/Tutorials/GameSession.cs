@@ -290,6 +290,10 @@ namespace Tutorials {
 			if (state != GameState.Playing) {
 				return false;
 			}
+			// The tutorial's pop-ups take the pointer's presses first.
+			if (inputState.Kind == Actor.StateKind.Bullet && tutorials.HandleConfirm(inputState.Count, !inputState.Dashing)) {
+				return true;
+			}
 			switch (inputState.Kind) {
 				case Actor.StateKind.Kill:
 					return menu.HandleCommand(inputState.Target);
@@ -299,9 +303,6 @@ namespace Tutorials {
 					gen.UpdateCursor(false);
 					return true;
 				case Actor.StateKind.Bullet:
-					if (tutorials.HandleConfirm(inputState.Count, !inputState.Dashing)) {
-						return true;
-					}
 					gen.PointerX = pointer.X;
 					gen.PointerY = pointer.Y;
 					gen.HandlePress(inputState.Count, inputState.Dashing, inputState.Count == 1, inputState.Count == 2, false, default(ReplayPlayer.MousePressRecord), false, false);
