@@ -150,10 +150,10 @@ namespace Tutorials
                 Engine.Dimension bounds = video.GetBounds();
                 bounds = Common.DimensionOps.Offset(bounds, offsetX, offsetY);
 
-                // The panel is narrowed by the screen scale while its centre is kept, so the
-                // viewport stays centred on the video panel.
+                // The panel is narrowed by the screen's stretch from the 640x480 design while its
+                // centre is kept, so the board keeps its shape and stays centred on the panel.
                 float centreX = bounds.CentreX;
-                bounds.W /= program.Screen.Scale.X;
+                bounds.W /= program.Screen.Scale.X / program.Screen.Scale.Y;
                 bounds.X = centreX - bounds.W / 2f;
 
                 viewport = Common.ContentLoader.ToViewport(bounds);
