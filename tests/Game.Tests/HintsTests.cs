@@ -69,6 +69,39 @@ namespace Game.Tests {
 		}
 
 		[Fact]
+		public void AFirstGameOffersTheTutorialAndTheModeChoiceLeadsOn() {
+			GenClass gen = Session.K();
+			int game = gen.FindGame("TWEN", true);
+			gen.SelectGame(game);
+			Session.bvp().PageCache().StartGameSession(false, 3u, true, game);
+			fixture.Frames(5);
+			Assert.Equal(TutorialManager.TutorialState.ShowingIntro, Session.M().State);
+			Session.M().HandleButton(0);
+			Settle();
+			Assert.NotEmpty(Hints());
+			Session.m().ShowWon();
+			Assert.Equal(TutorialManager.TutorialState.ChoosingMode, Session.M().State);
+			Session.M().HandleButton(2);
+			fixture.Frames(2);
+			Assert.False(Session.M().IsActive());
+			Assert.Equal(GameSession.GameState.MainMenu, Session.GetState());
+		}
+
+		[Fact]
+		public void RulesOfAPickedGameComeFromTheLanguageFile() {
+			GenClass gen = Session.K();
+			gen.SelectGame(gen.FindGame("GIZA", true));
+			App.Menus.HelpScreen help = Session.bvp().Options();
+			help.BuildRulesText();
+			string text = (string)typeof(App.Menus.HelpScreen).GetField("rulesText", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(help);
+			string pairs = Localizer.D("Rules_GIZA_Text0").GetText();
+			Assert.NotEqual("Rules_GIZA_Text0", pairs);
+			Assert.Contains(pairs, text);
+			Assert.Contains(Localizer.D("Help_Object").GetText(), text);
+			gen.SelectGame(gen.FindGame("KLON", true));
+		}
+
+		[Fact]
 		public void RecordingIsValidatedAndATruncatedOneRefused() {
 			ReplayPlayer player = Session.R();
 			string path = player.GetRecordingFilePath("KLON", ReplayPlayer.GameSource.Normal, 0, true);
