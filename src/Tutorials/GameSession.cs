@@ -252,6 +252,7 @@ namespace Tutorials {
 			if (state == GameState.Playing) {
 				clock.UpdateThrottled();
 				moves.ProcessAutoPlayDelay();
+				tutorials.TryBegin();
 				tutorials.Update();
 				particles.UpdateEmission((float)board.TotalAppTime, 0);
 			}
@@ -290,6 +291,10 @@ namespace Tutorials {
 			}
 			if (state != GameState.Playing) {
 				return false;
+			}
+			// The tutorial's pop-ups take the pointer's presses first.
+			if (inputState.Kind == Actor.StateKind.Bullet && tutorials.HandleConfirm(inputState.Count, !inputState.Dashing)) {
+				return true;
 			}
 			switch (inputState.Kind) {
 				case Actor.StateKind.Kill:
