@@ -938,15 +938,15 @@ namespace Tutorials {
 		#region Drawing
 
 		/// <summary>
-		/// The game in play: the win animation, or its page's draw pass and the cards in flight
+		/// The game in play: the win animation, or the piles and the cards in flight
 		/// (with the replay pointer); then the stars, the tutorial and the HUDs over it.
 		/// </summary>
 		private void DrawGame() {
 			if (winAnimation.CanAnimateCards()) {
 				winAnimation.Draw();
 			} else {
-				((EventListener)screens.Help()).A(Message.Yc);
 				cards.BeginRender();
+				gen.DrawPiles();
 				moves.FinishAutoPlay();
 				cards.EndRender();
 			}
