@@ -792,7 +792,8 @@ namespace Common
             parameters.SpreadMax = spread;
             parameters.SourcePosition = position;
             lastSourcePosition = position;
-            UpdateEmission((float)context.TotalAppTime, 1);
+            // A burst in the frame the particles were already moved in still needs a time step.
+            UpdateEmission(Math.Max((float)context.TotalAppTime, lastUpdateTime + 0.001f), 1);
         }
 
         /// <summary>

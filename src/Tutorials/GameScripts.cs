@@ -672,14 +672,15 @@ namespace Tutorials {
             public int totalScore;
 
             /// <summary>
-            /// Every call adds a win and the score; flagged also adds a loss.
+            /// Every call adds the score and a game: a win when flagged (completed), else a loss.
             /// </summary>
             public void Add(bool flagged, int score) {
                 if (flagged) {
+                    this.winCount++;
+                } else {
                     this.lossCount++;
                 }
                 this.totalScore = this.totalScore + score;
-                this.winCount++;
             }
         }
     }

@@ -73,6 +73,8 @@ namespace Tutorials {
 		/// Pointer position in the 640x480 layout.
 		/// </summary>
 		private Vector2 pointer;
+		private Vector2 lastPressPointer;
+		private float lastPressTime = float.MinValue;
 		private bool contentLoaded;
 		private bool winScreen;
 
@@ -241,13 +243,14 @@ namespace Tutorials {
 		/// One frame's update.
 		/// </summary>
 		public void al() {
-			float elapsed = board.FrameTime;
-
-			cards.Update(elapsed);
 			screens.Update();
 			windowInput.Update();
 
 			if (state == GameState.Playing) {
+				// The clock starts counting once the deal has landed.
+				if (clock.IsActive() && !moves.IsBusy()) {
+					clock.Deactivate();
+				}
 				clock.UpdateThrottled();
 				moves.ProcessAutoPlayDelay();
 				tutorials.Update();
@@ -267,7 +270,7 @@ namespace Tutorials {
 				return;
 			}
 			sets.Draw();
-			if (state == GameState.Playing && !windowInput.n()) {
+			if (state == GameState.Playing) {
 				DrawGame();
 			}
 			screens.Render();
@@ -277,11 +280,20 @@ namespace Tutorials {
 
 		/// <summary>
 		/// One input event. The open menus take it first; in a game, keys go to the game's
-		/// commands and the pointer to the cards.
+		/// commands and the pointer to the cards (a double click sends a card to a foundation).
 		/// </summary>
 		public bool A(ref Actor.State inputState) {
 			if (inputState.Kind == Actor.StateKind.Located || inputState.Kind == Actor.StateKind.Bullet) {
 				pointer = board.ToLayout(ref inputState.Position);
+			}
+			// The game-over bar fades in when the pointer moves; a press above it does the
+			// player's chosen end-of-game action.
+			if (windowInput.h() == App.Options.MainMenuScreen.StateGameOver) {
+				if (inputState.Kind == Actor.StateKind.Located) {
+					screens.Display().StartDrag();
+				} else if (inputState.Kind == Actor.StateKind.Bullet && inputState.Dashing) {
+					screens.Display().ShowNextScreen();
+				}
 			}
 			if (windowInput.HandleInput(ref inputState)) {
 				return true;
@@ -300,6 +312,16 @@ namespace Tutorials {
 				case Actor.StateKind.Bullet:
 					gen.PointerX = pointer.X;
 					gen.PointerY = pointer.Y;
+					// A second left press at the same place within 0.4 s is a double click.
+					if (inputState.Count == 0 && inputState.Dashing) {
+						bool isDouble = inputState.Time - lastPressTime < 0.4f && Vector2.Distance(pointer, lastPressPointer) < 4f;
+						lastPressTime = isDouble ? float.MinValue : inputState.Time;
+						lastPressPointer = pointer;
+						if (isDouble) {
+							gen.HandleSelect(0, true, false, 2, false, null);
+							return true;
+						}
+					}
 					gen.HandlePress(inputState.Count, inputState.Dashing, inputState.Count == 1, inputState.Count == 2, false, default(ReplayPlayer.MousePressRecord), false, false);
 					return true;
 			}

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using CardsCore;
 using Common;
 using Microsoft.Xna.Framework;
@@ -26,16 +28,13 @@ namespace Game.Tests {
 				Session.L().ReturnToMenu(GameMenu.GameEventKind.ExitNotTutorial);
 			}
 			Settle();
-			foreach (string f in System.IO.Directory.GetFiles(fixture.DataFolder, "*.log", System.IO.SearchOption.AllDirectories)) System.IO.File.Copy(f, "/tmp/play-test.log", true); // DBG
 		}
 
 		private void Send(Actor.StateKind kind, Vector2 pixel, bool down = false, InputCommand command = InputCommand.None) {
-			Actor.State state = new Actor.State { Kind = kind, Position = pixel, Dashing = down, Target = command };
+			Actor.State state = new Actor.State { Kind = kind, Position = pixel, Dashing = down, Target = command, Time = (float)fixture.Board.TotalAppTime };
 			Session.A(ref state);
 			fixture.Frames(1);
 		}
-
-		private void Key(InputCommand command) => Send(Actor.StateKind.Kill, Vector2.Zero, false, command);
 
 		/// <summary>A press and release of the left button at a pixel, as the mouse sends them.</summary>
 		private void Click(Vector2 pixel) {
@@ -44,7 +43,14 @@ namespace Game.Tests {
 			Send(Actor.StateKind.Bullet, pixel, false);
 		}
 
+		private void DoubleClick(Vector2 pixel) {
+			Click(pixel);
+			Click(pixel);
+			Settle();
+		}
+
 		private void Drag(Vector2 from, Vector2 to) {
+			fixture.Frames(25); // not a double click
 			Send(Actor.StateKind.Located, from);
 			Send(Actor.StateKind.Bullet, from, true);
 			Send(Actor.StateKind.Located, (from + to) / 2f);
@@ -78,8 +84,8 @@ namespace Game.Tests {
 			return n;
 		}
 
-		/// <summary>The Play button of the main menu, clicked with the mouse.</summary>
-		private void ClickPlay() {
+		/// <summary>A button of the main menu (Play by default), clicked with the mouse.</summary>
+		private void ClickButton(App.Pictures.MenuItem button = null) {
 			// The main menu applies the game list's selection 0.3 s (wall clock) after it changes.
 			System.Threading.Thread.Sleep(400);
 			fixture.Frames(2);
@@ -87,17 +93,16 @@ namespace Game.Tests {
 			while (Session.D(false).IsInputSuppressed()) {
 				fixture.Frames(1);
 			}
-			App.Pictures.MenuItem play = Session.GetRenderer().aSd;
+			App.Pictures.MenuItem play = button ?? Session.GetRenderer().aSd;
 			Vector2 scale = fixture.Board.Display.Scale;
-			System.IO.File.WriteAllText("/tmp/play-dbg.txt", play.Bounds.X+","+play.Bounds.Y+","+play.Bounds.W+","+play.Bounds.H+" "+scale+" vis="+play.IsVisible()+" key="+Session.D(false).h()+" bb="+fixture.Board.GraphicsDevice.PresentationParameters.BackBufferWidth+"x"+fixture.Board.GraphicsDevice.PresentationParameters.BackBufferHeight); // DBG
 			Click(new Vector2(play.Bounds.X + play.Bounds.W / 2f, play.Bounds.Y + play.Bounds.H / 2f) * scale);
 			Settle();
 		}
 
 		[Fact]
 		public void PlayDealsThenAMouseMoveIsUndoneAndRedone() {
-			ClickPlay();
-			Assert.True(GameSession.GameState.Playing == Session.GetState(), "page " + Session.D(false).h() + " " + System.IO.File.ReadAllText("/tmp/play-dbg.txt"));
+			ClickButton();
+			Assert.Equal(GameSession.GameState.Playing, Session.GetState());
 			Assert.Equal(GenClass.GameCode.KLON, Gen.BL());
 			Assert.Equal(28, Count(State.aKE) + Count(State.aKd));
 			Assert.Equal(24, State.aKC.f());
@@ -124,6 +129,119 @@ namespace Game.Tests {
 			Session.L().Redo();
 			Settle();
 			Assert.Equal((fromCount - 1, toCount + 1), (move.from.f(), move.to.f()));
+		}
+
+		[Fact]
+		public void AFoundationMoveAndItsUndoAreScoredByTheRules() {
+			Session.L().NewGame(1u);
+			Settle();
+			SetUpNearlyWon(2);
+			DoubleClick(Pixel(State.aKE.a(0)));
+			Assert.Equal(51, Count(State.aKd));
+			AssertScore(51 * 50);
+			int time = Session.B(false).F().GameTimeDeciSecs;
+			Session.L().Undo();
+			// The clock refreshes the time and the score once a second.
+			fixture.Frames(60);
+			Assert.Equal(50, Count(State.aKd));
+			Assert.Equal(1, State.aKb.UndoNumNormals);
+			Assert.True(Session.B(false).F().GameTimeDeciSecs >= time + 10);
+			AssertScore(50 * 50 - 20);
+		}
+
+		/// <summary>Klondike's score: the foundation cards less a point a second, as the HUD shows it.</summary>
+		private void AssertScore(int points) {
+			int expected = points - Session.B(false).F().GameTimeDeciSecs / 10;
+			Assert.Equal(expected, Session.B(false).F().GameScore);
+			Assert.Equal(expected.ToString(), Session.N().GetScoreText().GetText());
+		}
+
+		[Fact]
+		public void WinningPlaysTheWinAndOpensTheGameOverPage() {
+			Session.L().NewGame(1u);
+			Settle();
+			SetUpNearlyWon(1);
+			Drag(Pixel(State.aKE.a(0)), Pixel(State.aKd.a(0)));
+			Assert.True(State.aKB);
+			Assert.True(Session.q().CanAnimateCards());
+			Assert.Equal(App.Options.MainMenuScreen.StateGameOver, Session.D(false).h());
+			int time = Session.B(false).F().GameTimeDeciSecs;
+			AssertScore(52 * 50);
+			App.Menus.GameOverScreen page = Session.bvp().Display();
+			Assert.Contains(Session.B(false).F().GameScore.ToString(), page.aRa.Text);
+			fixture.Frames(60);
+			Assert.Equal(time, Session.B(false).F().GameTimeDeciSecs);
+
+			ClickButton(page.aRc);
+			Assert.Equal(GameSession.GameState.MainMenu, Session.GetState());
+			Assert.False(Session.q().CanAnimateCards());
+		}
+
+		[Fact]
+		public void BackToTheMenuSavesTheGameAndContinueRestoresIt() {
+			Session.L().NewGame(7u);
+			Settle();
+			Click(Pixel(State.aKC));
+			Settle();
+			string position = Position();
+			Session.L().ReturnToMenu(GameMenu.GameEventKind.SettingChanged);
+			Settle();
+			// Choosing another game in the list lets go of the game in play.
+			Gen.o(Gen.B(GenClass.GameCode.TWEN));
+			Assert.NotEqual(position, Position());
+
+			ClickButton(Session.GetRenderer().aSE);
+			Assert.Equal(GameSession.GameState.Playing, Session.GetState());
+			Assert.Equal(position, Position());
+		}
+
+		[Fact]
+		public void ADealNumberDealsTheSameCardsEachTime() {
+			Session.GetRenderer().ContinueSeededGame(12345u);
+			Settle();
+			string position = Position();
+			Assert.Equal(12345u, Gen.F(false));
+			Session.GetRenderer().ContinueSeededGame(12345u);
+			Settle();
+			Assert.Equal(position, Position());
+		}
+
+		private string Position() {
+			string text = "";
+			foreach (CardGroup pile in new List<CardGroup>(State.aKd) { State.aKC, State.aKc }.Concat(State.aKE)) {
+				text += "|";
+				for (int i = 0; i < pile.f(); i++) {
+					text += pile.A(i) + " ";
+				}
+			}
+			return text;
+		}
+
+		/// <summary>
+		/// Every card on its foundation but the Kings of the first suits, one on each of the
+		/// first tableau piles; the undo steps start from there.
+		/// </summary>
+		private void SetUpNearlyWon(int kings) {
+			foreach (CardGroup pile in State.aKE) {
+				pile.V();
+			}
+			State.aKC.V();
+			State.aKc.V();
+			for (int s = 0; s < 4; s++) {
+				CardGroup foundation = State.aKd.a(s);
+				int count = s < kings ? 12 : 13;
+				for (int r = 0; r < count; r++) {
+					foundation.GetSlot(r).CopyFrom(new Card((Cards.Suit)s, (Cards.Rank)(r + 1), true));
+				}
+				foundation.c((short)count);
+				if (s < kings) {
+					State.aKE.a(s).GetSlot(0).CopyFrom(new Card((Cards.Suit)s, Cards.Rank.King, true));
+					State.aKE.a(s).c(1);
+				}
+			}
+			Gen.bp();
+			Gen.bA();
+			Session.N().b();
 		}
 
 		/// <summary>A top card of the tableau that goes on another pile's top card: one lower, other colour.</summary>

@@ -1264,7 +1264,7 @@ namespace App.Menus
 			}
 
 			session.B().E ();
-			StartGameSession (false, seed);
+			StartGameSession (false, seed, true, GetStartGameIndex ());
 
 			session.l ().A ();
 			session.N ().a ();

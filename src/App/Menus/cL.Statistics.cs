@@ -51,9 +51,10 @@ namespace App.Menus
 
 		private string GetLine(GameStatistics stats, int gameIndex, int lastDay, string title)
 		{
-			int played;
 			int won;
-			stats.GetTotals(gameIndex, lastDay, out played, out won);
+			int lost;
+			stats.GetTotals(gameIndex, lastDay, out won, out lost);
+			int played = won + lost;
 			string line = title + ": played " + played.ToString() + ", won " + won.ToString();
 			if (played > 0) {
 				line += " (" + (won * 100 / played).ToString() + "%)";

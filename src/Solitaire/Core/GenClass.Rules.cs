@@ -2199,12 +2199,14 @@ namespace Solitaire.Core {
             }
         }
 
-        /// <summary>Sets the game over when won: the score is taken, then the win is shown.</summary>
+        /// <summary>Sets the game over when won: the score is taken, then the win and the game-over page are shown.</summary>
         private bool CheckWin() {
             GameState state = CurrentGameState;
             if (state.aKB || !IsWon(state)) {
                 return false;
             }
+            // The last card lands now, so the score counts it.
+            GetCards().f();
             if (eq != null && eq.N() != null) {
                 eq.N().RecalculateScore();
             }
@@ -2217,6 +2219,11 @@ namespace Solitaire.Core {
                 eq.m()?.ShowWon();
             } else if (eq.q() != null) {
                 eq.q().StartWin(FQ);
+                // The time stops, the won game and its score are recorded, and the game-over
+                // page shows them over the win animation.
+                eq.l().Freeze();
+                eq.n().RecordGame(true, false, eq.B(false).F().GameScore);
+                eq.D(false).A(App.Options.MainMenuScreen.StateGameOver, null);
             }
             return true;
         }
