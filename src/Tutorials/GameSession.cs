@@ -303,13 +303,18 @@ namespace Tutorials {
 			}
 			switch (inputState.Kind) {
 				case Actor.StateKind.Kill:
-					return menu.HandleCommand(inputState.Target);
+					return menu.HandleCommand(GetGameCommand(inputState.Target));
 				case Actor.StateKind.Located:
 					gen.PointerX = pointer.X;
 					gen.PointerY = pointer.Y;
 					gen.UpdateCursor(false);
 					return true;
 				case Actor.StateKind.Bullet:
+					// The MENU label at the top right opens the in-game menu.
+					if (inputState.Dashing && scoreHud.IsMenuVisible() && pointer.X >= 640f - scoreHud.GetColumnWidth() && pointer.Y < 20f) {
+						menu.OpenInGameMenu();
+						return true;
+					}
 					gen.PointerX = pointer.X;
 					gen.PointerY = pointer.Y;
 					// A second left press at the same place within 0.4 s is a double click.
@@ -326,6 +331,22 @@ namespace Tutorials {
 					return true;
 			}
 			return false;
+		}
+
+		/// <summary>
+		/// The letter keys of the game's commands, as the keys help lists them.
+		/// </summary>
+		private static InputCommand GetGameCommand(InputCommand key) {
+			switch ((int)key) {
+				case 'A': return InputCommand.AutoPlay;
+				case 'H': return InputCommand.Hint;
+				case 'I': return InputCommand.GameInfo;
+				case 'O': return InputCommand.GameOptions;
+				case 'P': return InputCommand.Pause;
+				case 'S': return InputCommand.Scores;
+				case 'W': return InputCommand.SwapMouseButtons;
+			}
+			return key;
 		}
 
 		/// <summary>

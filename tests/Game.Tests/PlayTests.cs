@@ -110,8 +110,7 @@ namespace Game.Tests {
 			// A deal number with a move from one tableau pile to another.
 			(CardGroup from, CardGroup to) move = default;
 			for (uint seed = 1; move.from == null; seed++) {
-				Session.L().NewGame(seed);
-				Settle();
+				NewKlondike(seed);
 				move = FindMove();
 			}
 			CardGroup other = State.aKE.a((move.to.Info.UserData1 - 199) % 7);
@@ -133,8 +132,7 @@ namespace Game.Tests {
 
 		[Fact]
 		public void AFoundationMoveAndItsUndoAreScoredByTheRules() {
-			Session.L().NewGame(1u);
-			Settle();
+			NewKlondike(1u);
 			SetUpNearlyWon(2);
 			DoubleClick(Pixel(State.aKE.a(0)));
 			Assert.Equal(51, Count(State.aKd));
@@ -149,6 +147,14 @@ namespace Game.Tests {
 			AssertScore(50 * 50 - 20);
 		}
 
+		/// <summary>Klondike chosen in the game list, and a deal of it by number from the game's menu.</summary>
+		private void NewKlondike(uint seed) {
+			Session.b().Misc.GamesPanelGameCode = GenClass.GameCode.KLON;
+			Gen.o(Gen.B(GenClass.GameCode.KLON));
+			Session.L().NewGame(seed);
+			Settle();
+		}
+
 		/// <summary>Klondike's score: the foundation cards less a point a second, as the HUD shows it.</summary>
 		private void AssertScore(int points) {
 			int expected = points - Session.B(false).F().GameTimeDeciSecs / 10;
@@ -157,11 +163,12 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void WinningPlaysTheWinAndOpensTheGameOverPage() {
-			Session.L().NewGame(1u);
+		public void AutoplayWinsPlaysTheWinAndOpensTheGameOverPage() {
+			NewKlondike(1u);
+			SetUpNearlyWon(2);
+			// The A key plays every card it can to the foundations.
+			Send(Actor.StateKind.Kill, Vector2.Zero, false, (InputCommand)'A');
 			Settle();
-			SetUpNearlyWon(1);
-			Drag(Pixel(State.aKE.a(0)), Pixel(State.aKd.a(0)));
 			Assert.True(State.aKB);
 			Assert.True(Session.q().CanAnimateCards());
 			Assert.Equal(App.Options.MainMenuScreen.StateGameOver, Session.D(false).h());
@@ -179,8 +186,7 @@ namespace Game.Tests {
 
 		[Fact]
 		public void BackToTheMenuSavesTheGameAndContinueRestoresIt() {
-			Session.L().NewGame(7u);
-			Settle();
+			NewKlondike(7u);
 			Click(Pixel(State.aKC));
 			Settle();
 			string position = Position();
