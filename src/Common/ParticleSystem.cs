@@ -774,18 +774,22 @@ namespace Common
                 stars.StartColourMin = Engine.Colour.YellowB;
                 stars.EndColourMin = Engine.Colour.White;
                 stars.AlphaStart = 1.0f;
-                stars.SizeStart = 0.04f;
-                stars.SizeEnd = 0.01f;
+                // Sizes and speeds in table units (a card is about 7 by 10).
+                stars.SizeStart = 0.8f;
+                stars.SizeEnd = 0.2f;
                 stars.SpreadScale = 1.0f;
+                stars.SpeedBase = 1.0f;
                 stars.UseVelocityRandom = true;
-                stars.VelocityRandomizer.X.Spread = 0.3f;
-                stars.VelocityRandomizer.Y.Spread = 0.3f;
-                stars.VelocityRandomizer.Z.Base = 0.2f;
-                stars.VelocityRandomizer.Z.Spread = 0.2f;
+                stars.VelocityRandomizer.X.Spread = 3.0f;
+                stars.VelocityRandomizer.Y.Spread = 3.0f;
+                stars.VelocityRandomizer.Z.Base = 2.0f;
+                stars.VelocityRandomizer.Z.Spread = 2.0f;
                 if (!Create(stars.BurstRate * 4, stars, false))
                 {
                     return;
                 }
+                // The stars age from now, not from the start of the program.
+                lastUpdateTime = (float)context.TotalAppTime;
             }
             float spread = size.HasValue ? Math.Max(size.Value.X, size.Value.Y) / 2.0f : 0.05f;
             parameters.SpreadMin = -spread;
