@@ -73,6 +73,8 @@ namespace Tutorials {
 		/// Pointer position in the 640x480 layout.
 		/// </summary>
 		private Vector2 pointer;
+		private Vector2 lastPressPointer;
+		private float lastPressTime = float.MinValue;
 		private bool contentLoaded;
 		private bool winScreen;
 
@@ -243,13 +245,14 @@ namespace Tutorials {
 		/// One frame's update.
 		/// </summary>
 		public void al() {
-			float elapsed = board.FrameTime;
-
-			cards.Update(elapsed);
 			screens.Update();
 			windowInput.Update();
 
 			if (state == GameState.Playing) {
+				// The clock starts counting once the deal has landed.
+				if (clock.IsActive() && !moves.IsBusy()) {
+					clock.Deactivate();
+				}
 				clock.UpdateThrottled();
 				moves.ProcessAutoPlayDelay();
 				tutorials.TryBegin();
@@ -270,7 +273,7 @@ namespace Tutorials {
 				return;
 			}
 			sets.Draw();
-			if (state == GameState.Playing && !windowInput.n()) {
+			if (state == GameState.Playing) {
 				DrawGame();
 			}
 			screens.Render();
@@ -280,11 +283,20 @@ namespace Tutorials {
 
 		/// <summary>
 		/// One input event. The open menus take it first; in a game, keys go to the game's
-		/// commands and the pointer to the cards.
+		/// commands and the pointer to the cards (a double click sends a card to a foundation).
 		/// </summary>
 		public bool A(ref Actor.State inputState) {
 			if (inputState.Kind == Actor.StateKind.Located || inputState.Kind == Actor.StateKind.Bullet) {
 				pointer = board.ToLayout(ref inputState.Position);
+			}
+			// The game-over bar fades in when the pointer moves; a press above it does the
+			// player's chosen end-of-game action.
+			if (windowInput.h() == App.Options.MainMenuScreen.StateGameOver) {
+				if (inputState.Kind == Actor.StateKind.Located) {
+					screens.Display().StartDrag();
+				} else if (inputState.Kind == Actor.StateKind.Bullet && inputState.Dashing) {
+					screens.Display().ShowNextScreen();
+				}
 			}
 			if (windowInput.HandleInput(ref inputState)) {
 				return true;
@@ -298,20 +310,30 @@ namespace Tutorials {
 			}
 			switch (inputState.Kind) {
 				case Actor.StateKind.Kill:
-					return menu.HandleCommand(GameKey(inputState.Target));
+					return menu.HandleCommand(GetGameCommand(inputState.Target));
 				case Actor.StateKind.Located:
 					gen.PointerX = pointer.X;
 					gen.PointerY = pointer.Y;
 					gen.UpdateCursor(false);
 					return true;
 				case Actor.StateKind.Bullet:
-					// The menu button in the top right corner opens the in-game menu.
-					if (pointer.X >= 640f - scoreHud.GetColumnWidth() && pointer.Y < 20f) {
+					// The MENU label at the top right opens the in-game menu.
+					if (inputState.Dashing && scoreHud.IsMenuVisible() && pointer.X >= 640f - scoreHud.GetColumnWidth() && pointer.Y < 20f) {
 						menu.OpenInGameMenu();
 						return true;
 					}
 					gen.PointerX = pointer.X;
 					gen.PointerY = pointer.Y;
+					// A second left press at the same place within 0.4 s is a double click.
+					if (inputState.Count == 0 && inputState.Dashing) {
+						bool isDouble = inputState.Time - lastPressTime < 0.4f && Vector2.Distance(pointer, lastPressPointer) < 4f;
+						lastPressTime = isDouble ? float.MinValue : inputState.Time;
+						lastPressPointer = pointer;
+						if (isDouble) {
+							gen.HandleSelect(0, true, false, 2, false, null);
+							return true;
+						}
+					}
 					gen.HandlePress(inputState.Count, inputState.Dashing, inputState.Count == 1, inputState.Count == 2, false, default(ReplayPlayer.MousePressRecord), false, false);
 					return true;
 			}
@@ -319,17 +341,17 @@ namespace Tutorials {
 		}
 
 		/// <summary>
-		/// The letter keys the keys page lists for a game in play, as the game's commands.
+		/// The letter keys of the game's commands, as the keys help lists them.
 		/// </summary>
-		private static InputCommand GameKey(InputCommand key) {
+		private static InputCommand GetGameCommand(InputCommand key) {
 			switch ((int)key) {
-				case 'O': return InputCommand.GameOptions;
-				case 'P': return InputCommand.Pause;
-				case 'I': return InputCommand.GameInfo;
-				case 'S': return InputCommand.Scores;
-				case 'W': return InputCommand.SwapMouseButtons;
 				case 'A': return InputCommand.AutoPlay;
 				case 'H': return InputCommand.Hint;
+				case 'I': return InputCommand.GameInfo;
+				case 'O': return InputCommand.GameOptions;
+				case 'P': return InputCommand.Pause;
+				case 'S': return InputCommand.Scores;
+				case 'W': return InputCommand.SwapMouseButtons;
 			}
 			return key;
 		}
@@ -974,19 +996,24 @@ namespace Tutorials {
 		#region Drawing
 
 		/// <summary>
-		/// The game in play: the win animation, or its page's draw pass and the cards in flight
+		/// The game in play: the win animation, or the piles and the cards in flight
 		/// (with the replay pointer); then the stars, the tutorial and the HUDs over it.
 		/// </summary>
 		private void DrawGame() {
 			if (winAnimation.CanAnimateCards()) {
 				winAnimation.Draw();
 			} else {
-				((EventListener)screens.Help()).A(Message.Yc);
 				cards.BeginRender();
+				gen.DrawPiles();
 				moves.FinishAutoPlay();
 				cards.EndRender();
 			}
+			// The stars are placed on the table: the quads' layout is mapped onto the cards' camera.
+			Matrix onTable = Matrix.Invert(Matrix.CreateOrthographicOffCenter(0f, DisplayMetrics.LogicalWidth, DisplayMetrics.LogicalHeight, 0f, -1000f, 1000f)) * cards.View * cards.Projection;
+			board.Graphics.PushMatrix();
+			board.Graphics.B(ref onTable);
 			particles.Render();
+			board.Graphics.PopMatrix();
 			tutorials.Draw();
 			if (!winScreen) {
 				scoreHud.DrawHud();
