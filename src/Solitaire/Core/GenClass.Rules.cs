@@ -1148,6 +1148,7 @@ namespace Solitaire.Core {
             }
             if (turn) {
                 cards.A(uncovered, topIndex, uncovered, topIndex, true, false);
+                eq?.O().AddRevealedCards(1);
             }
             Core2.MoveController anim = GetMoveController();
             cards.b(true);
