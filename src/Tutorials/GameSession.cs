@@ -905,6 +905,7 @@ namespace Tutorials {
 				Log.e("Could not read the user file <" + path + ">.");
 			}
 			UserProfile created = new UserProfile(board, resources, null, userName, null, null, 0u, new UserOptionsManager.UserExtraData());
+			created.afX = settings.aEx.GetLocalCountryCode();
 			return created;
 		}
 
