@@ -1003,6 +1003,8 @@ namespace CardsCore
 			}
 			effect.View = View;
 			effect.Projection = Projection;
+			// Quads drawn until EndRender (the replay pointer, hint arrows, stars) sit on the table too.
+			context.Graphics.Camera = View * Projection;
 			effect.VertexColorEnabled = true;
 			effect.LightingEnabled = false;
 			device.BlendState = BlendState.AlphaBlend;
@@ -1015,6 +1017,10 @@ namespace CardsCore
 		public void EndRender()
 		{
 			rendering = false;
+			if (GetDevice() != null)
+			{
+				context.Graphics.Camera = null;
+			}
 		}
 
 		public void aj() => BeginRender();

@@ -11,8 +11,9 @@ namespace Common {
 	/// matrix stack, render targets, the shared sprite batch text draws into, and the effect
 	/// (a MonoGame BasicEffect) quads and triangles draw with.
 	/// Quads are given in the 640x480 logical layout; the layout projection turns them into the
-	/// -1..1 space, where the world matrix stack applies. Triangle buffers are given in the -1..1
-	/// space directly.
+	/// -1..1 space, where the world matrix stack applies. While Camera is set (the game's table),
+	/// quads are given in table units and drawn through that camera instead. Triangle buffers are
+	/// given in the -1..1 space directly.
 	/// </summary>
 	public class ContentLoader {
 		#region Types
@@ -162,6 +163,13 @@ namespace Common {
 		private readonly Stack<Matrix> matrixStack = new Stack<Matrix>();
 		private Matrix[] savedTransform;
 		private Matrix[] suspendedTransform;
+		private Matrix? suspendedCamera;
+
+		/// <summary>
+		/// The board's camera (view times projection) while quads are placed on the table; null
+		/// for the flat layout. An overlay pause (g(true)) takes it off until aK().
+		/// </summary>
+		public Matrix? Camera;
 
 		private readonly Stack<Viewport> drawAreas = new Stack<Viewport>();
 		private bool sceneActive;
@@ -267,6 +275,7 @@ namespace Common {
 			matrixStack.Clear();
 			savedTransform = null;
 			suspendedTransform = null;
+			Camera = null;
 		}
 
 		/// <summary>
@@ -841,8 +850,10 @@ namespace Common {
 			bool savedWorld = false;
 			if (overlay && suspendedTransform == null) {
 				suspendedTransform = new Matrix[] { world, objectTransform };
+				suspendedCamera = Camera;
 				world = Matrix.Identity;
 				objectTransform = Matrix.Identity;
+				Camera = null;
 				savedWorld = true;
 			}
 			bool paused = SuspendBatch();
@@ -857,6 +868,7 @@ namespace Common {
 				world = suspendedTransform[0];
 				objectTransform = suspendedTransform[1];
 				suspendedTransform = null;
+				Camera = suspendedCamera;
 			}
 			if (spritesSuspended) {
 				spritesSuspended = false;
@@ -902,7 +914,7 @@ namespace Common {
 			ApplyStates();
 			nH.World = Matrix.Identity;
 			nH.View = Matrix.Identity;
-			nH.Projection = objectTransform * LayoutProjection * world;
+			nH.Projection = Camera.HasValue ? objectTransform * world * Camera.Value : objectTransform * LayoutProjection * world;
 			nH.VertexColorEnabled = true;
 			A(texture);
 			nH.LightingEnabled = lighting;

@@ -1008,13 +1008,11 @@ namespace Tutorials {
 				moves.FinishAutoPlay();
 				cards.EndRender();
 			}
-			// The stars are placed on the table: the quads' layout is mapped onto the cards' camera.
-			Matrix onTable = Matrix.Invert(Matrix.CreateOrthographicOffCenter(0f, DisplayMetrics.LogicalWidth, DisplayMetrics.LogicalHeight, 0f, -1000f, 1000f)) * cards.View * cards.Projection;
-			board.Graphics.PushMatrix();
-			board.Graphics.B(ref onTable);
+			// The stars and the hint arrows are placed on the table, through the cards' camera.
+			cards.BeginRender();
 			particles.Render();
-			board.Graphics.PopMatrix();
 			tutorials.Draw();
+			cards.EndRender();
 			if (!winScreen) {
 				scoreHud.DrawHud();
 			}

@@ -2324,14 +2324,14 @@ namespace Tutorials
 			game.M().Overlay.SetTint(ref colourRGBA);
 			float height = GetArrowWidth(0.625f);
 			float halfHeight = height / 2f;
-			game.M().Overlay.SetScaledBoundsRect(tailX, 0f - halfHeight, tailPart, height);
+			game.M().Overlay.SetBounds(tailX, 0f - halfHeight, tailPart, height);
 			game.M().Overlay.DrawRect(0f, 0.5f, 0.125f, 0.75f, false);
 			if (bodyPart > 0f)
 			{
-				game.M().Overlay.SetScaledBoundsRect(bodyX, 0f - halfHeight, bodyPart, height);
+				game.M().Overlay.SetBounds(bodyX, 0f - halfHeight, bodyPart, height);
 				game.M().Overlay.DrawRect(0.125f, 0.5f, 0.25f, 0.75f, false);
 			}
-			game.M().Overlay.SetScaledBoundsRect(headX, 0f - halfHeight, headPart, height);
+			game.M().Overlay.SetBounds(headX, 0f - halfHeight, headPart, height);
 			game.M().Overlay.DrawRect(0.25f, 0.5f, 0.499f, 0.75f, false);
 			game.M().Overlay.RefreshUv();
 		}
