@@ -273,7 +273,8 @@ namespace Tutorials {
 				return;
 			}
 			sets.Draw();
-			if (state == GameState.Playing) {
+			// A recording playing is drawn by the player page, in its video panel.
+			if (state == GameState.Playing && !replay.IsPlaying()) {
 				DrawGame();
 			}
 			screens.Render();
