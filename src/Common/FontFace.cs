@@ -38,8 +38,9 @@ namespace Common {
 		}
 
 		/// <summary>
-		/// Vertical placement. aZF, aZe and aZE are top, middle and bottom under their other
-		/// names.
+		/// Vertical placement. aZe is middle; text given aZF or aZE starts at the top (the tutorial
+		/// pop-up's box passes aZE, its buttons sit below the text). As button anchors on the main
+		/// menu, aZF keeps the top, aZe the centre and aZE the bottom.
 		/// </summary>
 		public enum RenderAlign {
 			Top,
@@ -643,7 +644,7 @@ namespace Common {
 		}
 
 		private static bool IsBottom(RenderAlign value) {
-			return value == RenderAlign.Bottom || value == RenderAlign.aZE;
+			return value == RenderAlign.Bottom;
 		}
 
 		#endregion Drawing
