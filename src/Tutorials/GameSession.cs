@@ -313,6 +313,8 @@ namespace Tutorials {
 				case Actor.StateKind.Kill:
 					return menu.HandleCommand(GetGameCommand(inputState.Target));
 				case Actor.StateKind.Located:
+					// Moving the pointer shows the MENU label.
+					scoreHud.StartMenuFade(true);
 					gen.PointerX = pointer.X;
 					gen.PointerY = pointer.Y;
 					gen.UpdateCursor(false);

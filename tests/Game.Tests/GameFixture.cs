@@ -26,6 +26,14 @@ namespace Game.Tests {
 			Board = new GameBoard(false, null, "Tests", Path.Combine(DataFolder, "Game"), false, new GameContext.bip(1280, 720), "", false);
 			Board.RunOneFrame();
 			Session = (GameSession)typeof(GameBoard).GetField("game", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Board);
+			// A player who has played every game before: only a game's first play offers its tutorial.
+			Solitaire.Core.GenClass gen = Session.K();
+			int current = gen.CurrentGame;
+			for (int game = 0; game < gen.GameCount; game++) {
+				gen.SelectGame(game);
+				Session.B(false).F().GameOptions.NumPlays = 1u;
+			}
+			gen.SelectGame(current);
 		}
 
 		/// <summary>

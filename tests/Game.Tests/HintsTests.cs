@@ -73,6 +73,7 @@ namespace Game.Tests {
 			GenClass gen = Session.K();
 			int game = gen.FindGame("TWEN", true);
 			gen.SelectGame(game);
+			Session.B(false).F().GameOptions.NumPlays = 0u;
 			Session.bvp().PageCache().StartGameSession(false, 3u, true, game);
 			fixture.Frames(5);
 			Assert.Equal(TutorialManager.TutorialState.ShowingIntro, Session.M().State);
@@ -146,6 +147,7 @@ namespace Game.Tests {
 			GenClass gen = Session.K();
 			int game = gen.FindGame(code, true);
 			gen.SelectGame(game);
+			Session.B(false).F().GameOptions.NumPlays = 0u;
 			Session.bvp().PageCache().StartGameSession(false, seed, true, game);
 			gen.bq();
 			Settle();
@@ -153,6 +155,8 @@ namespace Game.Tests {
 
 		private void Settle() {
 			for (int n = 0; n < 1000 && (Session.Q().d() || Session.K().Br() || Session.M().State != TutorialManager.TutorialState.Completed); n++) {
+				// A new deal waits 0.2 s of wall-clock time before its cards move.
+				System.Threading.Thread.Sleep(1);
 				fixture.Frames(1);
 			}
 		}

@@ -40,6 +40,8 @@ namespace Game.Tests {
 
 		private void Settle() {
 			for (int i = 0; i < 400 && session.Q().IsBusy(); i++) {
+				// A new deal waits 0.2 s of wall-clock time before its cards move.
+				System.Threading.Thread.Sleep(1);
 				fixture.Frames(1);
 			}
 			fixture.Frames(2);

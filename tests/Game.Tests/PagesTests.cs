@@ -92,11 +92,14 @@ namespace Game.Tests {
 		public void GameKeysAndTheMenuButtonOpenTheInGamePages(string input, string key) {
 			App.Menus.MainMenuScreen menu = screens.PageCache();
 			menu.A(menu.aSd, null);
-			fixture.Frames(3);
+			// The menus take no presses for 0.15 s after they close.
+			fixture.Frames(20);
 			Assert.Equal(GameSession.GameState.Playing, session.GetState());
+			Actor.State move = new Actor.State { Kind = Actor.StateKind.Located, Position = new Microsoft.Xna.Framework.Vector2(1275f, 5f) };
+			session.A(ref move);
 			Actor.State state = input.Length == 1
 				? new Actor.State { Kind = Actor.StateKind.Kill, Target = (InputCommand)input[0] }
-				: new Actor.State { Kind = Actor.StateKind.Bullet, Count = 1, Position = new Microsoft.Xna.Framework.Vector2(1275f, 5f) };
+				: new Actor.State { Kind = Actor.StateKind.Bullet, Dashing = true, Position = new Microsoft.Xna.Framework.Vector2(1275f, 5f) };
 			session.A(ref state);
 			fixture.Frames(2);
 			Assert.Equal(key, desktop.h().ToString());

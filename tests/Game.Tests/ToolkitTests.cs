@@ -159,16 +159,19 @@ namespace Game.Tests {
 
 		[Fact]
 		public void TheLogWindowListsTheLogCopiesTheSelectedLinesAndClears() {
-			Log.Info("A line for the log window");
+			// More lines than the panel shows, so every visible line is one line's pitch.
+			for (int i = 0; i < 100; i++) {
+				Log.Info("A line for the log window " + i);
+			}
 			LogWindow page = Open(new LogWindow(input.GetContext()));
 			ScrollingTextPanel panel = page.LogPanel;
-			Assert.Contains("A line for the log window", panel.GetText());
+			Assert.Contains("A line for the log window 99", panel.GetText());
 			float pitch = (panel.Bounds.H - 4f) / panel.GetVisibleLineCount();
 			Point(panel, 2f + 1.5f * pitch);
 			Send(Actor.StateKind.Bullet, input.Pointer, 0, true);
 			Point(panel, 2f + 3.5f * pitch);
 			Send(Actor.StateKind.Bullet, input.Pointer, 0, false);
-			string[] selected = panel.GetLines().Skip(1).Take(3).ToArray();
+			string[] selected = panel.GetLines().Skip(panel.GetFirstVisibleLine() + 1).Take(3).ToArray();
 			Assert.Equal(selected, panel.GetSelectedLines());
 			Click(page.CopySelectionButton);
 			Assert.Equal(string.Join("\n", selected), Marshal.PtrToStringUTF8(SDL_GetClipboardText()));
