@@ -28,11 +28,7 @@ namespace Game.Tests {
 			gen.SelectGame(game);
 			Session.bvp().PageCache().StartGameSession(false, 7u, true, game);
 			gen.bq();
-			for (int n = 0; n < 1000 && (Session.Q().d() || gen.Br() || Session.M().State != TutorialManager.TutorialState.Completed); n++) {
-				// A new deal waits 0.2 s of wall-clock time before its cards move.
-				System.Threading.Thread.Sleep(1);
-				fixture.Frames(1);
-			}
+			fixture.FramesWhile(() => Session.Q().d() || gen.Br() || Session.M().State != TutorialManager.TutorialState.Completed, 1000);
 			List<TutorialPlanner.MoveHint> hints = (List<TutorialPlanner.MoveHint>)typeof(TutorialPlanner).GetField("moves", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Session.m());
 			Assert.Contains(hints, h => h.FromCard != null && h.SegmentCount > 1);
 			Cards cards = Session.g();

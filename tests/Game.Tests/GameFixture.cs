@@ -47,6 +47,17 @@ namespace Game.Tests {
 			Board.a(ms);
 		}
 
+		/// <summary>
+		/// Pumps single frames while busy holds, at most limit of them. A new deal waits 0.2 s of
+		/// wall-clock time before its cards move, so each frame also lets a millisecond pass.
+		/// </summary>
+		public void FramesWhile(Func<bool> busy, int limit) {
+			for (int i = 0; i < limit && busy(); i++) {
+				System.Threading.Thread.Sleep(1);
+				Frames(1);
+			}
+		}
+
 		public void Dispose() {
 			Board.Dispose();
 			try {

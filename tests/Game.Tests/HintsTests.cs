@@ -154,11 +154,7 @@ namespace Game.Tests {
 		}
 
 		private void Settle() {
-			for (int n = 0; n < 1000 && (Session.Q().d() || Session.K().Br() || Session.M().State != TutorialManager.TutorialState.Completed); n++) {
-				// A new deal waits 0.2 s of wall-clock time before its cards move.
-				System.Threading.Thread.Sleep(1);
-				fixture.Frames(1);
-			}
+			fixture.FramesWhile(() => Session.Q().d() || Session.K().Br() || Session.M().State != TutorialManager.TutorialState.Completed, 1000);
 		}
 
 		private void EndGame() {

@@ -39,11 +39,7 @@ namespace Game.Tests {
 		}
 
 		private void Settle() {
-			for (int i = 0; i < 400 && session.Q().IsBusy(); i++) {
-				// A new deal waits 0.2 s of wall-clock time before its cards move.
-				System.Threading.Thread.Sleep(1);
-				fixture.Frames(1);
-			}
+			fixture.FramesWhile(() => session.Q().IsBusy(), 400);
 			fixture.Frames(2);
 		}
 

@@ -70,11 +70,7 @@ namespace Game.Tests {
 
 		/// <summary>Pumps frames until no card moves.</summary>
 		private void Settle() {
-			for (int i = 0; i < 400 && Session.Q().IsBusy(); i++) {
-				// A new deal waits 0.2 s of wall-clock time before its cards move.
-				System.Threading.Thread.Sleep(1);
-				fixture.Frames(1);
-			}
+			fixture.FramesWhile(() => Session.Q().IsBusy(), 400);
 			fixture.Frames(2);
 		}
 
