@@ -272,6 +272,18 @@ namespace Tutorials
             this.ReleaseOverlay();
         }
 
+        /// <summary>
+        /// The hint in a normal game: the hint planner's moves show as in assisted play, but the
+        /// game is not marked as a tutorial game.
+        /// </summary>
+        public void ShowHints()
+        {
+            this.active = true;
+            this.State = TutorialState.Completed;
+            this.EnsureOverlayReady();
+            this.game.m().C();
+        }
+
         public void c() => ResumePlaying();
 
         public void ResumePlaying()

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests {
 	/// <summary>
-	/// Hints (the tutorial planner in assisted play), the tutorial files and the recorded
+	/// Hints (the tutorial planner's moves), the tutorial files and the recorded
 	/// tutorial videos, through the running program.
 	/// </summary>
 	[Collection("Game")]
@@ -35,6 +35,8 @@ namespace Game.Tests {
 			hints.Sort();
 			// The deal's tableau tops are 8D, 3C, 5C, 6C, 7H, 4H, 2C: these are its only moves.
 			Assert.Equal(new[] { "3C>4H", "4H>5C", "6C>7H" }, hints);
+			// The hint leaves a normal game normal: it is saved, scored and counted.
+			Assert.True(Session.K().bo());
 			EndGame();
 		}
 
@@ -142,7 +144,7 @@ namespace Game.Tests {
 			EndGame();
 		}
 
-		/// <summary>Deals a game with a seed and turns assisted play on, as the hint key does.</summary>
+		/// <summary>Deals a game with a seed and shows its hints, as the hint key does.</summary>
 		private void Deal(string code, uint seed) {
 			GenClass gen = Session.K();
 			int game = gen.FindGame(code, true);

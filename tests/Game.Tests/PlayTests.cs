@@ -165,9 +165,11 @@ namespace Game.Tests {
 			NewKlondike(1u);
 			SetUpNearlyWon(2);
 			// The A key plays every card it can to the foundations.
+			int errors = ErrorCount();
 			Send(Actor.StateKind.Kill, Vector2.Zero, false, (InputCommand)'A');
 			Settle();
 			Assert.True(State.aKB);
+			Assert.Equal(errors, ErrorCount());
 			Assert.True(Session.q().CanAnimateCards());
 			Assert.Equal(App.Options.MainMenuScreen.StateGameOver, Session.D(false).h());
 			int time = Session.B(false).F().GameTimeDeciSecs;
@@ -200,6 +202,21 @@ namespace Game.Tests {
 		}
 
 		[Fact]
+		public void NewGameInTheMenuAbandonsTheSavedGame() {
+			NewKlondike(7u);
+			Click(Pixel(State.aKC));
+			Settle();
+			Session.L().ReturnToMenu(GameMenu.GameEventKind.SettingChanged);
+			Settle();
+			Assert.True(Gen.a(false, true));
+			ClickButton(Session.GetRenderer().aSe);
+			Assert.Equal(1, State.aKb.AddedToStats);
+			Assert.False(Gen.a(false, true));
+			ClickButton(Session.GetRenderer().aSE);
+			Assert.Equal(GameSession.GameState.MainMenu, Session.GetState());
+		}
+
+		[Fact]
 		public void ADealNumberDealsTheSameCardsEachTime() {
 			Session.GetRenderer().ContinueSeededGame(12345u);
 			Settle();
@@ -209,6 +226,8 @@ namespace Game.Tests {
 			Settle();
 			Assert.Equal(position, Position());
 		}
+
+		private static int ErrorCount() => (int)typeof(Log).GetField("errorCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
 
 		private string Position() {
 			string text = "";

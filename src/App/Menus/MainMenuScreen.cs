@@ -1290,8 +1290,6 @@ namespace App.Menus
 
 		public void StartNewGame (sbyte refresh = -1)
 		{
-			games.e (true);
-
 			session.l ().b ();
 			session.N ().B ();
 
@@ -1302,6 +1300,7 @@ namespace App.Menus
 			session.B().E ();
 
 			games.CurrentGameState.aKb.NumPlays = 0;
+			games.e (true);
 
 			session.l ().A ();
 			session.N ().a ();

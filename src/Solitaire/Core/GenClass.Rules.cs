@@ -2099,7 +2099,7 @@ namespace Solitaire.Core {
             return found >= 2 && (int)card.iW <= lowest + 1;
         }
 
-        /// <summary>Hint: the hint planner shows the best moves; outside assisted play it turns assisted play on.</summary>
+        /// <summary>Hint: the hint planner shows the best moves; the game stays what it is.</summary>
         public void bq() {
             if (eq == null || eq.m() == null) {
                 return;
@@ -2107,7 +2107,7 @@ namespace Solitaire.Core {
             if (eq.M().IsActive()) {
                 eq.m().C();
             } else if (eq.m().a()) {
-                eq.M().A((sbyte)2);
+                eq.M().ShowHints();
             }
         }
 
@@ -2230,10 +2230,9 @@ namespace Solitaire.Core {
                 eq.m()?.ShowWon();
             } else if (eq.q() != null) {
                 eq.q().StartWin(FQ);
-                // The time stops, the won game and its score are recorded, and the game-over
-                // page shows them over the win animation.
+                // The time stops, and the game-over page shows the recorded game and its score
+                // over the win animation.
                 eq.l().Freeze();
-                eq.n().RecordGame(true, false, eq.B(false).F().GameScore);
                 eq.D(false).A(App.Options.MainMenuScreen.StateGameOver, null);
             }
             return true;
@@ -2779,7 +2778,7 @@ namespace Solitaire.Core {
             if (save) {
                 GameState state = CurrentGameState;
                 if (!state.aKa || state.aKB || state.aKb.NumPlays <= 0 || state.aKb.TutorialGame || replayMode) {
-                    if (state.aKB && FileStorage.FileExists(file.Text, false)) {
+                    if (state.aKa && (state.aKB || state.aKb.NumPlays <= 0) && !state.aKb.TutorialGame && !replayMode && FileStorage.FileExists(file.Text, false)) {
                         FileStorage.DeleteFile(file.Text, false);
                     }
                     return false;
