@@ -164,12 +164,15 @@ namespace Game.Tests {
 		public void AutoplayWinsPlaysTheWinAndOpensTheGameOverPage() {
 			NewKlondike(1u);
 			SetUpNearlyWon(2);
-			// The A key plays every card it can to the foundations.
+			// With the hints on: a won normal game ends them, and records itself once.
 			int errors = ErrorCount();
+			Gen.bq();
+			// The A key plays every card it can to the foundations.
 			Send(Actor.StateKind.Kill, Vector2.Zero, false, (InputCommand)'A');
 			Settle();
 			Assert.True(State.aKB);
 			Assert.Equal(errors, ErrorCount());
+			Assert.False(Session.M().IsActive());
 			Assert.True(Session.q().CanAnimateCards());
 			Assert.Equal(App.Options.MainMenuScreen.StateGameOver, Session.D(false).h());
 			int time = Session.B(false).F().GameTimeDeciSecs;

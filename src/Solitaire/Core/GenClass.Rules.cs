@@ -2230,9 +2230,10 @@ namespace Solitaire.Core {
                 eq.m()?.ShowWon();
             } else if (eq.q() != null) {
                 eq.q().StartWin(FQ);
-                // The time stops, and the game-over page shows the recorded game and its score
-                // over the win animation.
+                // The time stops, the hints end, and the game-over page shows the recorded game
+                // and its score over the win animation.
                 eq.l().Freeze();
+                eq.M().C();
                 eq.D(false).A(App.Options.MainMenuScreen.StateGameOver, null);
             }
             return true;
