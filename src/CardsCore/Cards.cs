@@ -1005,6 +1005,8 @@ namespace CardsCore
 			effect.Projection = Projection;
 			// Quads drawn until EndRender (the replay pointer, hint arrows, stars) sit on the table too.
 			context.Graphics.Camera = View * Projection;
+			// The playable-moves glow drawn between piles sets its own blend; it ends here.
+			context.Graphics.ResetBlendMode();
 			effect.VertexColorEnabled = true;
 			effect.LightingEnabled = false;
 			device.BlendState = BlendState.AlphaBlend;

@@ -539,7 +539,7 @@ namespace Common {
 		/// <summary>
 		/// Splits text into lines no wider than width logical units at the current scale.
 		/// </summary>
-		private List<string> WrapText(string text, float width) {
+		internal List<string> WrapText(string text, float width) {
 			List<string> result = new List<string>();
 			float layoutScale = GetLayoutScale().X;
 			string[] paragraphs = text.Replace("\r", "").Split('\n');

@@ -74,6 +74,20 @@ namespace Game.Tests {
 			fixture.Frames(2);
 		}
 
+		/// <summary>
+		/// The playable-moves glow drawn between the piles blends additively; the pages drawn
+		/// after the cards must not, or the cards would show through them.
+		/// </summary>
+		[Fact]
+		public void TheCardsGlowLeavesTheDefaultBlendForThePagesDrawnAfter() {
+			Cards cards = Session.g();
+			cards.BeginRender();
+			Session.k().RefreshPlayableMoves(null);
+			cards.EndRender();
+			FieldInfo mode = typeof(ContentLoader).GetField("blendMode", BindingFlags.NonPublic | BindingFlags.Instance);
+			Assert.Equal(ContentLoader.BlendMode.ModeDefault, mode.GetValue(fixture.Board.Graphics));
+		}
+
 		private static Vector2 OnScreen(Vector3 point, Matrix transform) {
 			Vector4 clip = Vector4.Transform(new Vector4(point, 1f), transform);
 			return new Vector2(clip.X / clip.W, clip.Y / clip.W);

@@ -57,6 +57,14 @@ namespace Game.Tests {
 		}
 
 		[Fact]
+		public void AGlossaryEntryOpensOnTheScreen() {
+			screens.Options().ShowGlossaryEntry(0);
+			Engine.Dimension dialog = desktop.Screen.GetDialogWindow().Bounds;
+			Assert.True(dialog.Y >= 0f && dialog.Y + dialog.H <= 480f, dialog.ToString());
+			desktop.Screen.CloseDialog(WindowInput.DialogChoice.Cancel, false);
+		}
+
+		[Fact]
 		public void LocalizerFindsKeysFormatsArgumentsAndReadsLists() {
 			Assert.Equal("Player: Ann", Localizer.A("Main_PlayerName", "Ann"));
 			Assert.Equal("On", Localizer.B("Common_OffOnList", 1).GetText());

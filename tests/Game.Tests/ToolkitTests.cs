@@ -166,6 +166,10 @@ namespace Game.Tests {
 			LogWindow page = Open(new LogWindow(input.GetContext()));
 			ScrollingTextPanel panel = page.LogPanel;
 			Assert.Contains("A line for the log window 99", panel.GetText());
+			int first = panel.GetFirstVisibleLine();
+			Point(panel);
+			Send(Actor.StateKind.Delay, input.Pointer, wheel: -3f);
+			Assert.True(panel.GetFirstVisibleLine() > first);
 			float pitch = (panel.Bounds.H - 4f) / panel.GetVisibleLineCount();
 			Point(panel, 2f + 1.5f * pitch);
 			Send(Actor.StateKind.Bullet, input.Pointer, 0, true);

@@ -21,12 +21,8 @@ namespace App.CameraWindows
 		public override bool Start(WindowInput input)
 		{
 			if (!base.Start(input) || LogTextBox == null) return false;
-			ButtonGroup group = LogTextBox.GetGroup();
-			Engine.Dimension area = LogTextBox.LocalBounds;
-			ScrollingTextPanel panel = new ScrollingTextPanel(input, LogTextBox.Id, group, "MWIN_TEXBUT_DEFAULT", area.X, area.Y, area.W, area.H);
+			ScrollingTextPanel panel = ScrollingTextPanel.ReplaceItem(LogTextBox);
 			panel.SetSelectable(true);
-			panel.SetAlignment(LogTextBox.Alignment);
-			group.Items[group.Items.IndexOf(LogTextBox)] = panel;
 			LogTextBox = panel;
 			return true;
 		}

@@ -185,6 +185,19 @@ namespace App.CameraWindows {
 		}
 
 
+		/// <summary>
+		/// Puts a panel in place of an item of a group, at its place and size.
+		/// </summary>
+		public static ScrollingTextPanel ReplaceItem (MenuItem item) {
+			ButtonGroup group = item.GetGroup ();
+			Dimension area = item.LocalBounds;
+			ScrollingTextPanel panel = new ScrollingTextPanel (item.Screen, item.Id, group, "MWIN_TEXBUT_DEFAULT", area.X, area.Y, area.W, area.H);
+			panel.SetAlignment (item.Alignment);
+			group.Items [group.Items.IndexOf (item)] = panel;
+			return panel;
+		}
+
+
 		~ScrollingTextPanel() {
 			pihCUIib_SCROLLBAR = null;
 			ReleaseLines ();
@@ -262,6 +275,20 @@ namespace App.CameraWindows {
 			}
 			LoadLines (text, false, null, null);
 			Screen.Redraw ();
+		}
+
+
+		/// <summary>
+		/// Sets text wrapped at spaces to the width left beside the scroll bar, so no line is cut.
+		/// </summary>
+		public void SetWrappedText (string text) {
+			DrawImageLayer ();
+			FontFace font = Screen.Fonts.Get (ImageIndex);
+			if (font != null && text != null) {
+				WindowInput.ItemMetrics metrics = GetItemMetrics ();
+				text = string.Join ("\n", font.WrapText (text, Bounds.W - border_horiz * 2 - metrics.ScrollBarWidth - metrics.TextStyle * 2));
+			}
+			SetText (text);
 		}
 
 
@@ -703,6 +730,8 @@ namespace App.CameraWindows {
 				pihCUIib_SCROLLBAR.Engage ();
 			}
 
+			// The bar made with the panel starts hidden; it shows once the lines need it.
+			pihCUIib_SCROLLBAR.Show ();
 			pihSCBAR = true;
 			Notify_ScrollChanged ();
 			return true;

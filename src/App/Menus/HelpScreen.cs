@@ -84,6 +84,7 @@ namespace App.Menus
 			// show.
 			BuildRulesText();
 			aRz.A(rulesText);
+			(aRz as App.CameraWindows.ScrollingTextPanel)?.SetWrappedText(rulesText);
 			if (arI != null)
 			{
 				bool mainMenu = session.M().A(true);

@@ -90,6 +90,11 @@ namespace App.Options
 		{
 			aRX = window;
 			bool ok = AddButtons(window, 240, 120, 380, 260);
+			// The panel is short: its rules text scrolls.
+			if (aRz != null) {
+				aRz = App.CameraWindows.ScrollingTextPanel.ReplaceItem(aRz);
+				((App.CameraWindows.ScrollingTextPanel)aRz).SetSelectable(false);
+			}
 			panelItems = GetItems();
 			panelWindow = window;
 			return ok;
@@ -168,7 +173,8 @@ namespace App.Options
 			arg = AddGlossaryButton(window, 14, ref bx, row, ref ok);
 			arH = AddGlossaryButton(window, 15, ref bx, row, ref ok);
 			arh = AddGlossaryButton(window, 16, ref bx, row, ref ok);
-			arI = PageLayout.AddItem(window, "Tutorial", MenuItem.MenuItemKind.Button, "Tutorial", "Help_Tutorial", x + w - 90, row, 90, 24, ref ok);
+			// The tutorial button sits on the lower row; BuildRulesText aligns a single row with it.
+			arI = PageLayout.AddItem(window, "Tutorial", MenuItem.MenuItemKind.Button, "Tutorial", "Help_Tutorial", x + w - 90, row + 26, 90, 24, ref ok);
 			ari = PageLayout.AddItem(window, "Close", MenuItem.MenuItemKind.Button, "Play", null, x + w / 2 - 60, y + h - 35, 120, 30, ref ok);
 			return ok;
 		}

@@ -138,7 +138,7 @@ namespace App.Pictures
 		public void B(string message) => this.Screen.B(message);
 		public void B(string title, string message) => this.Screen.B(title, message);
 		public void B(string title, string message, WindowInput.DialogCallback callback) => this.Screen.B(title, message, callback);
-		public void B(int x, int y, int width, int height) => this.Screen.B(x, y, width, height);
+		public void B(int x, int width, int y, int height) => this.Screen.B(x, width, y, height);
 		public GameContext.Layout B() => this.Screen.GetLayout();
 		public void b(string title, string message) => this.Screen.b(title, message);
 		public void b(string title, string message, WindowInput.DialogCallback callback) => this.Screen.b(title, message, callback);

@@ -256,9 +256,10 @@ namespace App.Pictures
 		public void C(float width, float height) => this.SetNextDialogSize(width, height);
 
 		/// <summary>
-		/// Position and size of dialogs until changed: -1 keeps a part, -2 returns it to the default.
+		/// Position and size of dialogs until changed, across then down (left, width, top, height):
+		/// -1 keeps a part, -2 returns it to the default.
 		/// </summary>
-		public void SetDialogGeometry(int x, int y, int width, int height)
+		public void SetDialogGeometry(int x, int width, int y, int height)
 		{
 			int[] values = new int[] { x, y, width, height };
 			for (int i = 0; i < 4; i++)
@@ -267,7 +268,7 @@ namespace App.Pictures
 				else if (values[i] != -1) this.dialogGeometry[i] = values[i];
 			}
 		}
-		public void B(int x, int y, int width, int height) => this.SetDialogGeometry(x, y, width, height);
+		public void B(int x, int width, int y, int height) => this.SetDialogGeometry(x, width, y, height);
 
 		/// <summary>
 		/// A message with an OK button.
