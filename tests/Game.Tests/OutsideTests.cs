@@ -29,9 +29,16 @@ namespace Game.Tests {
 				Assert.False((bool)fixture.Session.C().AlgerianPatienceUnlocked);
 				menu.PromptShareUnlock();
 				input.CloseDialog(WindowInput.DialogChoice.Yes, true);
-				menu.OnEnter(null);
 			}
+			// The second share unlocks the game at once, with its pop-up.
 			Assert.True((bool)fixture.Session.C().AlgerianPatienceUnlocked);
+			Assert.True(input.IsDialogOpen());
+			// Its table starts from the layout shipped for it.
+			Solitaire.Core.GenClass gen = fixture.Session.K();
+			int current = gen.CurrentGame;
+			gen.SelectGame(gen.FindGame("ALGP", true));
+			Assert.True(gen.e(gen.A(Solitaire.Core.GenClass.bcm.ajX, false).Text));
+			gen.SelectGame(current);
 
 			input.CloseDialog(WindowInput.DialogChoice.Cancel, false);
 			fixture.Session.C().AlgerianPatienceUnlocked = (Engine.BoolOneByte)false;

@@ -155,6 +155,7 @@ namespace Game.Tests {
 			string start = session.a().A(true);
 			Open(bk.aFb);
 			PlayersPage players = screens.Menu().aFH;
+			players.NameEdit.SetText("Tester");
 			players.A(players.CountryButton, null);
 			fixture.Frames(2);
 			CountrySelectPanel countries = (CountrySelectPanel)screens.GetPage(CountryFlags.CacheKey);
@@ -162,7 +163,6 @@ namespace Game.Tests {
 			countries.A(countries.BPy, Change(countries.BPy));
 			fixture.Frames(2);
 			Assert.Equal(bk.aFb, desktop.h());
-			players.NameEdit.SetText("Tester");
 			players.A(players.CreateButton, null);
 			fixture.Frames(2);
 			Assert.Equal("Tester", session.a().A(true));

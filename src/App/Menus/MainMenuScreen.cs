@@ -2005,6 +2005,8 @@ namespace App.Menus
 		void OnShareFinished (bool success)
 		{
 			session.O ().a (true);
+			// Back from the share service the menu is entered again, which checks the unlock.
+			((EventListener)this).A ((object)null);
 		}
 
 		// Names other classes call these under.

@@ -15,6 +15,7 @@ namespace App.Options
 		private bk users;
 		private string[] names = new string[0];
 		private string country;
+		private string typedName;
 
 		public PlayersPage(WindowInput input, Context context, bk userManager)
 			: base(input, context)
@@ -33,6 +34,11 @@ namespace App.Options
 				}
 			}
 			PlayButton?.A(names.Length > 0);
+			// Back from the country page: the name typed before it is put back.
+			if (typedName != null) {
+				NameEdit?.SetText(typedName);
+				typedName = null;
+			}
 			ShowCountry();
 		}
 
@@ -110,6 +116,7 @@ namespace App.Options
 					PlaySelected();
 				}
 			} else if (item == CountryButton) {
+				typedName = NameEdit?.Text;
 				Yd.A(CountryFlags.CacheKey, null);
 			} else if (item == CreateButton) {
 				CreatePlayer();
