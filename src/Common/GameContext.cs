@@ -1025,6 +1025,8 @@ namespace Common {
 					return InputCommand.Help;
 				case Keys.F2:
 					return InputCommand.NewGame;
+				case Keys.F12:
+					return InputCommand.LogWindow;
 			}
 			if (IsControlDown() && !IsAltDown()) {
 				switch (key) {

@@ -51,6 +51,8 @@ namespace Common {
 		PQ,
 		/// <summary>Backspace: deletes the character before the caret.</summary>
 		Delete,
+		/// <summary>F12: opens the log window.</summary>
+		LogWindow,
 
 		OZ = Digit0,
 		Oz = Digit1,

@@ -299,6 +299,9 @@ namespace Tutorials {
 					screens.Display().ShowNextScreen();
 				}
 			}
+			if (inputState.Kind == Actor.StateKind.Kill && inputState.Target == InputCommand.LogWindow) {
+				return windowInput.OpenState(App.Options.MainMenuScreen.StateDebug, null);
+			}
 			if (windowInput.HandleInput(ref inputState)) {
 				return true;
 			}
@@ -792,10 +795,10 @@ namespace Tutorials {
 		}
 
 		/// <summary>
-		/// Draws the table and the game into an area (the camera panels' preview).
+		/// Draws the table and the game into an area of the layout (the camera panels' preview).
 		/// </summary>
 		public void A(in Dimension area, bool withTable) {
-			Dimension target = area;
+			Microsoft.Xna.Framework.Graphics.Viewport target = ContentLoader.ToViewport(area);
 			board.Graphics.SetViewport(ref target);
 			if (withTable) {
 				sets.Draw();

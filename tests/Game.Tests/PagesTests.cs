@@ -48,7 +48,7 @@ namespace Game.Tests {
 				session.r(), session.n(), session.s(), session.k(), session.F(), session.D(false), screens };
 			Assert.All(parts, Assert.NotNull);
 			foreach (FieldInfo field in typeof(App.Options.MainMenuScreen).GetFields(BindingFlags.Public | BindingFlags.Static)) {
-				if (field.FieldType == typeof(CacheKey) && field.Name != "StateNone" && field.Name != "StateGame" && field.Name != "StateDebug" && field.Name != "StateDesign") {
+				if (field.FieldType == typeof(CacheKey) && field.Name != "StateNone" && field.Name != "StateGame" && field.Name != "StateDesign") {
 					Assert.True(screens.HasPage((CacheKey)field.GetValue(null)), field.Name);
 				}
 			}
@@ -62,6 +62,21 @@ namespace Game.Tests {
 			Engine.Dimension dialog = desktop.Screen.GetDialogWindow().Bounds;
 			Assert.True(dialog.Y >= 0f && dialog.Y + dialog.H <= 480f, dialog.ToString());
 			desktop.Screen.CloseDialog(WindowInput.DialogChoice.Cancel, false);
+		}
+
+		[Fact]
+		public void TheFrenchTextsShowAndFallBackToEnglishKeyByKey() {
+			int english = Localizer.i();
+			int french = english == 0 ? 1 : 0;
+			Assert.Equal(2, Localizer.G());
+			Assert.Equal("French", Localizer.A(french));
+			Localizer.C(french);
+			try {
+				Assert.Equal("Options générales", Localizer.D("Options_MainTitle").GetText());
+				Assert.Equal("New game", Localizer.D("Keys_NewGame").GetText());
+			} finally {
+				Localizer.C(english);
+			}
 		}
 
 		[Fact]

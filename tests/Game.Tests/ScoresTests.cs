@@ -167,6 +167,23 @@ namespace Game.Tests {
 			}
 		}
 	
+		[Fact]
+		public void AnEmptyWorldListEndsTheDownloadingStatus() {
+			using (StartServer(100)) {
+				Session.D(false).A(App.Options.MainMenuScreen.StateScores, null);
+				App.Menus.cj page = Session.bvp().scoresPage;
+				page.A(true);
+				Assert.Equal("Downloading scores...", page.StatusLabel.Text);
+				for (int i = 0; i < 200 && page.StatusLabel.Text != ""; i++) {
+					Thread.Sleep(50);
+					fixture.Frames(1);
+				}
+				Assert.Equal("", page.StatusLabel.Text);
+				Assert.Equal("No scores yet.", page.ScoresText.Text);
+				Session.D(false).A((sbyte)-1);
+			}
+		}
+
 		[Theory]
 		[InlineData(false)]
 		[InlineData(true)]

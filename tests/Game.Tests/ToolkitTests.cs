@@ -163,7 +163,10 @@ namespace Game.Tests {
 			for (int i = 0; i < 100; i++) {
 				Log.Info("A line for the log window " + i);
 			}
-			LogWindow page = Open(new LogWindow(input.GetContext()));
+			// F12 opens the log window the page registry holds for its key.
+			Key(InputCommand.LogWindow);
+			LogWindow page = (LogWindow)input.GetContext().GetPage(App.Options.MainMenuScreen.StateDebug);
+			Assert.Equal(App.Options.MainMenuScreen.StateDebug, input.GetState());
 			ScrollingTextPanel panel = page.LogPanel;
 			Assert.Contains("A line for the log window 99", panel.GetText());
 			int first = panel.GetFirstVisibleLine();

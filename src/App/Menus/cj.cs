@@ -15,6 +15,9 @@ namespace App.Menus
 		/// <summary>Lines listed at most.</summary>
 		private const int MaxLines = 20;
 
+		/// <summary>The status line while a download runs.</summary>
+		private const string DownloadingText = "Downloading scores...";
+
 		private GameSession session;
 		private bool downloading;
 
@@ -87,7 +90,7 @@ namespace App.Menus
 		{
 			session.N().LoadScores();
 			downloading = session.N().SyncScores();
-			A(downloading ? "Downloading scores..." : "The score server is not reachable.", !downloading);
+			A(downloading ? DownloadingText : "The score server is not reachable.", !downloading);
 		}
 
 		/// <summary>Fills the list from the local or the world scores.</summary>
@@ -144,6 +147,10 @@ namespace App.Menus
 			}
 			if (!session.N().IsScoreTableReady() || session.N().ReadScoreTable() != 0) {
 				downloading = false;
+				// The download ended: its status goes, unless the server left a message there.
+				if (StatusLabel != null && StatusLabel.Text == DownloadingText) {
+					A("", false);
+				}
 				RefreshList();
 			}
 		}

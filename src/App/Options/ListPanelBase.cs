@@ -59,9 +59,9 @@ namespace App.Options
 		{
 			bool ok = true;
 			BPY = PageLayout.AddItem(window, "Heading", MenuItem.MenuItemKind.Label, "Select your country", null, 20, 40, 600, 25, ref ok);
-			BPZ = PageLayout.AddItem(window, "List", MenuItem.MenuItemKind.List, " ", null, 80, 70, 480, 310, ref ok);
-			BPz = PageLayout.AddItem(window, "Note", MenuItem.MenuItemKind.Label, "", null, 20, 385, 600, 40, ref ok);
-			BPy = PageLayout.AddItem(window, "Ok", MenuItem.MenuItemKind.Button, "OK", "Common_ButtonOk", 260, 435, 120, 30, ref ok);
+			BPZ = PageLayout.AddItem(window, "List", MenuItem.MenuItemKind.List, " ", null, 80, 70, 480, 270, ref ok);
+			BPz = PageLayout.AddItem(window, "Note", MenuItem.MenuItemKind.Label, "", null, 20, 345, 600, 40, ref ok);
+			BPy = PageLayout.AddItem(window, "Ok", MenuItem.MenuItemKind.Button, "OK", "Common_ButtonOk", 260, 395, 120, 30, ref ok);
 			return ok;
 		}
 

@@ -378,6 +378,11 @@ namespace App.Options {
                 ok = false;
             }
 
+            // The log window, opened with F12.
+            if (!A(MainMenuScreen.StateDebug, new App.CameraWindows.LogWindow(this))) {
+                ok = false;
+            }
+
 
 
             // Manager checks run after page registration.

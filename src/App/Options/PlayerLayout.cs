@@ -67,7 +67,7 @@ namespace App.Options
 			bool ok = true;
 			HintPanel = PageLayout.AddItem(window, "Hint", MenuItem.MenuItemKind.Label, "", null, 10, 5, 620, 25, ref ok);
 			VideoPanel = PageLayout.AddItem(window, "Video", MenuItem.MenuItemKind.Static, " ", null, 10, 35, 620, 395, ref ok);
-			SpeedLabel = PageLayout.AddItem(window, "Speed", MenuItem.MenuItemKind.Display, "", null, 10, 440, 80, 30, ref ok);
+			SpeedLabel = PageLayout.AddItem(window, "Speed", MenuItem.MenuItemKind.Label, "", null, 10, 440, 80, 30, ref ok);
 			PauseButton = PageLayout.AddItem(window, "Pause", MenuItem.MenuItemKind.Button, "Pause", null, 95, 440, 70, 30, ref ok);
 			SlowerButton = PageLayout.AddItem(window, "Slower", MenuItem.MenuItemKind.Button, "Slower", null, 170, 440, 70, 30, ref ok);
 			FasterButton = PageLayout.AddItem(window, "Faster", MenuItem.MenuItemKind.Button, "Faster", null, 245, 440, 70, 30, ref ok);

@@ -226,6 +226,8 @@ namespace App.Options
 				Localizer.C(language);
 				settings.aEW.aeJ.LanguageName = Localizer.g();
 				settings.aEW.aeJ.LanguageWasSet = true;
+				// The texts on screen are shown in the new language.
+				desktop.t();
 				if (done != null) {
 					done();
 				}
