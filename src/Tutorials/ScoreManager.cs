@@ -1394,12 +1394,18 @@ namespace Tutorials
 			// date wins, not the highest points.
 			CalendarDate minDate = CalendarDate.G().a(-2);
 			uint num2 = this.GetSetNum(false);
+			// The player's country as its scores store it: an unknown one is "US".
+			string country = this.game.a(false).afX;
+			if (StringUtil.A(country) || country[0] == '?')
+			{
+				country = "US";
+			}
 			for (int i = 0; i < this.scores.Count; i++)
 			{
 				HighScoreTable.ScoreEntry entry = this.scores[i];
 				if (entry.SetNumber == num2)
 				{
-					if (StringUtil.A(entry.Name, this.game.a(false).A(true)) && StringUtil.A(entry.CountryCode, this.game.a(false).afX) && entry.Date > value && entry.Date >= minDate)
+					if (StringUtil.A(entry.Name, this.game.a(false).A(true)) && StringUtil.A(entry.CountryCode, country) && entry.Date > value && entry.Date >= minDate)
 					{
 						num = i;
 						value = entry.Date;

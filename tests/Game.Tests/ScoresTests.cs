@@ -131,14 +131,21 @@ namespace Game.Tests {
 			return Poll(200);
 		}
 
+		/// <summary>
+		/// A won game's score, the best of the day, submitted with the game-over page's Yes, is in the
+		/// world list.
+		/// </summary>
 		[Fact]
 		public void SubmittedScoreIsInTheDownloadedWorldList() {
 			using (StartServer(100)) {
-				FinishGame(4321, 150);
-				Assert.True(Session.N().SubmitScore(Session.N().GetLastAddedScore()));
+				FinishGame(9876, 150);
+				int errors = (int)typeof(Log).GetField("errorCount", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+				Session.bvp().Display().OnRestartDialogClosed(WindowInput.DialogChoice.Yes);
+				fixture.Frames(2);
+				Assert.Equal(errors, (int)typeof(Log).GetField("errorCount", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
 				Session.D(false).ak();
 				Assert.Equal(1, Download());
-				Assert.Contains(Session.N().GetScoreList(), e => e.Score == 4321 && e.Name == Session.a(false).A(true));
+				Assert.Contains(Session.N().GetScoreList(), e => e.Score == 9876 && e.Name == Session.a(false).A(true));
 			}
 		}
 

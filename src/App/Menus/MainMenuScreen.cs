@@ -821,6 +821,8 @@ namespace App.Menus
 			}
 
 			aSD.b (menuType);
+			// Set without a change report, so the panel's type is kept here as the choice does.
+			session.b ().Menus.McType = (sbyte)menuType;
 			RebuildMenuPanel ();
 		}
 
