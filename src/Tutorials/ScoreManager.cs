@@ -453,13 +453,8 @@ namespace Tutorials
 			newEntry.Date = today;
 			newEntry.UserId = this.game.a(false).A();
 			newEntry.Name = this.game.a(false).A(true);
-			newEntry.CountryCode = this.game.a(false).afX;
+			newEntry.CountryCode = this.GetStoredCountryCode();
 			newEntry.FacebookId = this.GetUserId();
-			// An empty country code or one starting with '?' is stored as "US".
-			if (StringUtil.A(newEntry.CountryCode) || newEntry.CountryCode[0] == '?')
-			{
-				newEntry.CountryCode = "US";
-			}
 			// Highlight marker 1 lets SaveScoreFile find the new entry's place after sorting.
 			FieldRefExtensions.c(newEntry) = 1;
 			FieldRefExtensions.A(newEntry) = num;
@@ -1376,6 +1371,20 @@ namespace Tutorials
 			return this.scores[num2];
 		}
 		
+		/// <summary>
+		/// The player's country as the scores store it: an empty code or one starting with '?'
+		/// is stored as "US".
+		/// </summary>
+		private string GetStoredCountryCode()
+		{
+			string country = this.game.a(false).afX;
+			if (StringUtil.A(country) || country[0] == '?')
+			{
+				return "US";
+			}
+			return country;
+		}
+
 		public HighScoreTable.ScoreEntry GetBestScoreByDate()
 		{
 			if (!this.game.a(false).afZ)
@@ -1394,12 +1403,7 @@ namespace Tutorials
 			// date wins, not the highest points.
 			CalendarDate minDate = CalendarDate.G().a(-2);
 			uint num2 = this.GetSetNum(false);
-			// The player's country as its scores store it: an unknown one is "US".
-			string country = this.game.a(false).afX;
-			if (StringUtil.A(country) || country[0] == '?')
-			{
-				country = "US";
-			}
+			string country = this.GetStoredCountryCode();
 			for (int i = 0; i < this.scores.Count; i++)
 			{
 				HighScoreTable.ScoreEntry entry = this.scores[i];

@@ -58,6 +58,9 @@ namespace Game.Tests {
 			}
 		}
 
+		/// <summary>How many errors the log has taken so far.</summary>
+		public static int ErrorCount() => (int)typeof(Log).GetField("errorCount", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+
 		public void Dispose() {
 			Board.Dispose();
 			try {

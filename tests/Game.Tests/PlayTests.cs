@@ -165,13 +165,13 @@ namespace Game.Tests {
 			NewKlondike(1u);
 			SetUpNearlyWon(2);
 			// With the hints on: a won normal game ends them, and records itself once.
-			int errors = ErrorCount();
+			int errors = GameFixture.ErrorCount();
 			Gen.bq();
 			// The A key plays every card it can to the foundations.
 			Send(Actor.StateKind.Kill, Vector2.Zero, false, (InputCommand)'A');
 			Settle();
 			Assert.True(State.aKB);
-			Assert.Equal(errors, ErrorCount());
+			Assert.Equal(errors, GameFixture.ErrorCount());
 			Assert.False(Session.M().IsActive());
 			Assert.True(Session.q().CanAnimateCards());
 			Assert.Equal(App.Options.MainMenuScreen.StateGameOver, Session.D(false).h());
@@ -229,8 +229,6 @@ namespace Game.Tests {
 			Settle();
 			Assert.Equal(position, Position());
 		}
-
-		private static int ErrorCount() => (int)typeof(Log).GetField("errorCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
 
 		private string Position() {
 			string text = "";

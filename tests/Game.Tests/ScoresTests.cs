@@ -139,10 +139,10 @@ namespace Game.Tests {
 		public void SubmittedScoreIsInTheDownloadedWorldList() {
 			using (StartServer(100)) {
 				FinishGame(9876, 150);
-				int errors = (int)typeof(Log).GetField("errorCount", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+				int errors = GameFixture.ErrorCount();
 				Session.bvp().Display().OnRestartDialogClosed(WindowInput.DialogChoice.Yes);
 				fixture.Frames(2);
-				Assert.Equal(errors, (int)typeof(Log).GetField("errorCount", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+				Assert.Equal(errors, GameFixture.ErrorCount());
 				Session.D(false).ak();
 				Assert.Equal(1, Download());
 				Assert.Contains(Session.N().GetScoreList(), e => e.Score == 9876 && e.Name == Session.a(false).A(true));

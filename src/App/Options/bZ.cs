@@ -92,8 +92,9 @@ namespace App.Options
 			bool ok = AddButtons(window, 240, 120, 380, 260);
 			// The panel is short: its rules text scrolls.
 			if (aRz != null) {
-				aRz = App.CameraWindows.ScrollingTextPanel.ReplaceItem(aRz);
-				((App.CameraWindows.ScrollingTextPanel)aRz).SetSelectable(false);
+				App.CameraWindows.ScrollingTextPanel text = App.CameraWindows.ScrollingTextPanel.ReplaceItem(aRz);
+				text.SetSelectable(false);
+				aRz = text;
 			}
 			panelItems = GetItems();
 			panelWindow = window;

@@ -2779,7 +2779,7 @@ namespace Solitaire.Core {
             if (save) {
                 GameState state = CurrentGameState;
                 if (!state.aKa || state.aKB || state.aKb.NumPlays <= 0 || state.aKb.TutorialGame || replayMode) {
-                    if (state.aKa && (state.aKB || state.aKb.NumPlays <= 0) && !state.aKb.TutorialGame && !replayMode && FileStorage.FileExists(file.Text, false)) {
+                    if (state.aKa && !state.aKb.TutorialGame && !replayMode && FileStorage.FileExists(file.Text, false)) {
                         FileStorage.DeleteFile(file.Text, false);
                     }
                     return false;
