@@ -965,6 +965,8 @@ namespace Tutorials {
 			}
 			SaveUser();
 			ac();
+			// The game in memory is the last player's: the picked player's own saves are read again.
+			gen.ResetGame();
 			user = CreateProfile(playerName);
 			if (StringUtil.a(countryCode)) {
 				user.afX = countryCode;

@@ -220,6 +220,28 @@ namespace Game.Tests {
 		}
 
 		[Fact]
+		public void APlayerContinuesOnlyTheirOwnSavedGame() {
+			string start = Session.a().A(true);
+			App.Options.bk players = Session.bvp().Menu();
+			App.Pictures.Desktop desktop = Session.bvp().GetOwnerDesktop();
+			players.Play("Saver", "FR", desktop);
+			Session.b().Misc.GamesPanelGameCode = GenClass.GameCode.KLON;
+			players.Play(start, null, desktop);
+			NewKlondike(7u);
+			Click(Pixel(State.aKC));
+			Settle();
+			Session.L().ReturnToMenu(GameMenu.GameEventKind.SettingChanged);
+			Settle();
+			players.Play("Saver", null, desktop);
+			fixture.Frames(2);
+			Assert.Equal(GenClass.GameCode.KLON, Gen.BL());
+			Assert.False(Gen.a(false, true));
+			players.Play(start, null, desktop);
+			fixture.Frames(2);
+			Assert.True(Gen.a(false, true));
+		}
+
+		[Fact]
 		public void ADealNumberDealsTheSameCardsEachTime() {
 			Session.GetRenderer().ContinueSeededGame(12345u);
 			Settle();

@@ -2499,7 +2499,7 @@ namespace Solitaire.Core {
             bJ();
         }
 
-        /// <summary>All games' options were reset: every saved game is deleted.</summary>
+        /// <summary>The player's games options were reset: every saved game of the player is deleted.</summary>
         public void ba() {
             for (int i = 0; i < GameCount; i++) {
                 string path = GetSavePath(i, bcm.ajv, false);
@@ -2631,7 +2631,9 @@ namespace Solitaire.Core {
             }
             switch (kind) {
             case bcm.ajv:
-                return GetFolder("Games", create) + "/" + name + ".sav";
+                // A saved game belongs to its player, as the player's game options do.
+                App.Options.UserProfile user = eq != null ? eq.GetApp(true) : null;
+                return user != null ? user.afV.A(GetFolder("Games", create), name + ".sav", create, false) : GetFolder("Games", create) + "/" + name + ".sav";
             case bcm.ajW:
                 return GetFolder("Layouts", create) + "/" + name + ".lay";
             case bcm.ajX:
