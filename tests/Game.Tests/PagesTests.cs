@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Reflection;
 using App.Menus;
 using App.Options;
@@ -145,6 +146,26 @@ namespace Game.Tests {
 			Assert.Equal(changed, session.b().Misc.UndoLevel);
 			session.b().Misc.UndoLevel = old;
 			BackToMainMenu();
+		}
+
+		[Fact]
+		public void TheGameNamesQuestionOffersTheLanguageThenEnglishAndTheFirstPicksNativeNames() {
+			int english = Localizer.i();
+			UserOptionsManager.MiscOptions misc = session.b().Misc;
+			Localizer.C(english == 0 ? 1 : 0);
+			try {
+				misc.ShowedGameNamesNativeOrEnglishPopup = false;
+				misc.ShowGameNamesInEnglish = true;
+				Open(bK.aeK);
+				BackToMainMenu();
+				List<MenuItem> items = desktop.Screen.GetDialogWindow().GetFirstGroup().Items;
+				Assert.Equal(new[] { "Français", Localizer.D("General_EnglishLanguage").GetText() }, new[] { items[1].Text, items[2].Text });
+				desktop.Screen.CloseDialog(WindowInput.DialogChoice.Yes, true);
+				Assert.False(misc.ShowGameNamesInEnglish);
+			} finally {
+				Localizer.C(english);
+				misc.ShowGameNamesInEnglish = true;
+			}
 		}
 
 		[Fact]

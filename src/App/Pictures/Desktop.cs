@@ -127,7 +127,7 @@ namespace App.Pictures
 		public bool A(CacheKey key, bool includePrevious) => this.Screen.IsStateOpen(key, includePrevious);
 		public void A(sbyte state) => this.Screen.A(state);
 		public void A(List<WindowInput.bnd> entries) => this.Screen.ShowPopupMenu(entries);
-		public void A(string title, string message) => this.Screen.A(title, message);
+		public void A(string first, string second) => this.Screen.SetChoiceLabels(first, second, null);
 		public void A(LocalizedText title, LocalizedText message) => this.Screen.A(title, message);
 		public void A(LocalizedText message) => this.Screen.A(message);
 		public void A(string title, string message, WindowInput.DialogCallback callback) => this.Screen.A(title, message, callback);

@@ -314,16 +314,18 @@ namespace App.Pictures
 		public void B(string title, string message, DialogCallback callback) => this.Ask(title, message, callback);
 
 		/// <summary>
-		/// An OK/Cancel question.
+		/// An OK/Cancel question; SetChoiceLabels names its two buttons instead.
 		/// </summary>
 		public void Confirm(string title, string message, DialogCallback callback)
 		{
-			this.ShowDialog(ToText(title), ToText(message), new string[] { "OK", "Cancel" }, new DialogChoice[] { DialogChoice.Yes, DialogChoice.Cancel }, callback, true, 0.0);
+			string[] labels = this.nextChoiceLabels ?? new string[] { "OK", "Cancel" };
+			this.nextChoiceLabels = null;
+			this.ShowDialog(ToText(title), ToText(message), new string[] { labels[0], labels[1] }, new DialogChoice[] { DialogChoice.Yes, DialogChoice.Cancel }, callback, true, 0.0);
 		}
 		public void b(string title, string message, DialogCallback callback) => this.Confirm(title, message, callback);
 
 		/// <summary>
-		/// The labels of the three buttons of the next three-choice dialog (Yes, No, Cancel).
+		/// The labels of the buttons of the next three-choice or OK/Cancel dialog (Yes, No, Cancel).
 		/// </summary>
 		public void SetChoiceLabels(string first, string second, string third)
 		{
