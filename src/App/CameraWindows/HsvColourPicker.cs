@@ -48,6 +48,7 @@ namespace App.CameraWindows {
         }
 
         public override void ResetToDefault() {
+            Engine.ColourHSV defaults = new Engine.ColourHSV(180, 0.5f, 0.5f);
             this.hsv.H = 180;
             this.hsv.S = 0.5f;
             this.hsv.V = 0.5f;
@@ -61,10 +62,11 @@ namespace App.CameraWindows {
                 this.CreateTextures();
             }
 
-            // When bars already exist, their positions replace the defaults just written, so hsv
-            // matches the bars rather than 180/0.5/0.5.
+            // When bars exist, the defaults are written again and pushed to the bars, so the bars
+            // match 180/0.5/0.5 rather than their old positions.
             if (this.scrollbars[0] != null) {
-                this.ReadScrollbars(false);
+                this.hsv.CopyFrom(ref defaults);
+                this.SyncScrollbars();
             }
         }
 
