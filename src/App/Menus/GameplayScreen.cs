@@ -72,9 +72,12 @@ namespace App.Menus
             {
                 aqV.ae();
             }
-            // The width of aqR is taken as the reference before ApplyLayoutSizes resizes aqR, so
-            // later sizes are scaled from it.
-            referenceWidth = (float)aqR.u();
+            // The width of aqR is taken as the reference on the first visit, before
+            // ApplyLayoutSizes resizes aqR, so later sizes are scaled from it.
+            if (referenceWidth <= 0f)
+            {
+                referenceWidth = (float)aqR.u();
+            }
             ApplyLayoutSizes();
             UpdateViewport();
             gen.bu();
