@@ -276,14 +276,14 @@ namespace App.Menus
 			// heading are skipped.
 			for (int i = 0; i < 8; i++)
 			{
-				string s = gen.A(GenClass.bce.ajC, -1, i);
+				string s = gen.A(GenClass.bce.ajC, selectedGame, i);
 				if (s != null && s.Length > 0)
 				{
 					rulesText += "\n\n";
 					rulesText += "<1<";
 					rulesText += s;
 					rulesText += "\n";
-					rulesText += gen.A(GenClass.bce.ajc, -1, i);
+					rulesText += gen.A(GenClass.bce.ajc, selectedGame, i);
 				}
 			}
 
@@ -368,7 +368,7 @@ namespace App.Menus
 						item.B(false);
 					}
 					item = item.GetNext();
-					if (item == null) return;
+					if (item == null && i < 15) return;
 				}
 
 				// With at most one row, grow the text and move the buttons down.
