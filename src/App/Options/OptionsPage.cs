@@ -2661,8 +2661,8 @@ namespace App.Options
 				return null;
 			}
 
-			MainWindow.SetTint(0.0f, 0.0f, 0.0f, 0.0f);
-			MainWindow.SetButtonScaleXY(0.0f, 0.0f);
+			MainWindow.SetTint(1.0f, 1.0f, 1.0f, 1.0f);
+			MainWindow.SetButtonScaleXY(1.0f, 1.0f);
 			MainWindow.SetAnchor(FontFace.Alignment.TopLeft);
 			MainWindow.SetScrollRange(0.0f, 0.0f);
 
