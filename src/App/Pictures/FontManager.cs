@@ -141,6 +141,7 @@ namespace App.Pictures
 			}
 			else
 			{
+				entry.UsesMainFont = false;
 				entry.Asset.CopyFrom(source);
 			}
 			if (id != null)
