@@ -1021,7 +1021,7 @@ namespace App.Pictures
 				return;
 			}
 			// No point painting solid square borders if they are going to resized to default texture co-ordinates. Just call the normal method.
-			if (dst.W < borderAxisX || dst.H < borderAxisY) {
+			if (dst.W < borderAxisX + borderAxisX || dst.H < borderAxisY + borderAxisY) {
                 this.SetBounds(in dst);
 				this.DrawRectNoTint(this.texCoords.TU1, this.texCoords.TV1, this.texCoords.TU2, this.texCoords.TV2, reset);
 				return;
@@ -1083,7 +1083,7 @@ namespace App.Pictures
 				return;
 			}
 			// No point painting solid square borders if they are going to resized to default texture co-ordinates. Just call the normal method.
-			if (dst.W < borderAxisX) {
+			if (dst.W < borderAxisX + borderAxisX) {
 				this.SetBounds(in dst);
 				this.DrawRectNoTint(this.texCoords.TU1, this.texCoords.TV1, this.texCoords.TU2, this.texCoords.TV2, reset);
 				return;
@@ -1400,9 +1400,9 @@ namespace App.Pictures
 			}
 		}
         /// <summary>
-        /// Returns the largest of R, G and B. When two channels tie for the maximum, no strict
-        /// comparison succeeds and the fall-through returns R; for (10, 200, 200) that gives 10,
-        /// not 200. The repeated copies of c into j4 change nothing.
+        /// Returns the largest of R, G and B. When two channels tie for the maximum, the tied
+        /// value is returned; for (10, 200, 200) that gives 200. The repeated copies of c into j4
+        /// change nothing.
         /// </summary>
         private static byte MaxChannel(in Color c)
         {
@@ -1410,7 +1410,7 @@ namespace App.Pictures
             if (j4.R > c.G)
             {
                 j4 = c;
-                if (j4.R > c.B)
+                if (j4.R >= c.B)
                 {
                     j4 = c;
                     return j4.R;
@@ -1420,7 +1420,7 @@ namespace App.Pictures
             if (j4.G > c.R)
             {
                 j4 = c;
-                if (j4.G > c.B)
+                if (j4.G >= c.B)
                 {
                     j4 = c;
                     return j4.G;
@@ -1440,8 +1440,8 @@ namespace App.Pictures
             return j4.R;
         }
         /// <summary>
-        /// Returns the smallest of R, G and B. When two channels tie for the minimum, the
-        /// fall-through returns R; for (200, 10, 10) that gives 200, not 10.
+        /// Returns the smallest of R, G and B. When two channels tie for the minimum, the tied
+        /// value is returned; for (200, 10, 10) that gives 10.
         /// </summary>
         private static byte MinChannel(in Color c)
         {
@@ -1449,7 +1449,7 @@ namespace App.Pictures
             if (j4.R < c.G)
             {
                 j4 = c;
-                if (j4.R < c.B)
+                if (j4.R <= c.B)
                 {
                     j4 = c;
                     return j4.R;
@@ -1459,7 +1459,7 @@ namespace App.Pictures
             if (j4.G < c.R)
             {
                 j4 = c;
-                if (j4.G < c.B)
+                if (j4.G <= c.B)
                 {
                     j4 = c;
                     return j4.G;
