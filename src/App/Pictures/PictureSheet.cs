@@ -672,9 +672,9 @@ namespace App.Pictures
          // The cursor's start time is taken from the current game time, so the first stage's
          // timing begins when the set is added.
          setScreen(newSet.Cursor);
+         newSet.Marker = SetCheckValue;
          sets.Add(newSet);
-         // A set is created with its check value at its default, so InitLastStage fails its check
-         // here and no first stage is added.
+         // The set's check value is set above, so InitLastStage accepts it and adds the first stage.
          return InitLastStage(sets[sets.Count - 1]);
       }
 
@@ -1757,15 +1757,15 @@ namespace App.Pictures
                         }
                         float sin_dif;
                         // Maps a linear 0..1 progress onto a sine-shaped 0..1 factor. Progress 0
-                        // and 1 both give 0.5 - sin(2π)·0.5 = 0.5 and 0.5 + sin(π)·0.5 = 0.5, and
-                        // the middle sweeps a full sine period, so the motion is not monotonic.
+                        // gives 0 and progress 1 gives 1, easing in and out around the middle,
+                        // so the motion is monotonic.
                         if(rot_val.Progress < 0.5f)
                         {
-                           sin_dif = 0.5f - (float)Math.Sin((double)((1.0f - rot_val.Progress * 2.0f) * (float)(Math.PI * 2))) * 0.5f;
+                           sin_dif = 0.5f - (float)Math.Sin((double)((1.0f - rot_val.Progress * 2.0f) * (float)(Math.PI / 2))) * 0.5f;
                         }
                         else
                         {
-                           sin_dif = (float)Math.Sin((double)((rot_val.Progress - 0.5f) * 2.0f * (float)(Math.PI * 2))) * 0.5f + 0.5f;
+                           sin_dif = (float)Math.Sin((double)((rot_val.Progress - 0.5f) * 2.0f * (float)(Math.PI / 2))) * 0.5f + 0.5f;
                         }
                         if(rotate.EndAngle > rotate.StartAngle)
                         {
@@ -1888,11 +1888,11 @@ namespace App.Pictures
             float sin_dif;
             if(destArea.Phase < 0.5f)
             {
-               sin_dif = 0.5f - (float)Math.Sin((double)((1.0f - destArea.Phase * 2.0f) * (float)(Math.PI * 2))) * 0.5f;
+               sin_dif = 0.5f - (float)Math.Sin((double)((1.0f - destArea.Phase * 2.0f) * (float)(Math.PI / 2))) * 0.5f;
             }
             else
             {
-               sin_dif = (float)Math.Sin((double)((destArea.Phase - 0.5f) * 2.0f * (float)(Math.PI * 2))) * 0.5f + 0.5f;
+               sin_dif = (float)Math.Sin((double)((destArea.Phase - 0.5f) * 2.0f * (float)(Math.PI / 2))) * 0.5f + 0.5f;
             }
             destArea.Area = Common.Interpolation.Lerp(ref sourceArea.StartArea, ref sourceArea.EndArea, sin_dif);
          }
