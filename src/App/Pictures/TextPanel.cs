@@ -321,25 +321,27 @@ namespace App.Pictures {
 		}
 
 		public void Draw() {
+			SpriteBatch batch = spriteBatch;
+			FrameRenderer currentFrame = frame;
 			if (disposed) {
 				Common.Log.Trace((Common.Log.LogCategory)null);
 			}
-			else if (visible && !(spriteBatch == null) && !spriteBatch.IsDisposed && font != null) {
-				if (frame != null) {
+			else if (visible && !(batch == null) && !batch.IsDisposed && font != null) {
+				if (currentFrame != null) {
 					// The frame and the text each draw inside their own render scope.
 					using (new ContentLoader.RenderScopeGuard(context.Loader, true, true, false)) {
-						frame.Draw();
+						currentFrame.Draw();
 					}
 				}
 				using (new ContentLoader.RenderScopeGuard(context.Loader, true, true, false)) {
-					spriteBatch.Begin();
+					batch.Begin();
 					if (StringUtil.HasText(title)) {
-						font.DrawString(spriteBatch, title, titlePosition, titleColour, titleScale);
+						font.DrawString(batch, title, titlePosition, titleColour, titleScale);
 					}
 					if (StringUtil.HasText(text)) {
-						font.DrawString(spriteBatch, text, textPosition, textColour, textScale);
+						font.DrawString(batch, text, textPosition, textColour, textScale);
 					}
-					spriteBatch.End();
+					batch.End();
 				}
 			}
 		}
