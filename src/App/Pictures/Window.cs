@@ -773,9 +773,17 @@ namespace App.Pictures
 		}
 		private bool LoadCustomTextures()
 		{
-			// Reloading starts by releasing, so each call reloads all four slots from their paths;
-			// slots with no path are skipped.
-			this.ReleaseCustomTextures();
+			// Reloading starts by releasing the slots loaded from a path, so each call reloads
+			// them; slots set from a texture object keep it, and slots with no path are skipped.
+			for (int i = 0; i < 4; i++)
+			{
+				Screen.TextureSlotState slotState = this.textureStates.States[i];
+				if (slotState.Texture != null && (!this.customTextureEnabled || !string.IsNullOrEmpty(slotState.Path)))
+				{
+					slotState.Texture.Release();
+					slotState.Texture = null;
+				}
+			}
 			if (!this.customTextureEnabled)
 			{
 				return true;
@@ -2082,6 +2090,8 @@ namespace App.Pictures
 				}
 				if (newX >= 0f && newX + this.RealBounds.W <= originX && newY >= 0f && newY + this.RealBounds.H <= originY)
 				{
+					this.Bounds.X += (newX - this.RealBounds.X) / this.ScaleX();
+					this.Bounds.Y += (newY - this.RealBounds.Y) / this.ScaleY();
 					this.RealBounds.X = newX;
 					this.RealBounds.Y = newY;
 					using (G::List<ButtonGroup>.Enumerator enumerator = this.Groups.GetEnumerator())
@@ -2588,9 +2598,12 @@ namespace App.Pictures
 		}
 		private void LayoutScrollBars()
 		{
-			// Layout always resets scroll positions to zero, so any relayout, including a drag or
-			// SetPosition, scrolls content back to the start.
-			this.ResetScrollBars();
+			// Bars are rebuilt only when scrolling is off; otherwise a relayout keeps scroll
+			// positions and drag state.
+			if (!this.HasScrollBars)
+			{
+				this.ResetScrollBars();
+			}
 			if (this.Manager == null)
 			{
 				return;
@@ -2617,8 +2630,8 @@ namespace App.Pictures
 				this.ScrollBars[0].ScaleRemainder.X = this.RealBounds.W - thumbWidth;
 				float thumbY = this.ScrollBars[0].TrackBounds.Y + this.ScrollBars[0].TrackBounds.H / 2f - style.HorizontalThumbHeight / 2f;
 				this.ScrollBars[0].ThumbBounds.Set(this.RealBounds.X, thumbY, thumbWidth, style.HorizontalThumbHeight);
-				this.ApplyScroll(0, true);
 			}
+			this.ApplyScroll(0, true);
 			if (this.ScrollRange[1] > 0f)
 			{
 				float trackHeight = this.RealBounds.H;
@@ -2635,16 +2648,15 @@ namespace App.Pictures
 				this.ScrollBars[1].ScaleRemainder.Y = trackHeight - thumbHeight;
 				float thumbX = this.ScrollBars[1].TrackBounds.X + this.ScrollBars[1].TrackBounds.W / 2f - style.VerticalThumbWidth / 2f;
 				this.ScrollBars[1].ThumbBounds.Set(thumbX, this.RealBounds.Y, style.VerticalThumbWidth, thumbHeight);
-				this.ApplyScroll(1, true);
 			}
+			this.ApplyScroll(1, true);
 		}
 		private void ApplyScroll(int axis, bool syncInput)
 		{
 			if (axis == 0)
 			{
-				// Each axis clears the other axis's content offset, so only the last axis applied
-				// stays scrolled; with both bars, a scroll on one resets the other's offset.
-				this.ContentOffset.Y = 0f;
+				// Each axis keeps the other axis's content offset in line with that axis's bar.
+				this.ContentOffset.Y = -this.ScrollBars[1].Position;
 				if (this.ScrollBars[axis].Position < 0f)
 				{
 					this.ScrollBars[axis].Position = 0f;
@@ -2667,7 +2679,7 @@ namespace App.Pictures
 			}
 			else if (axis == 1)
 			{
-				this.ContentOffset.X = 0f;
+				this.ContentOffset.X = -this.ScrollBars[0].Position;
 				if (this.ScrollBars[axis].Position < 0f)
 				{
 					this.ScrollBars[axis].Position = 0f;
@@ -2728,8 +2740,8 @@ namespace App.Pictures
 				this.ScrollBars[1].IsDragging = false;
 				return false;
 			}
-			// With both axes scrollable, only horizontal dragging is handled here.
-			if (this.ScrollRange[0] > 0f)
+			// Only the axis whose bar is being dragged is handled here.
+			if (this.ScrollRange[0] > 0f && this.ScrollBars[0].IsDragging)
 			{
 				float moved = this.Manager.PointerPosition.X - this.ScrollBars[0].DragStartMouse;
 				if (this.ScrollBars[0].ScaleRemainder.X > 0f)
@@ -2741,7 +2753,7 @@ namespace App.Pictures
 				this.ApplyScroll(0, true);
 				return true;
 			}
-			if (this.ScrollRange[1] > 0f)
+			if (this.ScrollRange[1] > 0f && this.ScrollBars[1].IsDragging)
 			{
 				float moved2 = this.Manager.PointerPosition.Y - this.ScrollBars[1].DragStartMouse;
 				if (this.ScrollBars[1].ScaleRemainder.Y > 0f)
@@ -2962,11 +2974,11 @@ namespace App.Pictures
 				int index = -1;
 				if (active != null)
 				{
-					// The index is searched in Groups[0] even when the active item's group is
-					// another one; then -1 means start from the first item.
-					for (int i = 0; i < this.Groups[0].Items.Count; i++)
+					// The index is searched in the active item's group; -1 means start from the
+					// first item.
+					for (int i = 0; i < group.Items.Count; i++)
 					{
-						if ((object)active == (object)this.Groups[0].Items[i])
+						if ((object)active == (object)group.Items[i])
 						{
 							index = i;
 							break;
