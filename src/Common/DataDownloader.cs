@@ -87,14 +87,14 @@ namespace Common {
 
 		/// <summary>
 		/// Cancelling makes the completion handler arrive with Cancelled set. Finish has already
-		/// run by then, so it is ignored, and wasCancelled stays false while state reads Completed.
+		/// run by then, so it is ignored; the timeout itself marks the download as cancelled.
 		/// </summary>
 		private void OnTimeout(object state) {
 			timeoutTimer = null;
 			if (isFinished)
 				return;
 			CancelAsync();
-			Finish(false);
+			FinishedDownloading(null, true, null);
 		}
 
 		private void Finish(bool stopTimer = true) {
@@ -109,7 +109,7 @@ namespace Common {
 
 		private void OnDownloadDataCompleted(object sender, DownloadDataCompletedEventArgs e) {
 			try {
-				FinishedDownloading(e.Result, e.Cancelled, e.Error);
+				FinishedDownloading(e.Cancelled || e.Error != null ? null : e.Result, e.Cancelled, e.Error);
 			} catch (Exception ex) {
 				FinishedDownloading(null, false, ex);
 			}
