@@ -703,6 +703,10 @@ namespace Common
                     return 0;
                 }
             }
+            else if (parameters.EmitMode == 0)
+            {
+                lastUpdateTime = time;
+            }
             if (burst == 1 || parameters.EmitMode == 0 || parameters.EmitMode == 2)
             {
                 // lastEmitTime of 0 means nothing has been emitted yet, so the interval check is
