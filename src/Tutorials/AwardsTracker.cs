@@ -361,9 +361,9 @@ namespace Tutorials
         /// </summary>
         public void RecordShares(bool sendInformation)
         {
-            // Shares are only counted on Windows Phone, so on other platforms NumSharesDone stays
-            // at its loaded value.
-            if (!Platform2.IsWindowsPhone())
+            // Shares are not counted on Windows Phone, where the share award is left out, so there
+            // NumSharesDone stays at its loaded value.
+            if (Platform2.IsWindowsPhone())
             {
                 return;
             }

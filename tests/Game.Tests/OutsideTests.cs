@@ -39,8 +39,14 @@ namespace Game.Tests {
 			gen.SelectGame(gen.FindGame("ALGP", true));
 			Assert.True(gen.e(gen.A(Solitaire.Core.GenClass.bcm.ajX, false).Text));
 			gen.SelectGame(current);
-
+			// A new player's share award counts the shares made.
 			input.CloseDialog(WindowInput.DialogChoice.Cancel, false);
+			string start = fixture.Session.a().A(true);
+			screens.Menu().Play("Sharer", "FR", screens.GetOwnerDesktop());
+			AwardManager awards = (AwardManager)typeof(App.Menus.cY).GetField("awards", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screens.Deck());
+			Assert.Equal(2, awards.GetTaskById(new Tutorials.CacheKey("Shar")).Amount);
+			screens.Menu().Play(start, null, screens.GetOwnerDesktop());
+
 			fixture.Session.C().AlgerianPatienceUnlocked = (Engine.BoolOneByte)false;
 			fixture.Session.K().BK();
 			File.Delete(GameContext.A(GameContext.FolderKind.azW, App.Options.ShareCounter.FileName));
