@@ -12,8 +12,8 @@ namespace Tutorials {
     public class CursorSprite {
         #region Public Constants
 
-        public const sbyte MinCursorType = 5;
-        public const sbyte MaxCursorType = 8;
+        public const sbyte MinCursorType = 0;
+        public const sbyte MaxCursorType = 4;
         /// <summary>
         /// Minimum allowed cursor transparency.
         /// </summary>
