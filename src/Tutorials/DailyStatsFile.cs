@@ -450,7 +450,7 @@ namespace Tutorials {
 						}
 					}
 
-					if (found >= 0) {
+					if (found >= 0 && found < db.Count) {
 						db [found].Add (stats.Value.Flag == 1, stats.Value.Time);
 					} else {
 						Log.DevError ("Could not find date");
