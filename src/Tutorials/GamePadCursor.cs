@@ -600,7 +600,12 @@ namespace Tutorials
                 if (state.IsConnected) { eventHandler?.Invoke(new CursorEvent(CursorEventKind.ControllerConnected)); } else { eventHandler?.Invoke(new CursorEvent(CursorEventKind.ControllerDisconnected)); }
                 // On disconnect the next reconnect must pass the neutral check again. On connect
                 // the wait has already finished above.
-                if (!state.IsConnected) { neutralDeadline = null; waitForNeutral = true; }
+                if (!state.IsConnected)
+                {
+                    neutralDeadline = null; waitForNeutral = true;
+                    // A button still held is released, so its repeat timer stops.
+                    for (int i = 0; i < ButtonCount; i++) { if (buttonStates[i].NextRepeat != null) { SetButton((GamePadButton)i, false); } }
+                }
                 changed = true;
             }
             else if (state.IsConnected)
