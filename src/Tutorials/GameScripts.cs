@@ -413,10 +413,6 @@ namespace Tutorials {
             musicTrack.A(game.b(false).Sounds.GameMusicVol100 / 100.0f);
         }
         public void StopGameMusic(bool fadeOut) {
-            if (!game.F().aEW.aeJ.SoundOn) {
-                return;
-            }
-
             if (!musicPlaying) {
                 return;
             }
