@@ -330,7 +330,7 @@ namespace Tutorials
 			FileStorage ftmp = new FileStorage ();
 			if (!ftmp.OpenReadOnly (tmp, true)) {
 				Log.DevError ("Could not open file <" + tmp + ">");
-				FileStorage.DeleteFile (tmp, true);
+				FileStorage.MoveFile (tmp, src);
 				return;
 			}
 
