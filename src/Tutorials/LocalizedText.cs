@@ -63,6 +63,7 @@ namespace Tutorials
         public void Translate(Common.FontFace font, bool logUnsupported)
         {
             this.translatedText = null;
+            this.cachedWidth = null;
             if (font == null)
                 return;
             if (ToString() == null)
