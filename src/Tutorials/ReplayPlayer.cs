@@ -1341,6 +1341,17 @@ namespace Tutorials
             }
             else if (kind == EventKind.Select)
             {
+                if (events[next].Index >= 0 &&
+                    events[next].Index < selects.Count)
+                {
+                    SelectRecord sel = selects[events[next].Index];
+                    this.ApplySelect(in sel);
+                }
+                else
+                {
+                    Log.Error("Bad select index " +
+                        events[next].Index + " (" + selects.Count + ")");
+                }
             }
             else
             {
