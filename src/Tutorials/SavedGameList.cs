@@ -75,9 +75,8 @@ namespace Tutorials
 
           string gamecodeNameForFile = FileStorage.GetFileName(i);
 
-          // A position in the raw file name, used later as a cut point in the name with
-          // non-alphanumeric characters removed. The underscore is stripped from that name, so the
-          // two positions line up only when nothing before the underscore was removed.
+          // A position in the raw file name, converted below into the matching cut point in the
+          // name with non-alphanumeric characters removed.
           int ourfirstand = gamecodeNameForFile.IndexOf("_");
           if (ourfirstand >= 0)
             Log.ToFile("Local file found [" + gamecodeNameForFile + "]");
@@ -85,8 +84,12 @@ namespace Tutorials
           string gamecodeNameForFile2 = "";
 
           for (int j = 0; j < gamecodeNameForFile.Length; j++)
+          {
+            if (j == ourfirstand)
+              ourfirstand = gamecodeNameForFile2.Length;
             if (CharUtil.IsAlphanumeric(gamecodeNameForFile[j], false, false, false, false))
               gamecodeNameForFile2 += gamecodeNameForFile[j].ToString();
+          }
 
           // Maps long file names onto the shorter game code names that FindIndex expects.
           if (StringUtil.EqualNoCase(gamecodeNameForFile2, "SpidersCrossingTripleDeck"))
