@@ -466,6 +466,7 @@ namespace Tutorials
                     // switches to play on a later update.
                     if (this.pendingAction == 4)
                     {
+                        this.ClearPopup();
                         this.pendingAction = 2;
                         this.active = false;
                     }
@@ -633,7 +634,7 @@ namespace Tutorials
             }
             // Widens the text area so the buttons fit under it with some slack; e.g. three
             // 110-wide buttons give a 363-wide text area when the text is narrower than 341.
-            if (this.buttonCount == 3 && textW < buttonWidth * 3.1f)
+            if (this.buttonCount == 3 && !Platform2.IsMobileDetected() && textW < buttonWidth * 3.1f)
             {
                 textW = buttonWidth * 3.3f;
             }
