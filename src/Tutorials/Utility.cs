@@ -188,7 +188,7 @@ namespace Tutorials {
 				int size = Marshal.SizeOf(value);
 				byte[] bytes = new byte[size];
 				IntPtr buffer = Marshal.AllocHGlobal(size);
-				Marshal.StructureToPtr(value, buffer, true);
+				Marshal.StructureToPtr(value, buffer, false);
 				Marshal.Copy(buffer, bytes, 0, size);
 				Marshal.FreeHGlobal(buffer);
 				return bytes;
@@ -420,7 +420,7 @@ namespace Tutorials {
 				FileInfo fileInfo = new FileInfo(path);
 				if (fileInfo.Length == 0)
 					return false;
-				using (FileStream fileStream = new FileStream(path, FileMode.Open)) {
+				using (FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
 					using (StreamReader streamReader = new StreamReader(fileStream)) {
 						long num = 0;
 						int num2;
