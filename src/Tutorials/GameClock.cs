@@ -59,7 +59,7 @@ namespace Tutorials
 
             // When this check fails, restarting mode ends at once and the clock starts counting.
             if (!game.Q().d())
-                Deactivate();
+                EndRestart();
 
             CheckPlayTime("RNG");
         }
@@ -80,13 +80,13 @@ namespace Tutorials
             return true;
         }
 
-        public Boolean IsActive()
+        public Boolean IsRestarting()
         {
             return isRestarting;
         }
 
         // перезапуск
-        public void Deactivate()
+        public void EndRestart()
         {
             isRestarting = false;
             Refresh(false);
@@ -227,7 +227,7 @@ namespace Tutorials
                 return;
 
             // While restarting, the start follows the current time, so elapsed stays at zero until
-            // Deactivate clears the flag.
+            // EndRestart clears the flag.
             if (isRestarting)
                 startTime = game.e().QK;
 
@@ -299,7 +299,7 @@ namespace Tutorials
         public void A() => Start();
         public void A(Boolean notify) => Pause(notify);
         public Boolean A(String tag) => CheckPlayTime(tag);
-        public Boolean a() => IsActive();
+        public Boolean a() => IsRestarting();
         public void a(Boolean force) => Refresh(force);
         public void b() => Restart();
         public void C() => Resume();

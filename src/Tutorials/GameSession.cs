@@ -250,8 +250,8 @@ namespace Tutorials {
 
 			if (state == GameState.Playing) {
 				// The clock starts counting once the deal has landed.
-				if (clock.IsActive() && !moves.IsBusy()) {
-					clock.Deactivate();
+				if (clock.IsRestarting() && !moves.IsBusy()) {
+					clock.EndRestart();
 				}
 				clock.UpdateThrottled();
 				moves.ProcessAutoPlayDelay();
