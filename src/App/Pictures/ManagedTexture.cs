@@ -1401,43 +1401,32 @@ namespace App.Pictures
 		}
         /// <summary>
         /// Returns the largest of R, G and B. When two channels tie for the maximum, the tied
-        /// value is returned; for (10, 200, 200) that gives 200. The repeated copies of c into j4
-        /// change nothing.
+        /// value is returned; for (10, 200, 200) that gives 200.
         /// </summary>
         private static byte MaxChannel(in Color c)
         {
-            Color j4 = c;
-            if (j4.R > c.G)
+            if (c.R > c.G)
             {
-                j4 = c;
-                if (j4.R >= c.B)
+                if (c.R >= c.B)
                 {
-                    j4 = c;
-                    return j4.R;
+                    return c.R;
                 }
             }
-            j4 = c;
-            if (j4.G > c.R)
+            if (c.G > c.R)
             {
-                j4 = c;
-                if (j4.G >= c.B)
+                if (c.G >= c.B)
                 {
-                    j4 = c;
-                    return j4.G;
+                    return c.G;
                 }
             }
-            j4 = c;
-            if (j4.B > c.R)
+            if (c.B > c.R)
             {
-                j4 = c;
-                if (j4.B > c.G)
+                if (c.B > c.G)
                 {
-                    j4 = c;
-                    return j4.B;
+                    return c.B;
                 }
             }
-            j4 = c;
-            return j4.R;
+            return c.R;
         }
         /// <summary>
         /// Returns the smallest of R, G and B. When two channels tie for the minimum, the tied
@@ -1445,38 +1434,28 @@ namespace App.Pictures
         /// </summary>
         private static byte MinChannel(in Color c)
         {
-            Color j4 = c;
-            if (j4.R < c.G)
+            if (c.R < c.G)
             {
-                j4 = c;
-                if (j4.R <= c.B)
+                if (c.R <= c.B)
                 {
-                    j4 = c;
-                    return j4.R;
+                    return c.R;
                 }
             }
-            j4 = c;
-            if (j4.G < c.R)
+            if (c.G < c.R)
             {
-                j4 = c;
-                if (j4.G <= c.B)
+                if (c.G <= c.B)
                 {
-                    j4 = c;
-                    return j4.G;
+                    return c.G;
                 }
             }
-            j4 = c;
-            if (j4.B < c.R)
+            if (c.B < c.R)
             {
-                j4 = c;
-                if (j4.B < c.G)
+                if (c.B < c.G)
                 {
-                    j4 = c;
-                    return j4.B;
+                    return c.B;
                 }
             }
-            j4 = c;
-            return j4.R;
+            return c.R;
         }
 		/// <summary>
 		/// Copies a region of another texture into this one. Useful for tile textures from a sheet.
