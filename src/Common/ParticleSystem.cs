@@ -904,7 +904,7 @@ namespace Common
             if (parameters.Texture != null)
             {
                 // The texture is compared by reference and only rebound when it changed.
-                if ((object)quadList.a() != (object)parameters.Texture)
+                if (quadList.a() != parameters.Texture)
                 {
                     quadList.A(parameters.Texture);
                 }

@@ -111,7 +111,7 @@ namespace Tutorials
             Log.Assert(game != null, "No game.");
             program = owner.GetBoard()
 ;
-            Log.Assert((object)program != null, "No program.");
+            Log.Assert(program != null, "No program.");
             gen = owner.GetGen();
             Log.Assert(gen != null, "No gen.");
 

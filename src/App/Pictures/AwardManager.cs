@@ -756,7 +756,7 @@ namespace App.Pictures
                 Log.B((Log.LogCategory)null);
                 return false;
             }
-            if ((object)this.context == null || this.displays == null || this.context.QA == null)
+            if (this.context == null || this.displays == null || this.context.QA == null)
             {
                 Log.c((Log.LogCategory)null);
                 return false;

@@ -118,8 +118,8 @@ namespace App.Pictures
 			if (this.Owner != null)
 			{
 				if (this.Owner.IsFocusedButton(item)) this.Owner.ClearFocusedButton();
-				if ((object)this.Owner.HoverButton == (object)item) this.Owner.ClearHoverButton();
-				if ((object)this.Owner.SelectedButton == (object)item) this.Owner.ClearSelectedButton();
+				if (this.Owner.HoverButton == item) this.Owner.ClearHoverButton();
+				if (this.Owner.SelectedButton == item) this.Owner.ClearSelectedButton();
 			}
 			item.DisposeTextures();
 			return this.Items.Remove(item);

@@ -88,7 +88,7 @@ namespace App.Pictures
 			{
 				if (collection.Listener != null)
 				{
-					collection.SetShown(page != null && (object)collection.Listener == (object)page);
+					collection.SetShown(page != null && collection.Listener == page);
 				}
 			}
 		}

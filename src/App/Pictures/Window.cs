@@ -247,16 +247,16 @@ namespace App.Pictures
 		}
 		internal bool IsHideButton(MenuItem item)
 		{
-			return this.hideButton != null && (object)item == (object)this.hideButton;
+			return this.hideButton != null && item == this.hideButton;
 		}
 		internal bool A(MenuItem item) => this.IsHideButton(item);
 		internal bool IsExtraButton(MenuItem item)
 		{
-			return this.extraButton != null && (object)item == (object)this.extraButton;
+			return this.extraButton != null && item == this.extraButton;
 		}
 		internal bool IsFocusedButton(MenuItem item)
 		{
-			return this.FocusedButton != null && (object)item == (object)this.FocusedButton;
+			return this.FocusedButton != null && item == this.FocusedButton;
 		}
 		internal void SetDragMode(Window.DragMode mode)
 		{
@@ -2978,7 +2978,7 @@ namespace App.Pictures
 					// first item.
 					for (int i = 0; i < group.Items.Count; i++)
 					{
-						if ((object)active == (object)group.Items[i])
+						if (active == group.Items[i])
 						{
 							index = i;
 							break;
@@ -3056,7 +3056,7 @@ namespace App.Pictures
 					for (int o = group.Items.Count - 1; o >= 0; o--)
 					{
 						MenuItem item = group.Items[o];
-						if (item != null && (object)item.Screen == (object)this.Manager && this.Manager != null && this.Manager.IsActive() && item.IsHovered() && item.HandleCommand(command))
+						if (item != null && item.Screen == this.Manager && this.Manager != null && this.Manager.IsActive() && item.IsHovered() && item.HandleCommand(command))
 						{
 							return true;
 						}
@@ -3157,11 +3157,11 @@ namespace App.Pictures
 				origin = new Dimension(this.Manager.CursorPosition.X, this.Manager.CursorPosition.Y, 0f, 0f);
 			}
 			G::List<MenuItem> candidates = new G::List<MenuItem>();
-			if (this.hideButton != null && this.hideButton.IsVisible() && (object)this.hideButton != (object)current)
+			if (this.hideButton != null && this.hideButton.IsVisible() && this.hideButton != current)
 			{
 				candidates.Add(this.hideButton);
 			}
-			if (this.extraButton != null && this.extraButton.IsVisible() && (object)this.extraButton != (object)current)
+			if (this.extraButton != null && this.extraButton.IsVisible() && this.extraButton != current)
 			{
 				candidates.Add(this.extraButton);
 			}
@@ -3173,7 +3173,7 @@ namespace App.Pictures
 					for (int j = group.Items.Count - 1; j >= 0; j--)
 					{
 						MenuItem item = group.Items[j];
-						if ((object)item != (object)current && item.CanShow())
+						if (item != current && item.CanShow())
 						{
 							candidates.Add(item);
 						}
@@ -3491,7 +3491,7 @@ namespace App.Pictures
 			}
 			for (int i = 0; i < this.Owner.WindowsByLayout[(int)this.layout].Count; i++)
 			{
-				if ((object)this.Owner.WindowsByLayout[(int)this.layout][i] == (object)this)
+				if (this.Owner.WindowsByLayout[(int)this.layout][i] == this)
 				{
 					return i;
 				}
@@ -3622,7 +3622,7 @@ namespace App.Pictures
 		{
 			// Only items owned by this window may be triggered, and only through the manager with
 			// the owner's name.
-			if (item == null || item.Container == null || (object)item.Container != this || this.Owner == null)
+			if (item == null || item.Container == null || item.Container != this || this.Owner == null)
 			{
 				Log.Warning("Invalid button");
 				return false;

@@ -744,12 +744,12 @@ namespace App.Pictures
 			List<MWindow> windows = this.GetActiveWindows();
 			for (int i = windows.Count - 1; i >= 0; i--)
 			{
-				if ((object)windows[i].Owner == (object)this.dialogs) continue;
+				if (windows[i].Owner == this.dialogs) continue;
 				windows[i].Draw();
 			}
 			for (int i = windows.Count - 1; i >= 0; i--)
 			{
-				if ((object)windows[i].Owner == (object)this.dialogs) continue;
+				if (windows[i].Owner == this.dialogs) continue;
 				windows[i].EndFrame();
 			}
 			if (this.on && this.context != null)
@@ -888,7 +888,7 @@ namespace App.Pictures
 			MenuItem editing = this.FindEditingItem(windows);
 			if (editing != null)
 			{
-				if (command == InputCommand.Confirm && this.dialogEdit != null && (object)editing == (object)this.dialogEdit)
+				if (command == InputCommand.Confirm && this.dialogEdit != null && editing == this.dialogEdit)
 				{
 					this.CloseDialog(DialogChoice.Yes, true);
 					return true;
@@ -1048,7 +1048,7 @@ namespace App.Pictures
 		internal bool IsCurrentPage(EventListener page)
 		{
 			if (this.context == null || page == null) return false;
-			return this.on && (object)this.context.GetCurrentPage() == (object)page;
+			return this.on && this.context.GetCurrentPage() == page;
 		}
 
 		/// <summary>
@@ -1219,7 +1219,7 @@ namespace App.Pictures
 		public void PlayMusic(Bg track, float volume, bool resume)
 		{
 			if (track == null) return;
-			if (this.music != null && (object)this.music != (object)track && this.musicPlaying) this.music.Stop();
+			if (this.music != null && this.music != track && this.musicPlaying) this.music.Stop();
 			this.music = track;
 			track.SetVolume(volume);
 			this.musicPlaying = track.Play(resume);
