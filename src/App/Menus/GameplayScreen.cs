@@ -64,19 +64,19 @@ namespace App.Menus
         ///<param name="tag"> User data. </param>
         public override void Enter(object tag = null)
         {
-            if (aqL != null)
+            if (PreviewHeading != null)
             {
-                aqL.ae();
+                PreviewHeading.ae();
             }
-            if (Platform2.IsMobileDetected() && aqV != null)
+            if (Platform2.IsMobileDetected() && MobilePreviewBox != null)
             {
-                aqV.ae();
+                MobilePreviewBox.ae();
             }
-            // The width of aqR is taken as the reference on the first visit, before
-            // ApplyLayoutSizes resizes aqR, so later sizes are scaled from it.
+            // The width of TableauMarker is taken as the reference on the first visit, before
+            // ApplyLayoutSizes resizes TableauMarker, so later sizes are scaled from it.
             if (referenceWidth <= 0f)
             {
-                referenceWidth = (float)aqR.u();
+                referenceWidth = (float)TableauMarker.u();
             }
             ApplyLayoutSizes();
             UpdateViewport();
@@ -95,14 +95,14 @@ namespace App.Menus
             UpdateAutoplayButton();
             if (Platform2.IsMobileDetected())
             {
-                if (aqw != null)
+                if (RulesButton != null)
                 {
-                    if (aqW != null)
+                    if (HelpButton != null)
                     {
                         // Both button bounds are captured once here so UpdateRulesButton can later
                         // put them back after it has shifted them.
-                        rulesButtonBounds = new Dimension?(aqw.s());
-                        helpButtonBounds = new Dimension?(aqW.s());
+                        rulesButtonBounds = new Dimension?(RulesButton.s());
+                        helpButtonBounds = new Dimension?(HelpButton.s());
                         if (game.M().A(true))
                         {
                             UpdateRulesButton(new int?(0));
@@ -114,7 +114,7 @@ namespace App.Menus
                     }
                 }
             }
-            if (aqT != null)
+            if (DealNumber != null)
             {
                 // The last saved game is read only when its file name changed since the previous
                 // visit; otherwise the cached seed is shown again without reloading.
@@ -152,11 +152,11 @@ namespace App.Menus
                 }
                 if (savedSeed.HasValue)
                 {
-                    aqT.A(savedSeed.Value.ToString());
+                    DealNumber.A(savedSeed.Value.ToString());
                 }
                 else
                 {
-                    aqT.B("");
+                    DealNumber.B("");
                 }
             }
             game.bvp(false).C().b();
@@ -166,17 +166,17 @@ namespace App.Menus
                 {
                     MenuItem.A(new List<MenuItem>
                     {
-                        aqw,
-                        aqW,
-                        aqv
+                        RulesButton,
+                        HelpButton,
+                        TutorialButton
                     });
                 }
                 else
                 {
                     MenuItem.A(new List<MenuItem>
                     {
-                        aqW,
-                        aqw
+                        HelpButton,
+                        RulesButton
                     });
                 }
             }
@@ -193,28 +193,28 @@ namespace App.Menus
             // Returns true when one of this screen's buttons handled the press; the rules,
             // tutorial and help buttons do something only on mobile, but their presses are still
             // reported as handled.
-            if (button == aqU)
+            if (button == AutoplayChoice)
             {
                 //	autoplay changed
                 CycleAutoplayLevel();
             }
             else
             {
-                if (button == aqu)
+                if (button == AutoplayHelp)
                 {
                     //	autoplay messages
                     ShowAutoplayDialog();
                 }
                 else
                 {
-                    if (button == aqT)
+                    if (button == DealNumber)
                     {
                         //	game number
                         ShowDealNumberDialog();
                     }
                     else
                     {
-                        if (button == aqw)
+                        if (button == RulesButton)
                         {
                             if (Platform2.IsMobileDetected())
                             {
@@ -223,7 +223,7 @@ namespace App.Menus
                         }
                         else
                         {
-                            if (button == aqv)
+                            if (button == TutorialButton)
                             {
                                 if (Platform2.IsMobileDetected())
                                 {
@@ -232,7 +232,7 @@ namespace App.Menus
                             }
                             else
                             {
-                                if (button == aqW)
+                                if (button == HelpButton)
                                 {
                                     if (Platform2.IsMobileDetected())
                                     {
@@ -252,29 +252,29 @@ namespace App.Menus
         }
         /// <summary>
         /// Shows waste slots 1..3 according to WasteCount and scales two areas from the reference
-        /// width. For example, with a width of 200 and 4 foundations aqp becomes 200*97/100 = 194;
-        /// with 8 tableau columns aqR becomes 200*8/100 = 16. Both are kept at least 1 wide.
+        /// width. For example, with a width of 200 and 4 foundations FoundationsMarker becomes 200*97/100 = 194;
+        /// with 8 tableau columns TableauMarker becomes 200*8/100 = 16. Both are kept at least 1 wide.
         /// </summary>
         public void ApplyLayoutSizes()
         {
             GenClass.GameSetup setup = gen.GameSetups[(int)gen.CurrentGame];
-            aqN.B(setup.WasteCount >= 1);
-            aqn.B(setup.WasteCount >= 2);
-            aqO.B(setup.WasteCount >= 3);
-            Dimension bounds = aqp.s();
+            WasteSlot1.B(setup.WasteCount >= 1);
+            WasteSlot2.B(setup.WasteCount >= 2);
+            WasteSlot3.B(setup.WasteCount >= 3);
+            Dimension bounds = FoundationsMarker.s();
             bounds.W = referenceWidth * (101f - (float)setup.FoundationCount) / 100f;
             if (bounds.W <= 1f)
             {
                 bounds.W = 1f;
             }
-            aqp.a(ref bounds);
-            bounds = aqR.s();
+            FoundationsMarker.a(ref bounds);
+            bounds = TableauMarker.s();
             bounds.W = referenceWidth * (float)setup.TableauCount / 100f;
             if (bounds.W <= 1f)
             {
                 bounds.W = 1f;
             }
-            aqR.a(ref bounds);
+            TableauMarker.a(ref bounds);
         }
         /// <summary>
         ///     Stores the layout together with the current game state.
@@ -567,7 +567,7 @@ namespace App.Menus
         {
             // Rebuilds the autoplay selector. The entry index for a level equals the number of
             // enabled levels below it; for example, with levels {1,0,1,1} level 2 is entry 1.
-            if ((aqU == null) || (aqu == null))
+            if ((AutoplayChoice == null) || (AutoplayHelp == null))
             {
                 return;
             }
@@ -580,22 +580,22 @@ namespace App.Menus
             // text instead.
             if (count > 0)
             {
-                aqU.OpenItem();
-                aqU.a(count, new WindowInput.bno(GetAutoplayLabel));
+                AutoplayChoice.OpenItem();
+                AutoplayChoice.a(count, new WindowInput.bno(GetAutoplayLabel));
                 UserOptionsManager.GameOptions options = game.B(false).GetCurrentGameOptions().GameOptions;
                 int index = 0;
                 for (int level = 0; level < 4; level++)
                 {
                     if (options.AutoplayLevel == level)
                     {
-                        aqU.A(index, false);
+                        AutoplayChoice.A(index, false);
                     }
                     index += autoplayLevels[level];
                 }
                 return;
             }
-            aqU.CloseItem();
-            aqU.A(Tutorials.Localizer.D("Game_AutoplayNotAvailable"));
+            AutoplayChoice.CloseItem();
+            AutoplayChoice.A(Tutorials.Localizer.D("Game_AutoplayNotAvailable"));
         }
         /// <summary>
         /// Turns a selector entry back into its level using the same running count as
@@ -638,12 +638,12 @@ namespace App.Menus
         /// </summary>
         public void CycleAutoplayLevel()
         {
-            if (aqU == null)
+            if (AutoplayChoice == null)
             {
                 return;
             }
             UserOptionsManager.GameOptions options = game.B(false).GetCurrentGameOptions().GameOptions;
-            int selected = aqU.Br();
+            int selected = AutoplayChoice.Br();
             int index = 0;
             for (var level = (sbyte)0; level < 4; level++)
             {
@@ -882,13 +882,13 @@ namespace App.Menus
             {
                 return;
             }
-            // On desktop, the game is drawn inside aqM shrunk by a 4-unit margin on each side. The
+            // On desktop, the game is drawn inside PreviewBox shrunk by a 4-unit margin on each side. The
             // result is scaled from a 640x480 design space to the actual size. For example, with
             // X=100 on a 1280-wide target, X becomes 100*1280/640 = 200.
-            MenuItem button = aqM;
+            MenuItem button = PreviewBox;
             if (Platform2.IsMobileDetected())
             {
-                button = aqV;
+                button = MobilePreviewBox;
             }
             if (button == null)
             {
@@ -937,30 +937,30 @@ namespace App.Menus
         {
             if (!tutorial.HasValue)
             {
-                aqw.C("InGame_Rules");
+                RulesButton.C("InGame_Rules");
             }
             else
             {
-                aqw.C("Help_Tutorial");
+                RulesButton.C("Help_Tutorial");
             }
             if (Platform2.IsPhoneDetected() && aqj.al())
             {
-                if ((aqw != null) && (aqW != null) && (rulesButtonBounds.HasValue) && (helpButtonBounds.HasValue))
+                if ((RulesButton != null) && (HelpButton != null) && (rulesButtonBounds.HasValue) && (helpButtonBounds.HasValue))
                 {
                     if (!tutorial.HasValue)
                     {
-                        MenuItem rules = aqw;
+                        MenuItem rules = RulesButton;
                         Dimension bounds = rulesButtonBounds.Value;
                         rules.a(ref bounds);
-                        MenuItem help = aqW;
+                        MenuItem help = HelpButton;
                         bounds = helpButtonBounds.Value;
                         help.a(ref bounds);
                     }
                     else
                     {
-                        aqW.c(helpButtonBounds.Value.W - 20f);
-                        aqw.b(rulesButtonBounds.Value.X - 20f);
-                        aqw.c(rulesButtonBounds.Value.W + 20f);
+                        HelpButton.c(helpButtonBounds.Value.W - 20f);
+                        RulesButton.b(rulesButtonBounds.Value.X - 20f);
+                        RulesButton.c(rulesButtonBounds.Value.W + 20f);
                     }
                 }
             }
@@ -987,13 +987,13 @@ namespace App.Menus
             DrawGame();
             game.P().C();
             aqj.Qb.aR();
-            if (aqU != null)
+            if (AutoplayChoice != null)
             {
-                if (Yd.n() && !Yd.af() && aqU.Bt())
+                if (Yd.n() && !Yd.af() && AutoplayChoice.Bt())
                 {
                     bool restore = aqj.Qb.G(true);
                     aqj.Qb.k();
-                    aqU.TryReleaseCheck();
+                    AutoplayChoice.TryReleaseCheck();
                     aqj.Qb.L();
                     if (restore)
                     {

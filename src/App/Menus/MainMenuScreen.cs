@@ -347,7 +347,7 @@ namespace App.Menus
 			float height = Yd.k ().BHP * arR.QB.tr;
 
 			GameplayScreen gameplay = session.bvp ().Help ();
-			if (gameplay == null || gameplay.aqv == null) {
+			if (gameplay == null || gameplay.TutorialButton == null) {
 				Common.Log.c (null);
 				return;
 			}
@@ -380,9 +380,9 @@ namespace App.Menus
 				new ButtonBinding () { Button = aSi, Anchor = FontFace.RenderAlign.aZe },
 				new ButtonBinding () { Button = aSj, Anchor = FontFace.RenderAlign.aZe },
 				new ButtonBinding () { Button = aSK, Anchor = FontFace.RenderAlign.aZe },
-				new ButtonBinding () { Button = gameplay.aqv, Anchor = FontFace.RenderAlign.aZe },
-				new ButtonBinding () { Button = gameplay.aqW, Anchor = FontFace.RenderAlign.aZe },
-				new ButtonBinding () { Button = gameplay.aqw, Anchor = FontFace.RenderAlign.aZe }
+				new ButtonBinding () { Button = gameplay.TutorialButton, Anchor = FontFace.RenderAlign.aZe },
+				new ButtonBinding () { Button = gameplay.HelpButton, Anchor = FontFace.RenderAlign.aZe },
+				new ButtonBinding () { Button = gameplay.RulesButton, Anchor = FontFace.RenderAlign.aZe }
 			};
 
 			// A button is resized only when it is taller than the target height. Anchor aZF keeps
@@ -444,10 +444,10 @@ namespace App.Menus
 
 				art.SetTop (top + 3.0f);
 
-				gameplay.aqv.SetTop (arz.W () + 5.0f);
-				float rowTop = gameplay.aqv.s ().baw + 6.0f;
-				gameplay.aqW.SetTop (rowTop);
-				gameplay.aqw.SetTop (rowTop);
+				gameplay.TutorialButton.SetTop (arz.W () + 5.0f);
+				float rowTop = gameplay.TutorialButton.s ().baw + 6.0f;
+				gameplay.HelpButton.SetTop (rowTop);
+				gameplay.RulesButton.SetTop (rowTop);
 
 				aSE.SetBottom (aSe.U () - 5.0f);
 				aSd.SetBottom (aSE.U () - 5.0f);
@@ -474,7 +474,7 @@ namespace App.Menus
 			}
 
 			GameplayScreen gameplay = session.bvp ().Help ();
-			if (gameplay == null || gameplay.aqv == null) {
+			if (gameplay == null || gameplay.TutorialButton == null) {
 				Common.Log.c (null);
 				return;
 			}
@@ -483,36 +483,36 @@ namespace App.Menus
 			MenuItem middle;
 			MenuItem last;
 			if (Platform2.IsPhoneDetected ()) {
-				first = gameplay.aqm;
-				middle = gameplay.aqq;
-				last = gameplay.aqX;
+				first = gameplay.PhoneFirstRow;
+				middle = gameplay.PhoneMiddleRow;
+				last = gameplay.PhoneLastRow;
 			} else {
-				first = gameplay.aqo;
-				middle = gameplay.aqr;
-				last = gameplay.aqs;
+				first = gameplay.TabletFirstRow;
+				middle = gameplay.TabletMiddleRow;
+				last = gameplay.TabletLastRow;
 			}
 
-			float topGap = gameplay.aqw.GapBetween (first);
+			float topGap = gameplay.RulesButton.GapBetween (first);
 			float middleGap = middle.GapBetween (last);
 			float bottomGap = last.GapBetween (aSd);
 			float gap = (topGap + middleGap + bottomGap) / 3.0f;
 
-			float firstShift = gameplay.aqw.W () + gap - first.U ();
+			float firstShift = gameplay.RulesButton.W () + gap - first.U ();
 			if (firstShift != 0.0f) {
-				// The whole run from first up to and including aqR is moved by the same amount, so
+				// The whole run from first up to and including TableauMarker is moved by the same amount, so
 				// the spacing inside the group is kept.
-				for (MenuItem item = first; item != gameplay.aqR.GetNext (); item = item.GetNext ()) {
+				for (MenuItem item = first; item != gameplay.TableauMarker.GetNext (); item = item.GetNext ()) {
 					item.C (item.U () + firstShift);
 				}
 			}
 
 			float lastShift = middle.W () + gap - last.U ();
 			if (lastShift != 0.0f) {
-				if (gameplay.aqX != null) {
-					gameplay.aqX.C (gameplay.aqX.U () + lastShift);
+				if (gameplay.PhoneLastRow != null) {
+					gameplay.PhoneLastRow.C (gameplay.PhoneLastRow.U () + lastShift);
 				}
-				gameplay.aqT.C (gameplay.aqT.U () + lastShift);
-				gameplay.aqs.C (gameplay.aqs.U () + lastShift);
+				gameplay.DealNumber.C (gameplay.DealNumber.U () + lastShift);
+				gameplay.TabletLastRow.C (gameplay.TabletLastRow.U () + lastShift);
 			}
 		}
 

@@ -15,26 +15,26 @@ namespace App.Options
 	{
 		public GameContext aqj;
 
-		public MenuItem aqL;	// Preview heading
-		public MenuItem aqM;	// Preview box (desktop)
-		public MenuItem aqV;	// Preview box (phone, tablet)
-		public MenuItem aqp;	// Foundations marker
-		public MenuItem aqN;	// Waste slot 1
-		public MenuItem aqn;	// Waste slot 2
-		public MenuItem aqO;	// Waste slot 3
-		public MenuItem aqR;	// Tableau marker
-		public MenuItem aqU;	// Autoplay choice
-		public MenuItem aqu;	// Autoplay help
-		public MenuItem aqT;	// Deal number
-		public MenuItem aqw;	// Rules
-		public MenuItem aqv;	// Tutorial
-		public MenuItem aqW;	// Help
-		public MenuItem aqm;	// Phone: first row
-		public MenuItem aqq;	// Phone: middle row
-		public MenuItem aqX;	// Phone: last row
-		public MenuItem aqo;	// Tablet: first row
-		public MenuItem aqr;	// Tablet: middle row
-		public MenuItem aqs;	// Tablet: last row
+		public MenuItem PreviewHeading;
+		public MenuItem PreviewBox;	// Preview box (desktop)
+		public MenuItem MobilePreviewBox;	// Preview box (phone, tablet)
+		public MenuItem FoundationsMarker;
+		public MenuItem WasteSlot1;
+		public MenuItem WasteSlot2;
+		public MenuItem WasteSlot3;
+		public MenuItem TableauMarker;
+		public MenuItem AutoplayChoice;
+		public MenuItem AutoplayHelp;
+		public MenuItem DealNumber;
+		public MenuItem RulesButton;
+		public MenuItem TutorialButton;
+		public MenuItem HelpButton;
+		public MenuItem PhoneFirstRow;
+		public MenuItem PhoneMiddleRow;
+		public MenuItem PhoneLastRow;
+		public MenuItem TabletFirstRow;
+		public MenuItem TabletMiddleRow;
+		public MenuItem TabletLastRow;
 
 		public bx(WindowInput input, Context context)
 			: base(input, context)
@@ -54,12 +54,12 @@ namespace App.Options
 		public bool A(Window window)
 		{
 			bool ok = true;
-			aqL = PageLayout.AddItem(window, "PreviewTitle", MenuItem.MenuItemKind.Label, "Preview", null, 240, 120, 380, 20, ref ok);
-			aqM = PageLayout.AddItem(window, "Preview", MenuItem.MenuItemKind.Static, " ", null, 240, 120, 380, 190, ref ok);
+			PreviewHeading = PageLayout.AddItem(window, "PreviewTitle", MenuItem.MenuItemKind.Label, "Preview", null, 240, 120, 380, 20, ref ok);
+			PreviewBox = PageLayout.AddItem(window, "Preview", MenuItem.MenuItemKind.Static, " ", null, 240, 120, 380, 190, ref ok);
 			AddAreaMarkers(window, 240, 315, ref ok);
-			aqU = PageLayout.AddItem(window, "Autoplay", MenuItem.MenuItemKind.Selector, "Autoplay", null, 240, 345, 250, 30, ref ok);
-			aqu = PageLayout.AddItem(window, "AutoplayHelp", MenuItem.MenuItemKind.Button, "?", null, 495, 345, 30, 30, ref ok);
-			aqT = PageLayout.AddItem(window, "DealNumber", MenuItem.MenuItemKind.Button, "Deal #", null, 530, 345, 90, 30, ref ok);
+			AutoplayChoice = PageLayout.AddItem(window, "Autoplay", MenuItem.MenuItemKind.Selector, "Autoplay", null, 240, 345, 250, 30, ref ok);
+			AutoplayHelp = PageLayout.AddItem(window, "AutoplayHelp", MenuItem.MenuItemKind.Button, "?", null, 495, 345, 30, 30, ref ok);
+			DealNumber = PageLayout.AddItem(window, "DealNumber", MenuItem.MenuItemKind.Button, "Deal #", null, 530, 345, 90, 30, ref ok);
 			return Finish(ok);
 		}
 
@@ -96,25 +96,25 @@ namespace App.Options
 			bool ok = true;
 			float left = landscape ? 240 : 20;
 			float width = landscape ? 380 : 600;
-			aqV = PageLayout.AddItem(window, "Preview", MenuItem.MenuItemKind.Static, " ", null, left, 120, width, 115, ref ok);
-			aqw = PageLayout.AddItem(window, "Rules", MenuItem.MenuItemKind.Button, "Rules", "InGame_Rules", left, 240, width / 3 - 4, 30, ref ok);
-			aqW = PageLayout.AddItem(window, "Help", MenuItem.MenuItemKind.Button, "Help", null, left + width / 3, 240, width / 3 - 4, 30, ref ok);
-			aqv = PageLayout.AddItem(window, "Tutorial", MenuItem.MenuItemKind.Button, "Tutorial", "Help_Tutorial", left + 2 * width / 3, 240, width / 3, 30, ref ok);
+			MobilePreviewBox = PageLayout.AddItem(window, "Preview", MenuItem.MenuItemKind.Static, " ", null, left, 120, width, 115, ref ok);
+			RulesButton = PageLayout.AddItem(window, "Rules", MenuItem.MenuItemKind.Button, "Rules", "InGame_Rules", left, 240, width / 3 - 4, 30, ref ok);
+			HelpButton = PageLayout.AddItem(window, "Help", MenuItem.MenuItemKind.Button, "Help", null, left + width / 3, 240, width / 3 - 4, 30, ref ok);
+			TutorialButton = PageLayout.AddItem(window, "Tutorial", MenuItem.MenuItemKind.Button, "Tutorial", "Help_Tutorial", left + 2 * width / 3, 240, width / 3, 30, ref ok);
 			MenuItem first = PageLayout.AddItem(window, "Row1", MenuItem.MenuItemKind.Static, " ", null, left, 275, width, 4, ref ok);
 			AddAreaMarkers(window, left, 282, ref ok);
 			MenuItem middle = PageLayout.AddItem(window, "Row2", MenuItem.MenuItemKind.Static, " ", null, left, 306, width, 4, ref ok);
-			aqU = PageLayout.AddItem(window, "Autoplay", MenuItem.MenuItemKind.Selector, "Autoplay", null, left, 314, width - 40, 30, ref ok);
-			aqu = PageLayout.AddItem(window, "AutoplayHelp", MenuItem.MenuItemKind.Button, "?", null, left + width - 35, 314, 35, 30, ref ok);
+			AutoplayChoice = PageLayout.AddItem(window, "Autoplay", MenuItem.MenuItemKind.Selector, "Autoplay", null, left, 314, width - 40, 30, ref ok);
+			AutoplayHelp = PageLayout.AddItem(window, "AutoplayHelp", MenuItem.MenuItemKind.Button, "?", null, left + width - 35, 314, 35, 30, ref ok);
 			MenuItem last = PageLayout.AddItem(window, "Row3", MenuItem.MenuItemKind.Static, " ", null, left, 348, width, 4, ref ok);
-			aqT = PageLayout.AddItem(window, "DealNumber", MenuItem.MenuItemKind.Button, "Deal #", null, left, 356, width, 30, ref ok);
+			DealNumber = PageLayout.AddItem(window, "DealNumber", MenuItem.MenuItemKind.Button, "Deal #", null, left, 356, width, 30, ref ok);
 			if (phone) {
-				aqm = first;
-				aqq = middle;
-				aqX = last;
+				PhoneFirstRow = first;
+				PhoneMiddleRow = middle;
+				PhoneLastRow = last;
 			} else {
-				aqo = first;
-				aqr = middle;
-				aqs = last;
+				TabletFirstRow = first;
+				TabletMiddleRow = middle;
+				TabletLastRow = last;
 			}
 			return Finish(ok);
 		}
@@ -125,11 +125,11 @@ namespace App.Options
 		/// </summary>
 		private void AddAreaMarkers(Window window, float x, float y, ref bool ok)
 		{
-			aqp = PageLayout.AddItem(window, "Foundations", MenuItem.MenuItemKind.Static, " ", null, x, y, 200, 8, ref ok);
-			aqN = PageLayout.AddItem(window, "Waste1", MenuItem.MenuItemKind.Static, " ", null, x + 210, y, 16, 16, ref ok);
-			aqn = PageLayout.AddItem(window, "Waste2", MenuItem.MenuItemKind.Static, " ", null, x + 230, y, 16, 16, ref ok);
-			aqO = PageLayout.AddItem(window, "Waste3", MenuItem.MenuItemKind.Static, " ", null, x + 250, y, 16, 16, ref ok);
-			aqR = PageLayout.AddItem(window, "Tableau", MenuItem.MenuItemKind.Static, " ", null, x, y + 12, 200, 8, ref ok);
+			FoundationsMarker = PageLayout.AddItem(window, "Foundations", MenuItem.MenuItemKind.Static, " ", null, x, y, 200, 8, ref ok);
+			WasteSlot1 = PageLayout.AddItem(window, "Waste1", MenuItem.MenuItemKind.Static, " ", null, x + 210, y, 16, 16, ref ok);
+			WasteSlot2 = PageLayout.AddItem(window, "Waste2", MenuItem.MenuItemKind.Static, " ", null, x + 230, y, 16, 16, ref ok);
+			WasteSlot3 = PageLayout.AddItem(window, "Waste3", MenuItem.MenuItemKind.Static, " ", null, x + 250, y, 16, 16, ref ok);
+			TableauMarker = PageLayout.AddItem(window, "Tableau", MenuItem.MenuItemKind.Static, " ", null, x, y + 12, 200, 8, ref ok);
 		}
 
 		private bool Finish(bool ok)
@@ -143,26 +143,26 @@ namespace App.Options
 		/// <summary>Drops the references; the items stay in the menu's window.</summary>
 		public override void ClearControls()
 		{
-			aqL = null;
-			aqM = null;
-			aqV = null;
-			aqp = null;
-			aqN = null;
-			aqn = null;
-			aqO = null;
-			aqR = null;
-			aqU = null;
-			aqu = null;
-			aqT = null;
-			aqw = null;
-			aqv = null;
-			aqW = null;
-			aqm = null;
-			aqq = null;
-			aqX = null;
-			aqo = null;
-			aqr = null;
-			aqs = null;
+			PreviewHeading = null;
+			PreviewBox = null;
+			MobilePreviewBox = null;
+			FoundationsMarker = null;
+			WasteSlot1 = null;
+			WasteSlot2 = null;
+			WasteSlot3 = null;
+			TableauMarker = null;
+			AutoplayChoice = null;
+			AutoplayHelp = null;
+			DealNumber = null;
+			RulesButton = null;
+			TutorialButton = null;
+			HelpButton = null;
+			PhoneFirstRow = null;
+			PhoneMiddleRow = null;
+			PhoneLastRow = null;
+			TabletFirstRow = null;
+			TabletMiddleRow = null;
+			TabletLastRow = null;
 		}
 	}
 }
