@@ -77,26 +77,26 @@ namespace App.Menus
 		{
 			// Colour slots 1 and 2 pair with the "<1<" and "<2<" markers that BuildRulesText puts
 			// in the rules text.
-			aRz.A(Colour.White1, 1f);
-			aRz.A(1, Colour.YellowA1, 1f, 0f);
-			aRz.A(2, Colour.CobaltB1, 1f, 0f);
-			// The text must be rebuilt before aRz.A(rulesText), or the previous game's rules would
+			RulesTextBox.A(Colour.White1, 1f);
+			RulesTextBox.A(1, Colour.YellowA1, 1f, 0f);
+			RulesTextBox.A(2, Colour.CobaltB1, 1f, 0f);
+			// The text must be rebuilt before RulesTextBox.A(rulesText), or the previous game's rules would
 			// show.
 			BuildRulesText();
-			aRz.A(rulesText);
-			(aRz as App.CameraWindows.ScrollingTextPanel)?.SetWrappedText(rulesText);
-			if (arI != null)
+			RulesTextBox.A(rulesText);
+			(RulesTextBox as App.CameraWindows.ScrollingTextPanel)?.SetWrappedText(rulesText);
+			if (TutorialButton != null)
 			{
 				bool mainMenu = session.M().A(true);
-				if (arI.o().GetExtraButton() != null)
+				if (TutorialButton.o().GetExtraButton() != null)
 				{
 					// The tutorial button is enabled only for the current game (selectedGame < 0)
 					// and when mainMenu is true, the same rule StartTutorial applies.
-					arI.o().GetExtraButton().A(selectedGame < 0 & mainMenu);
+					TutorialButton.o().GetExtraButton().A(selectedGame < 0 & mainMenu);
 				}
 				else
 				{
-					arI.A(selectedGame < 0 & mainMenu);
+					TutorialButton.A(selectedGame < 0 & mainMenu);
 				}
 			}
 
@@ -104,13 +104,13 @@ namespace App.Menus
 			// filled with the game name.
 			if (!Platform2.IsMobileDetected() && session.v() == GameSession.GameState.MainMenu)
 			{
-				aRY.ae();                                               // The message header text.
-				aRy.ae();                                               // The message text.
-				ari.ae();                                               // The close button.
+				HeaderLabel.ae();                                               // The message header text.
+				RulesForLabel.ae();                                               // The message text.
+				CloseButton.ae();                                               // The close button.
 			}
 			else
 			{
-				ari.o().SetFocusedButton(ari);
+				CloseButton.o().SetFocusedButton(CloseButton);
 				string s;
 				// -1 means the game being played. Any other value names a game chosen from the
 				// main menu.
@@ -134,15 +134,15 @@ namespace App.Menus
 				{
 					concat = Localizer.A("Help_RulesForGame", s);
 				}
-				aRy.B(concat);
-				if (aRy.o() != null)
+				RulesForLabel.B(concat);
+				if (RulesForLabel.o() != null)
 				{
-					aRy.o().ApplyTitleSource(concat);
+					RulesForLabel.o().ApplyTitleSource(concat);
 				}
 
-				if (aRy.o() != null)
+				if (RulesForLabel.o() != null)
 				{
-					aRy.o().AlignGroupsCenter(true, true);
+					RulesForLabel.o().AlignGroupsCenter(true, true);
 				}
 			}
 			aRX?.A(OnInputCommand, true);
@@ -160,7 +160,7 @@ namespace App.Menus
 		/// <summary>Handles clicks.</summary>
 		public override bool HandleControlClick(MenuItem item, MenuItem.ChangeRecord change)
 		{
-			if (item == ari)
+			if (item == CloseButton)
 			{
 				StartPlaying();
 			}
@@ -168,71 +168,71 @@ namespace App.Menus
 			{
 				StartPlaying();
 			}
-			else if (item == arA)
+			else if (item == GlossaryButton1)
 			{
 				ShowGlossaryEntry(0);
 			}
-			else if (item == ara)
+			else if (item == GlossaryButton2)
 			{
 				ShowGlossaryEntry(1);
 			}
-			else if (item == arB)
+			else if (item == GlossaryButton3)
 			{
 				ShowGlossaryEntry(2);
 			}
-			else if (item == arb)
+			else if (item == GlossaryButton4)
 			{
 				ShowGlossaryEntry(3);
 			}
-			else if (item == arC)
+			else if (item == GlossaryButton5)
 			{
 				ShowGlossaryEntry(4);
 			}
-			else if (item == arc)
+			else if (item == GlossaryButton6)
 			{
 				ShowGlossaryEntry(5);
 			}
-			else if (item == arD)
+			else if (item == GlossaryButton7)
 			{
 				ShowGlossaryEntry(6);
 			}
-			else if (item == ard)
+			else if (item == GlossaryButton8)
 			{
 				ShowGlossaryEntry(7);
 			}
-			else if (item == arE)
+			else if (item == GlossaryButton9)
 			{
 				ShowGlossaryEntry(8);
 			}
-			else if (item == are)
+			else if (item == GlossaryButton10)
 			{
 				ShowGlossaryEntry(9);
 			}
-			else if (item == arF)
+			else if (item == GlossaryButton11)
 			{
 				ShowGlossaryEntry(10);
 			}
-			else if (item == arf)
+			else if (item == GlossaryButton12)
 			{
 				ShowGlossaryEntry(11);
 			}
-			else if (item == arG)
+			else if (item == GlossaryButton13)
 			{
 				ShowGlossaryEntry(12);
 			}
-			else if (item == arg)
+			else if (item == GlossaryButton14)
 			{
 				ShowGlossaryEntry(13);
 			}
-			else if (item == arH)
+			else if (item == GlossaryButton15)
 			{
 				ShowGlossaryEntry(14);
 			}
-			else if (item == arh)
+			else if (item == GlossaryButton16)
 			{
 				ShowGlossaryEntry(15);
 			}
-			else if (item == arI)
+			else if (item == TutorialButton)
 			{
 				// Start the tutorial.
 				StartTutorial();
@@ -299,22 +299,22 @@ namespace App.Menus
 						glossaryCount = i + 1;
 				}
 
-				float textLeft = aRz.t();
-				float textWidth = aRz.u();
+				float textLeft = RulesTextBox.t();
+				float textWidth = RulesTextBox.u();
 				int left = (int) textLeft;
 				int right = (int) (textLeft + textWidth);
 				int x = left;
 				int limit = right;
 
 				// Keep the rows clear of the tutorial button.
-				if (arI != null && arI.t() - 5 < limit)
+				if (TutorialButton != null && TutorialButton.t() - 5 < limit)
 				{
-					limit = (int) arI.t() - 5;
+					limit = (int) TutorialButton.t() - 5;
 				}
 
 				// Find how high each row is.
-				float rowTop = arA.U();
-				float buttonHeight = arA.V();
+				float rowTop = GlossaryButton1.U();
+				float buttonHeight = GlossaryButton1.V();
 				int top = (int) rowTop;
 				int bottom = (int) (rowTop + buttonHeight);
 				int y = top;
@@ -329,9 +329,9 @@ namespace App.Menus
 				}
 
 				// Set up each glossary button in turn.
-				MenuItem item = arA;
-				// There are exactly 16 buttons, chained from arA through GetNext. If the chain is
-				// short, the method stops before growing the text.
+				MenuItem item = GlossaryButton1;
+				// There are exactly 16 buttons, chained from GlossaryButton1 through GetNext. If the
+				// chain is short, the method stops before growing the text.
 				if (item == null) return;
 				for (int i = 0; i < 16; i++)
 				{
@@ -374,21 +374,21 @@ namespace App.Menus
 				// With at most one row, grow the text and move the buttons down.
 				if (rows < 2)
 				{
-					Engine.Dimension groupR = aRZ.s();
-					Engine.Dimension textR = aRz.s();
+					Engine.Dimension groupR = TextBackground.s();
+					Engine.Dimension textR = RulesTextBox.s();
 					float dx = textR.X - groupR.X;
 					float dy = textR.Y - groupR.Y;
 					float dw = textR.W - groupR.W;
 					float dh = textR.H - groupR.H;
 
 					textR.H += glossaryHeight;
-					aRz.a(ref textR);
+					RulesTextBox.a(ref textR);
 
-					MenuItem group = aRZ;
+					MenuItem group = TextBackground;
 					Engine.Dimension newGroupR = new Engine.Dimension(textR.X - dx, textR.Y - dy, textR.W - dw, textR.H - dh);
 					group.a(ref newGroupR);
 
-					item = arA;
+					item = GlossaryButton1;
 					if (item == null) return;
 					for (int i = 0; i < glossaryCount; i++)
 					{
@@ -397,7 +397,7 @@ namespace App.Menus
 						textR.Y += glossaryHeight;
 						if (rows < 1) textR.Y += glossaryHeight; // Move one more if there's no text.
 						item.a(ref textR);
-						item.AlignBottomEdgeTo(arI, 0);
+						item.AlignBottomEdgeTo(TutorialButton, 0);
 
 						item = item.GetNext();
 						if (item == null) return;
