@@ -219,7 +219,7 @@ namespace Common
             else if (parameters.SpreadMode == 1 || parameters.SpreadMode == 2)
             {
                 float radius = (parameters.SpreadMax - parameters.SpreadMin) / parameters.SpreadScale;
-                float angle = FloatCompare.A(6.2831855f, false);
+                float angle = FloatCompare.A(Microsoft.Xna.Framework.MathHelper.TwoPi, false);
                 if (parameters.SpreadMode == 1)
                 {
                     radius = FloatCompare.A(radius, false);
@@ -296,7 +296,7 @@ namespace Common
             lastSourcePosition.Y = parameters.SourcePosition.Y;
             lastSourcePosition.Z = parameters.SourcePosition.Z;
 
-            float azimuth = FloatCompare.A(6.2831855f, false);
+            float azimuth = FloatCompare.A(Microsoft.Xna.Framework.MathHelper.TwoPi, false);
             // SpreadAngle is in degrees; 0.017453292 is pi/180.
             float elevation = FloatCompare.A(parameters.SpreadAngle, false) * 0.017453292f;
             particle.Velocity.X = (float)(Math.Cos(elevation) * particle.InitialSpeed.X);
@@ -668,13 +668,13 @@ namespace Common
                 {
                     parameters.OscillationPhases[i] += parameters.OscillationSpeed.A(i).BAl * elapsed;
                     // Phases are kept within one period by a single wrap of 2*pi.
-                    if (parameters.OscillationPhases[i] > 6.2831855f)
+                    if (parameters.OscillationPhases[i] > Microsoft.Xna.Framework.MathHelper.TwoPi)
                     {
-                        parameters.OscillationPhases[i] -= 6.2831855f;
+                        parameters.OscillationPhases[i] -= Microsoft.Xna.Framework.MathHelper.TwoPi;
                     }
                     else if (parameters.OscillationPhases[i] < 0.0f)
                     {
-                        parameters.OscillationPhases[i] += 6.2831855f;
+                        parameters.OscillationPhases[i] += Microsoft.Xna.Framework.MathHelper.TwoPi;
                     }
                 }
             }

@@ -109,9 +109,9 @@ namespace Tutorials {
             for (int gz = 0; gz < 9; ++gz) {
                 // Each backdrop colour channel gets a random starting phase in 0..2π and a rate of
                 // 0.1 to 0.3 with a random sign, so no two points pulse together.
-                this.colourPhase[gz].X = FloatCompare.RandomTo(6.2831855f, false);
-                this.colourPhase[gz].Y = FloatCompare.RandomTo(6.2831855f, false);
-                this.colourPhase[gz].Z = FloatCompare.RandomTo(6.2831855f, false);
+                this.colourPhase[gz].X = FloatCompare.RandomTo(MathHelper.TwoPi, false);
+                this.colourPhase[gz].Y = FloatCompare.RandomTo(MathHelper.TwoPi, false);
+                this.colourPhase[gz].Z = FloatCompare.RandomTo(MathHelper.TwoPi, false);
                 this.colourRate[gz].X = FloatCompare.RandomRange(0.1f, 0.3f, true);
                 this.colourRate[gz].Y = FloatCompare.RandomRange(0.1f, 0.3f, true);
                 this.colourRate[gz].Z = FloatCompare.RandomRange(0.1f, 0.3f, true);
@@ -428,17 +428,17 @@ namespace Tutorials {
                 float fr = (float)(cno % 26) / (float)this.game.GetCards().Decks[0].Count();
                 layout.Pivot.X = 16.0f;
                 layout.Pivot.Y = 16.0f;
-                layout.Pivot.Z = fr * 2 * 6.2831855f;
+                layout.Pivot.Z = fr * 2 * MathHelper.TwoPi;
                 layout.Spin = 0.8f;
                 layout.Friction = 1.2f;
                 layout.Velocity.Z = cardDepth;
                 layout.Offset.Y = 0.0f;
-                layout.Offset.Z = fr * 3.1415927f * 4;
+                layout.Offset.Z = fr * MathHelper.Pi * 4;
                 // The first half of the deck (cno < 26) forms a second, larger ring turned by π,
                 // mirrored in X and 1.5 times wider. It also has its own spin and friction, so the
                 // two rings move differently.
                 if (cno < 26) {
-                    layout.Offset.Y += 3.1415927f;
+                    layout.Offset.Y += MathHelper.Pi;
                     layout.Pivot.X = -layout.Pivot.X * 1.5f;
                     layout.Pivot.Y = layout.Pivot.Y * 1.5f;
                     layout.Spin = 0.5f;
@@ -447,9 +447,9 @@ namespace Tutorials {
                 // The first quarter of the deck is turned a further π, with Offset.Z wrapped back
                 // into 0..2π.
                 if (cno < 13) {
-                    layout.Offset.Z += 3.1415927f;
-                    if (layout.Offset.Z > 6.2831855f) {
-                        layout.Offset.Z -= 6.2831855f;
+                    layout.Offset.Z += MathHelper.Pi;
+                    if (layout.Offset.Z > MathHelper.TwoPi) {
+                        layout.Offset.Z -= MathHelper.TwoPi;
                     }
                 }
                 layout.CardIndex = 1;
@@ -484,17 +484,17 @@ namespace Tutorials {
                 // Before easing toward Offset, each angle in AnchorPoint is shifted down by 2π
                 // when that brings it closer to the target. This makes the rotation take the
                 // shorter way round instead of spinning nearly a full turn.
-                if (Interpolation.Abs(layout.AnchorPoint.X - (2.0f * 3.1415927f) - layout.Offset.X) <
+                if (Interpolation.Abs(layout.AnchorPoint.X - MathHelper.TwoPi - layout.Offset.X) <
                     Interpolation.Abs(layout.AnchorPoint.X - layout.Offset.X)) {
-                    layout.AnchorPoint.X -= 2.0f * 3.1415927f;
+                    layout.AnchorPoint.X -= MathHelper.TwoPi;
                 }
-                if (Interpolation.Abs(layout.AnchorPoint.Y - (2.0f * 3.1415927f) - layout.Offset.Y) <
+                if (Interpolation.Abs(layout.AnchorPoint.Y - MathHelper.TwoPi - layout.Offset.Y) <
                     Interpolation.Abs(layout.AnchorPoint.Y - layout.Offset.Y)) {
-                    layout.AnchorPoint.Y -= 2.0f * 3.1415927f;
+                    layout.AnchorPoint.Y -= MathHelper.TwoPi;
                 }
-                if (Interpolation.Abs(layout.AnchorPoint.Z - (2.0f * 3.1415927f) - layout.Offset.Z) <
+                if (Interpolation.Abs(layout.AnchorPoint.Z - MathHelper.TwoPi - layout.Offset.Z) <
                     Interpolation.Abs(layout.AnchorPoint.Z - layout.Offset.Z)) {
-                    layout.AnchorPoint.Z -= 2.0f * 3.1415927f;
+                    layout.AnchorPoint.Z -= MathHelper.TwoPi;
                 }
                 // Weight runs from 2 to 3 here, so (Weight - 2) is the blend factor from the
                 // stage-2 pose toward the orbit pose in Velocity/Offset. It advances only by 0.01
@@ -605,18 +605,18 @@ namespace Tutorials {
             spinSpeed = spinSpeed + 0.007f * spinSpeedDir * this.base2d.FrameTime;
             layout.Pivot.Z = layout.Pivot.Z + (layout.Spin * 0.2f * timeDelta * waveSpeed);
             // Keeps Pivot.Z in 0..2π; the wave speed can be negative, so both ends are wrapped.
-            if (layout.Pivot.Z >= 2.0f * 3.1415927f) {
-                layout.Pivot.Z -= 2.0f * 3.1415927f;
+            if (layout.Pivot.Z >= MathHelper.TwoPi) {
+                layout.Pivot.Z -= MathHelper.TwoPi;
             } else if (layout.Pivot.Z < 0.0f) {
-                layout.Pivot.Z += 2.0f * 3.1415927f;
+                layout.Pivot.Z += MathHelper.TwoPi;
             }
             // 0.017453292 converts degrees to radians, so this adds Friction * 15 degrees per
             // second scaled by spinSpeed, and the result is wrapped into 0..2π.
             layout.Offset.Y = layout.Offset.Y + (layout.Friction * 15.0f * timeDelta * spinSpeed * 0.017453292f);
-            if (layout.Offset.Y >= 2.0f * 3.1415927f) {
-                layout.Offset.Y -= 2.0f * 3.1415927f;
+            if (layout.Offset.Y >= MathHelper.TwoPi) {
+                layout.Offset.Y -= MathHelper.TwoPi;
             } else if (layout.Offset.Y < 0.0f) {
-                layout.Offset.Y += 2.0f * 3.1415927f;
+                layout.Offset.Y += MathHelper.TwoPi;
             }
         }
         public void PlaceCardWave(int cno, ref CardsCore.Cards.CardAnimation layout) {
@@ -867,7 +867,7 @@ namespace Tutorials {
                 * fountainWave.amplitudeScale;
             // A new wave starts on the first frame and each time wavePhase completes a full turn.
             // The phase is reduced by 2π, not reset, so the leftover carries into the next wave.
-            if ((this.animState == 0) || (fountainWave.wavePhase >= 6.2831855f)) {
+            if ((this.animState == 0) || (fountainWave.wavePhase >= MathHelper.TwoPi)) {
                 bool horPos = Utility.RandomBool();
                 for (int i = 0; i < this.game.GetCards().Decks[0].Count(); ++i) {
                     CardsCore.Cards.CardAnimation layout = this.game.GetCards().Decks[0].CardArray[i];
@@ -895,8 +895,8 @@ namespace Tutorials {
                         layout.TopCard.SetType(cSuit, cTurn);
                     }
                 }
-                if (fountainWave.wavePhase >= 6.2831855f) {
-                    fountainWave.wavePhase -= 6.2831855f;
+                if (fountainWave.wavePhase >= MathHelper.TwoPi) {
+                    fountainWave.wavePhase -= MathHelper.TwoPi;
                 }
                 fountainWave.amplitudeRate = FloatCompare.RandomRange(0.1f, 0.2f, false);
                 fountainWave.amplitudeScale = FloatCompare.RandomRange(3.0f, 9.0f, false);
@@ -917,10 +917,10 @@ namespace Tutorials {
             // rotation.X turns toward π at 0.349 rad/s (20°/s) while direction is non-zero, and
             // back toward 0 when it is zero. In both directions it is clamped so it never
             // overshoots.
-            if ((fountainWave.direction != 0) && (fountainWave.rotation.X < 3.1415927f)) {
+            if ((fountainWave.direction != 0) && (fountainWave.rotation.X < MathHelper.Pi)) {
                 fountainWave.rotation.X += 0.34906584f * this.base2d.FrameTime;
-                if (fountainWave.rotation.X > 3.1415927f) {
-                    fountainWave.rotation.X = 3.1415927f;
+                if (fountainWave.rotation.X > MathHelper.Pi) {
+                    fountainWave.rotation.X = MathHelper.Pi;
                 }
             }
             if ((fountainWave.direction == 0) && (fountainWave.rotation.X > 0)) {
@@ -936,16 +936,16 @@ namespace Tutorials {
                 // The radius is scaled by (Spin + 0.5), so cards later in the deck sit farther
                 // out. The phase offset Spin * 2π * amplitude spreads the cards round the circle
                 // more widely as the amplitude grows.
-                data.Tilt.X = (float)Math.Sin((double)(fountainWave.angle + data.Spin * 6.2831855f * fountainWave.amplitude))
+                data.Tilt.X = (float)Math.Sin((double)(fountainWave.angle + data.Spin * MathHelper.TwoPi * fountainWave.amplitude))
                     * gridH * fountainWave.amplitude * 0.1f
                     * (data.Spin + 0.5f);
-                data.Tilt.Y = (float)Math.Cos((double)(fountainWave.angle + data.Spin * 6.2831855f * fountainWave.amplitude))
+                data.Tilt.Y = (float)Math.Cos((double)(fountainWave.angle + data.Spin * MathHelper.TwoPi * fountainWave.amplitude))
                     * gridV * fountainWave.amplitude * 0.1f
                     * (data.Spin + 0.5f);
                 if (fountainWave.direction != 0) {
-                    data.AnchorPoint.Z = fountainWave.rotation.Z + 6.2831855f * data.Spin * fountainWave.amplitude;
+                    data.AnchorPoint.Z = fountainWave.rotation.Z + MathHelper.TwoPi * data.Spin * fountainWave.amplitude;
                 } else {
-                    data.AnchorPoint.Z = fountainWave.rotation.Z - 6.2831855f * data.Spin * fountainWave.amplitude;
+                    data.AnchorPoint.Z = fountainWave.rotation.Z - MathHelper.TwoPi * data.Spin * fountainWave.amplitude;
                 }
                 data.AnchorPoint.X = fountainWave.rotation.X;
             }
@@ -1025,7 +1025,7 @@ namespace Tutorials {
                     if (!FloatCompare.MoveTowards(ref layout.Tilt, ref origin, 15.0f * this.base2d.FrameTime, out remaining)) {
                         allHome = false;
                     }
-                    if (!FloatCompare.MoveTowards(ref layout.AnchorPoint, ref origin, 1.5707964f * this.base2d.FrameTime, out remaining)) {
+                    if (!FloatCompare.MoveTowards(ref layout.AnchorPoint, ref origin, MathHelper.PiOver2 * this.base2d.FrameTime, out remaining)) {
                         allHome = false;
                     }
                 }
@@ -1052,10 +1052,10 @@ namespace Tutorials {
                     layout.Offset.X = 0.0f;
                     layout.Offset.Y = 0.0f;
                     layout.Offset.Z = 0.0f;
-                    layout.AnchorPoint.X = 3.1415927f;
+                    layout.AnchorPoint.X = MathHelper.Pi;
                     layout.AnchorPoint.Y = 0.0f;
                     layout.AnchorPoint.Z = 0.0f;
-                    layout.Pivot.X = 3.1415927f;
+                    layout.Pivot.X = MathHelper.Pi;
                     layout.Pivot.Y = 0.0f;
                     layout.Pivot.Z = 0.0f;
                     // Spin orders the cards in reverse: (count - 1 - i) / count. With 52 cards,
@@ -1067,8 +1067,8 @@ namespace Tutorials {
                 this.ResetTween(ref fanTweenB, new double?(FloatCompare.RandomTo(5.0, false)), 0);
                 this.anim.IsAutoPlaying = true;
             }
-            if (this.animState == 0 || fanSpin.spinPhase >= 3.1415927f) {
-                fanSpin.spinPhase -= 3.1415927f;
+            if (this.animState == 0 || fanSpin.spinPhase >= MathHelper.Pi) {
+                fanSpin.spinPhase -= MathHelper.Pi;
                 fanSpin.spinRate = FloatCompare.RandomRange(0.2f, 0.5f, false);
                 fanSpin.orbitRateTarget = FloatCompare.RandomRange(0.1f, 1.0f, true) * 0.017453292f;
                 fanSpin.mode = (sbyte)Utility.RandomBelow(4);
@@ -1088,8 +1088,8 @@ namespace Tutorials {
                 // spinAccumulator only grows and is never read.
                 fanSpin.spinAccumulator += fanSpin.spinScale;
             }
-            if (this.animState == 0 || fanSpin.tiltPhase >= 3.1415927f) {
-                fanSpin.tiltPhase -= 3.1415927f;
+            if (this.animState == 0 || fanSpin.tiltPhase >= MathHelper.Pi) {
+                fanSpin.tiltPhase -= MathHelper.Pi;
                 fanSpin.tiltPhaseRate = FloatCompare.RandomRange(0.03f, 0.5f, false);
                 fanSpin.tiltScale = FloatCompare.RandomRange(100.0f, 1000.0f, false);
             }
@@ -1140,7 +1140,7 @@ namespace Tutorials {
                 float offset = this.GetTweenOffset(in fanTweenB, layout.Spin);
                 // The card tilts by -cos(offset * π) * tilt degrees. An inactive tween gives
                 // offset -1, which means the full +tilt.
-                layout.Pivot.Z = -(float)Math.Cos((double)(offset * 3.1415927f)) * fanSpin.tilt * 0.017453292f;
+                layout.Pivot.Z = -(float)Math.Cos((double)(offset * MathHelper.Pi)) * fanSpin.tilt * 0.017453292f;
             }
             if (this.animState == 0) {
                 this.animState = 1;
@@ -1155,15 +1155,15 @@ namespace Tutorials {
             this.StepTowards(ref fanSpin.tilt, fanSpin.tiltRate, 30.0f * this.base2d.FrameTime);
             fanSpin.orbitAngle += fanSpin.orbitRate * this.base2d.FrameTime;
             if (fanSpin.orbitAngle < 0.0f) {
-                fanSpin.orbitAngle += 6.2831855f;
+                fanSpin.orbitAngle += MathHelper.TwoPi;
             }
-            if (fanSpin.orbitAngle >= 6.2831855f) {
-                fanSpin.orbitAngle -= 6.2831855f;
+            if (fanSpin.orbitAngle >= MathHelper.TwoPi) {
+                fanSpin.orbitAngle -= MathHelper.TwoPi;
             }
             for (int i = 0; i < this.game.GetCards().Decks[0].Count(); ++i) {
                 CardsCore.Cards.CardAnimation layout = this.game.GetCards().Decks[0].CardArray[i];
                 // Spin spreads the cards over half a turn (0..π) around the shared orbit angle.
-                float angle = fanSpin.orbitAngle + layout.Spin * 3.1415927f;
+                float angle = fanSpin.orbitAngle + layout.Spin * MathHelper.Pi;
                 float sx = (float)Math.Sin((double)angle) * fanSpin.swayAmount;
                 float cy = (float)Math.Cos((double)angle) * fanSpin.swayAmount;
                 float step = 100.0f * this.base2d.FrameTime;
@@ -1462,18 +1462,18 @@ namespace Tutorials {
                         // The leader turns 30 degrees per second times State or Phase (so possibly
                         // not at all), with the angles wrapped into 0..2π.
                         layout.AnchorPoint.X += 30.0f * layout.State * this.base2d.FrameTime * 0.017453292f;
-                        if (layout.AnchorPoint.X > 2.0f * 3.1415927f) {
-                            layout.AnchorPoint.X -= 2.0f * 3.1415927f;
+                        if (layout.AnchorPoint.X > MathHelper.TwoPi) {
+                            layout.AnchorPoint.X -= MathHelper.TwoPi;
                         }
                         if (layout.AnchorPoint.X < 0) {
-                            layout.AnchorPoint.X += 2.0f * 3.1415927f;
+                            layout.AnchorPoint.X += MathHelper.TwoPi;
                         }
                         layout.AnchorPoint.Z += 30.0f * layout.Phase * this.base2d.FrameTime * 0.017453292f;
-                        if (layout.AnchorPoint.Z > 2.0f * 3.1415927f) {
-                            layout.AnchorPoint.Z -= 2.0f * 3.1415927f;
+                        if (layout.AnchorPoint.Z > MathHelper.TwoPi) {
+                            layout.AnchorPoint.Z -= MathHelper.TwoPi;
                         }
                         if (layout.AnchorPoint.Z < 0) {
-                            layout.AnchorPoint.Z += 2.0f * 3.1415927f;
+                            layout.AnchorPoint.Z += MathHelper.TwoPi;
                         }
                     } else {
                         CardsCore.Cards.CardAnimation target = this.game.GetCards().Decks[0].CardArray[i + 1];

@@ -718,8 +718,8 @@ public partial class MenuItem
 				// The quarter-turn offset starts every sweep at the same point. At j = 0, d is
 				// π/2, so sin(-d) × a is -a and cos(-d) is 0, which puts the first vertex at the
 				// left middle.
-				float d1 = 6.2831855f * arc * j / SegmentCount + 6.2831855f * dk;
-				float d2 = 6.2831855f * arc * (j+1) / SegmentCount + 6.2831855f * dk;
+				float d1 = Microsoft.Xna.Framework.MathHelper.TwoPi * arc * j / SegmentCount + Microsoft.Xna.Framework.MathHelper.TwoPi * dk;
+				float d2 = Microsoft.Xna.Framework.MathHelper.TwoPi * arc * (j+1) / SegmentCount + Microsoft.Xna.Framework.MathHelper.TwoPi * dk;
 				float sx2, sy2, sx1, sy1;
 				sx2 = (float) Math.Sin(-d2) * a;
 				sy2 = (float) Math.Cos(-d2) * b;
