@@ -295,18 +295,5 @@ namespace Tutorials
             return displayText;
         }
 
-        // Names the callers use.
-        public void A() => Start();
-        public void A(Boolean notify) => Pause(notify);
-        public Boolean A(String tag) => CheckPlayTime(tag);
-        public Boolean a() => IsRestarting();
-        public void a(Boolean force) => Refresh(force);
-        public void b() => Restart();
-        public void C() => Resume();
-        public Boolean c() => IsPaused();
-        public void d() => Disable();
-        public void Update() => UpdateThrottled();
-        public LocalizedText GetTimeLeftDisplayText() => GetDisplayText();
-        public LocalizedText Format(Int32 deciSecs, Boolean showTenths) => FormatTime(deciSecs, showTenths);
     }
 }

@@ -253,7 +253,7 @@ namespace Tutorials {
 			game.M().C();
 			game.K().a(true, seed);
 			game.A(GameSession.GameState.Playing);
-			game.l().A();
+			game.l().Start();
 			game.N().a();
 			game.M().c();
 			// The flag is set only after the deal in K().a(true, seed), so it applies to the new
@@ -424,7 +424,7 @@ namespace Tutorials {
 			}
 
 			game.M().C();
-			game.l().a(true);
+			game.l().Refresh(true);
 			// The result is saved before By() and BB() run.
 			if (saveResult) {
 				game.K().Bz();
@@ -432,7 +432,7 @@ namespace Tutorials {
 			game.K().By();
 			game.K().BB();
 			game.q().E(0);
-			game.l().d();
+			game.l().Disable();
 			game.A(GameSession.GameState.MainMenu);
 			if (origin != 0) {
 				game.R().TearDown();
@@ -475,7 +475,7 @@ namespace Tutorials {
 			}
 			if (index == 10) {
 				game.bvp(false).f().A(false);
-				game.l().A(true);
+				game.l().Pause(true);
 				ShowScreen(bK.aek);
 				if (game.o() != null) {
 					game.o().a(-1);
@@ -497,7 +497,7 @@ namespace Tutorials {
 		public void SelectLayout(short index) {
 			game.bvp(false).f().A(false);
 			if (index == 99) {
-				game.l().A(true);
+				game.l().Pause(true);
 				ShowLayoutList();
 				return;
 			}
@@ -530,7 +530,7 @@ namespace Tutorials {
 				}
 			}
 			game.bvp(false).f().A(false);
-			game.l().A(true);
+			game.l().Pause(true);
 			if (!windowInput.n()) {
 				ShowScreen(MainMenuScreen.StateHelp);
 			} else {
@@ -545,7 +545,7 @@ namespace Tutorials {
 				}
 			}
 			game.bvp(false).f().A(false);
-			game.l().A(true);
+			game.l().Pause(true);
 			if (!windowInput.n()) {
 				ShowScreen(MainMenuScreen.StateScores);
 			} else {
@@ -555,7 +555,7 @@ namespace Tutorials {
 
 		public void ShowExtras() {
 			game.bvp(false).f().A(false);
-			game.l().A(true);
+			game.l().Pause(true);
 			if (!windowInput.n()) {
 				ShowScreen(bK.aeO);
 			} else {
@@ -565,7 +565,7 @@ namespace Tutorials {
 
 		public void ShowPause() {
 			game.bvp(false).f().A(false);
-			game.l().A(true);
+			game.l().Pause(true);
 			if (!windowInput.n()) {
 				ShowScreen(MainMenuScreen.StatePause);
 			} else {
@@ -589,13 +589,13 @@ namespace Tutorials {
 				return;
 			}
 			game.bvp(false).f().A(false);
-			game.l().A(true);
+			game.l().Pause(true);
 			ShowScreen(bn.aGi);
 		}
 
 		public void ShowLayoutOptions() {
 			game.bvp(false).f().A(false);
-			game.l().A(true);
+			game.l().Pause(true);
 			if (Platform2.IsMobileDetected()) {
 				return;
 			}
@@ -670,7 +670,7 @@ namespace Tutorials {
 				return;
 			}
 			game.bvp(false).f().A(false);
-			game.l().A(true);
+			game.l().Pause(true);
 			if (!windowInput.n()) {
 				ShowScreen(bK.ael);
 			}
@@ -678,7 +678,7 @@ namespace Tutorials {
 
 		public void ShowCardOptions() {
 			game.bvp(false).f().A(false);
-			game.l().A(true);
+			game.l().Pause(true);
 			if (!windowInput.n()) {
 				ShowScreen(bn.aGI);
 			} else {
@@ -693,7 +693,7 @@ namespace Tutorials {
 				}
 			}
 			game.bvp(false).f().A(false);
-			game.l().A(true);
+			game.l().Pause(true);
 			if (!windowInput.n()) {
 				ShowScreen(bK.aeK);
 			} else {
@@ -703,7 +703,7 @@ namespace Tutorials {
 
 		public void ShowLayoutList() {
 			game.bvp(false).f().A(false);
-			game.l().A(true);
+			game.l().Pause(true);
 			if (!windowInput.n()) {
 				ShowScreen(bK.aeM);
 			}
@@ -711,7 +711,7 @@ namespace Tutorials {
 
 		public void ShowGameSettings() {
 			game.bvp(false).f().A(false);
-			game.l().A(true);
+			game.l().Pause(true);
 			if (!windowInput.n()) {
 				ShowScreen(bK.aeN);
 			}

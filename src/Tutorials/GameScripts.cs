@@ -526,7 +526,7 @@ namespace Tutorials {
 
             CalendarDate today = CalendarDate.f();
 
-            game.l().a(true);
+            game.l().Refresh(true);
             dailyStats.Record(today, completed, score);
         }
 

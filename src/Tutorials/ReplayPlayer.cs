@@ -1625,7 +1625,7 @@ namespace Tutorials
             {
                 return null;
             }
-            return game.GetTimeFormatter().Format((int)(playedTime * 10), false);
+            return game.GetTimeFormatter().FormatTime((int)(playedTime * 10), false);
         }
         public void SeekToAnim(int target, int? stepMs)
         {

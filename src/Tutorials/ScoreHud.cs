@@ -197,7 +197,7 @@ namespace Tutorials
             _main.GetUserText().BeginBatch(1);
             if (_main.Settings(false).Misc.ShowTime)
             {
-                _main.GetUserText().RenderText(_bottomButtonCenter, _bottomButtonBottomButtonMiddle, _main.GetTimeKeeper().GetTimeLeftDisplayText(), false);
+                _main.GetUserText().RenderText(_bottomButtonCenter, _bottomButtonBottomButtonMiddle, _main.GetTimeKeeper().GetDisplayText(), false);
             }
             if (_main.Settings(false).Misc.ShowScore)
             {
@@ -325,7 +325,7 @@ namespace Tutorials
             if (placeHolderType == 0)
             {
                 _main.GetUserText().SetOptionsWithFade(_menuButtonColour.R, _menuButtonColour.G, _menuButtonColour.B, 0.35f);
-                _main.GetUserText().RenderText(160.0f, barCenter, _main.GetTimeKeeper().GetTimeLeftDisplayText(), false);
+                _main.GetUserText().RenderText(160.0f, barCenter, _main.GetTimeKeeper().GetDisplayText(), false);
                 _main.GetUserText().RenderText(480.0f, barCenter, _main.GetScoreKeeper().GetScoreDisplayText(), false);
                 _main.GetUserText().SetOptionsWithFade(_menuButtonColour.R, _menuButtonColour.G, _menuButtonColour.B, 0.7f);
                 _main.GetUserText().RenderText(10.0f, barCenter, FontFace.Alignment.Left, FontFace.RenderAlign.Middle, new LocalizedText("Solitaire 3D"), false);
@@ -442,7 +442,7 @@ namespace Tutorials
                 // the check time. ResetClockTimer sets that time to 0, which lets it run at once.
                 if ((GG.BatteryForceOption)_main.Settings(false).Misc.BatteryShowType != GG.BatteryForceOption.FullResult && _game.TotalAppTime >= _inPuzzleInactivityCheck)
                 {
-                    _main.GetTimed().Update();
+                    _main.GetTimed().UpdateThrottled();
                 }
             }
 

@@ -359,7 +359,7 @@ namespace Tutorials
 				Common.Log.C("AddGameScore: AS_DS");
 				return;
 			}
-			this.game.l().A("AS");
+			this.game.l().CheckPlayTime("AS");
 			if (this.gen.CurrentGameState.aKb.ScoreProblem)
 			{
 				Common.Log.C("AddGameScore: AS_SP");
@@ -465,7 +465,7 @@ namespace Tutorials
 			FieldRefExtensions.B(newEntry) = this.gen.CurrentGameState.aKb.ShuffleSeed;
 			newEntry.Code = Platform2.GetPlatformCode(false, false, false, false);
 			this.scores.Add(newEntry);
-			this.game.l().a(true);
+			this.game.l().Refresh(true);
 			this.lastAddedScore = new HighScoreTable.ScoreEntry();
 			Utility.CopyMembersFrom<HighScoreTable.ScoreEntry>(this.lastAddedScore, newEntry);
 			this.SaveScoreFile();

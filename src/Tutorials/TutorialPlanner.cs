@@ -2025,7 +2025,7 @@ namespace Tutorials
 		/// </summary>
 		public void DrawHintBanner()
 		{
-			if (!game.M().IsActive() || gameState.aKG.ajy.Jk.NumCards != 0 || game.Q().d() || gameState.aKB || game.l().a() || game.l().c())
+			if (!game.M().IsActive() || gameState.aKG.ajy.Jk.NumCards != 0 || game.Q().d() || gameState.aKB || game.l().IsRestarting() || game.l().IsPaused())
 			{
 				return;
 			}

@@ -62,7 +62,7 @@ namespace App.Menus
             {
                 aqz.CloseItem();
             }
-            aRa.A(Tutorials.Localizer.D("Scores_ScoreTitle")?.A() + ": " + game.B(false).GetCurrentGameOptions().GameScore + "   " + Tutorials.Localizer.D("Scores_TimeTitle")?.A() + ": " + game.l().Format(game.B(false).GetCurrentGameOptions().GameTimeDeciSecs, true));
+            aRa.A(Tutorials.Localizer.D("Scores_ScoreTitle")?.A() + ": " + game.B(false).GetCurrentGameOptions().GameScore + "   " + Tutorials.Localizer.D("Scores_TimeTitle")?.A() + ": " + game.l().FormatTime(game.B(false).GetCurrentGameOptions().GameTimeDeciSecs, true));
             aRc.aF();
             HandleMenuItem(new MenuItem.ChangeRecord{
                     Bed = aqz

@@ -544,7 +544,7 @@ namespace App.Menus
 			}
 
 			session.ag();
-			session.l().C();
+			session.l().Resume();
 
 			// Set up game state to playing.
 			session.r().A(0);

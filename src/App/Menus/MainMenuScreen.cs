@@ -1236,7 +1236,7 @@ namespace App.Menus
 			PrepareGameState ();
 			StartGameSession (false, 0u);
 
-			session.l ().A ();
+			session.l ().Start ();
 			session.N ().a ();
 			session.M ().c ();
 
@@ -1268,7 +1268,7 @@ namespace App.Menus
 			session.B().E ();
 			StartGameSession (false, seed, true, GetStartGameIndex ());
 
-			session.l ().A ();
+			session.l ().Start ();
 			session.N ().a ();
 			session.M ().c ();
 
@@ -1281,7 +1281,7 @@ namespace App.Menus
 
 			StartGameSession (true, 0u);
 
-			session.l ().b ();
+			session.l ().Restart ();
 			session.N ().B ();
 		}
 
@@ -1292,7 +1292,7 @@ namespace App.Menus
 
 		public void StartNewGame (sbyte refresh = -1)
 		{
-			session.l ().b ();
+			session.l ().Restart ();
 			session.N ().B ();
 
 			if (!session.M ().b ()) {
@@ -1304,7 +1304,7 @@ namespace App.Menus
 			games.CurrentGameState.aKb.NumPlays = 0;
 			games.e (true);
 
-			session.l ().A ();
+			session.l ().Start ();
 			session.N ().a ();
 			session.M ().c ();
 
