@@ -217,10 +217,10 @@ namespace App.Pictures {
 			if (font == null) {
 				return;
 			}
-			Vector2 vector = new Vector2(2f, 2f);
-			Vector2 vector2 = new Vector2(10f, 10f);
-			Vector2? vector3 = null;
-			Vector2? vector4 = null;
+			Vector2 border = new Vector2(2f, 2f);
+			Vector2 padding = new Vector2(10f, 10f);
+			Vector2? titleExtent = null;
+			Vector2? textExtent = null;
 			if (fixedScale) {
 				textScale = baseScale;
 			}
@@ -234,43 +234,43 @@ namespace App.Pictures {
 					// On mobile in landscape, text is widened by 4/3 and the vertical padding is
 					// halved to 5.
 					textScale.X *= 4f / 3f;
-					vector2.Y = 5f;
+					padding.Y = 5f;
 				}
 			}
 			// Titles are always drawn 20% larger than the body text.
 			titleScale = textScale * 1.2f;
 			if (StringUtil.HasText(title)) {
-				Vector2? vector5 = font.MeasureString(title);
+				Vector2? measured = font.MeasureString(title);
 				Vector2 fontScale = context.Screen.FontScale;
-				vector3 = ((vector5 != null) ? new Vector2?(vector5.GetValueOrDefault() * fontScale) : null);
-				vector3 = ((vector3 != null) ? new Vector2?(vector3.GetValueOrDefault() * titleScale) : null);
+				titleExtent = ((measured != null) ? new Vector2?(measured.GetValueOrDefault() * fontScale) : null);
+				titleExtent = ((titleExtent != null) ? new Vector2?(titleExtent.GetValueOrDefault() * titleScale) : null);
 			}
 			if (StringUtil.HasText(text)) {
-				Vector2? vector5 = font.MeasureString(text);
+				Vector2? measured = font.MeasureString(text);
 				Vector2 fontScale = context.Screen.FontScale;
-				vector4 = ((vector5 != null) ? new Vector2?(vector5.GetValueOrDefault() * fontScale) : null);
-				vector4 = ((vector4 != null) ? new Vector2?(vector4.GetValueOrDefault() * textScale) : null);
+				textExtent = ((measured != null) ? new Vector2?(measured.GetValueOrDefault() * fontScale) : null);
+				textExtent = ((textExtent != null) ? new Vector2?(textExtent.GetValueOrDefault() * textScale) : null);
 			}
-			if (vector3 != null) {
-				titleSize = new Size((float)vector3.Value.X, (float)vector3.Value.Y);
+			if (titleExtent != null) {
+				titleSize = new Size(titleExtent.Value.X, titleExtent.Value.Y);
 			} else {
 				titleSize = new Size(0f, 0f);
 			}
-			if (vector4 != null) {
-				textSize = new Size((float)vector4.Value.X, (float)vector4.Value.Y);
+			if (textExtent != null) {
+				textSize = new Size(textExtent.Value.X, textExtent.Value.Y);
 			} else {
 				textSize = new Size(0f, 0f);
 			}
-			float num = Math.Max(titleSize.W, textSize.W);
+			float width = Math.Max(titleSize.W, textSize.W);
 			// Gap between title and body is 60% of one scaled body line.
-			float num2 = font.LineSpacing() * context.Screen.FontScale.Y * textScale.Y * 0.6f;
-			float num5;
+			float lineGap = font.LineSpacing() * context.Screen.FontScale.Y * textScale.Y * 0.6f;
+			float height;
 			if (StringUtil.HasText(title) && !StringUtil.HasText(text)) {
 				titlePosition.Y = 0f;
-				num5 = titleSize.H;
+				height = titleSize.H;
 			} else if (StringUtil.HasText(text) && !StringUtil.HasText(title)) {
 				textPosition.Y = 0f;
-				num5 = textSize.H;
+				height = textSize.H;
 			} else {
 				// Reached only when both strings are empty; layout stops and the previous
 				// positions and bounds are kept.
@@ -278,45 +278,43 @@ namespace App.Pictures {
 					return;
 				}
 				titlePosition.Y = 0f;
-				textPosition.Y = titleSize.H + num2;
-				num5 = titleSize.H + num2 + textSize.H;
+				textPosition.Y = titleSize.H + lineGap;
+				height = titleSize.H + lineGap + textSize.H;
 			}
-			float num6 = 320f - num / 2f;
-			float num7 = 240f - num5 / 2f;
+			float left = 320f - width / 2f;
+			float top = 240f - height / 2f;
 			// Vertical placement: Top puts the panel at y=20, Bottom ends it at y=460 and Lower
 			// ends it at y=400; otherwise it is centred.
 			if (anchor == PanelAnchor.Top) {
-				num7 = 20f;
+				top = 20f;
 			}
 			else if (anchor == PanelAnchor.Bottom) {
-				num7 = 460f - num5;
+				top = 460f - height;
 			}
 			else if (anchor == PanelAnchor.Lower) {
-				num7 = 400f - num5;
+				top = 400f - height;
 			}
 			titlePosition.X = (320f - titleSize.W / 2f) * context.Screen.Scale.X;
-			titlePosition.Y = (titlePosition.Y + num7) * context.Screen.Scale.Y;
+			titlePosition.Y = (titlePosition.Y + top) * context.Screen.Scale.Y;
 			textPosition.X = (320f - textSize.W / 2f) * context.Screen.Scale.X;
-			textPosition.Y = (textPosition.Y + num7) * context.Screen.Scale.Y;
-			Bounds = new Dimension(num6, num7, num, num5);
-			float num9 = vector.X;
-			float num10 = vector.Y;
+			textPosition.Y = (textPosition.Y + top) * context.Screen.Scale.Y;
+			Bounds = new Dimension(left, top, width, height);
 			// Outer border rectangle: text bounds grown by 10 of padding plus 2 of border on each
 			// side. For example, a width of 100 gives an outer width of 124.
-			float num11 = Bounds.X - num9 - vector2.X;
-			float num12 = Bounds.Y - num10 - vector2.Y;
-			float num13 = Bounds.W + num9 * 2f + vector2.X * 2f;
-			float num14 = Bounds.H + num10 * 2f + vector2.Y * 2f;
-			Dimension part = new Dimension(Bounds.X - vector2.X, Bounds.Y - vector2.Y, Bounds.W + vector2.X * 2f, Bounds.H + vector2.Y * 2f);
+			float outerX = Bounds.X - border.X - padding.X;
+			float outerY = Bounds.Y - border.Y - padding.Y;
+			float outerW = Bounds.W + border.X * 2f + padding.X * 2f;
+			float outerH = Bounds.H + border.Y * 2f + padding.Y * 2f;
+			Dimension part = new Dimension(Bounds.X - padding.X, Bounds.Y - padding.Y, Bounds.W + padding.X * 2f, Bounds.H + padding.Y * 2f);
 			frame.SetBounds(0, ref part);
-			part = new Dimension(num11, num12, num13, num10);
+			part = new Dimension(outerX, outerY, outerW, border.Y);
 			frame.SetBounds(1, ref part);
 			// Side strips exclude the top and bottom strips so the corners are not drawn twice.
-			part = new Dimension(num11, num12 + num10, num9, num14 - num10 - num10);
+			part = new Dimension(outerX, outerY + border.Y, border.X, outerH - border.Y - border.Y);
 			frame.SetBounds(2, ref part);
-			part = new Dimension(num11, num12 + num14 - num10, num13, num10);
+			part = new Dimension(outerX, outerY + outerH - border.Y, outerW, border.Y);
 			frame.SetBounds(3, ref part);
-			part = new Dimension(num11 + num13 - num9, num12 + num10, num9, num14 - num10 - num10);
+			part = new Dimension(outerX + outerW - border.X, outerY + border.Y, border.X, outerH - border.Y - border.Y);
 			frame.SetBounds(4, ref part);
 		}
 
