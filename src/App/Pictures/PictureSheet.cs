@@ -121,9 +121,9 @@ namespace App.Pictures
          if(only_title == false)
          {
             // There must be at least one stage.
-            if(set.Stages2.Count < 1)
+            if(set.Stages.Count < 1)
             {
-               Common.Log.DBG_Error("No stages [" + set.Stages2.Count.ToString() + "].");
+               Common.Log.DBG_Error("No stages [" + set.Stages.Count.ToString() + "].");
                return false;
             }
          }
@@ -148,7 +148,7 @@ namespace App.Pictures
 
          // Create a new blank picture stage with no texture.
          Stage st = new Stage { CheckValue = StageCheckValue, TexNum2 = -1 };
-         set.Stages2.Add(st);
+         set.Stages.Add(st);
 
          // Good AddStage() call.
          return true;
@@ -205,7 +205,7 @@ namespace App.Pictures
          }
 
          // Destroy the array.
-         sets[setNum].Stages2.Clear();
+         sets[setNum].Stages.Clear();
       }
 
 
@@ -222,7 +222,7 @@ namespace App.Pictures
          }
 
          // Destroy the array.
-         stage_set.Stages2.Clear();
+         stage_set.Stages.Clear();
       }
 
 
@@ -324,16 +324,16 @@ namespace App.Pictures
             // Set the picture-set.
             data.Sets[set_loop] = new FilePictureSet
             {
-               Name = a_set.Name2,
+               Name = a_set.Title,
             };
 
             // Create the stage array.
-            data.Sets[set_loop].Stages = new FilePictureSetStage[a_set.Stages2.Count];
+            data.Sets[set_loop].Stages = new FilePictureSetStage[a_set.Stages.Count];
 
             // Save the stages.
-            for(int stage_loop = 0; stage_loop < a_set.Stages2.Count; stage_loop++)
+            for(int stage_loop = 0; stage_loop < a_set.Stages.Count; stage_loop++)
             {
-               Stage stage = a_set.Stages2[stage_loop];
+               Stage stage = a_set.Stages[stage_loop];
 
                // Save the stage.
                data.Sets[set_loop].Stages[stage_loop] = new FilePictureSetStage
@@ -461,32 +461,32 @@ namespace App.Pictures
                   // Set the picture-set.
                   a_set = new PictureSet
                   {
-                     Name2 = json.Name,
+                     Title = json.Name,
                   };
                   // Unnamed sets are given a name from their position, for example "Set 2".
-                  if(Common.StringUtil.IsEmpty(a_set.Name2) == true)
+                  if(Common.StringUtil.IsEmpty(a_set.Title) == true)
                   {
-                     a_set.Name2 = "Set " + sets.Count.ToString();
+                     a_set.Title = "Set " + sets.Count.ToString();
                   }
 
                   // Load the stages.
-                  if(a_set.Stages2 != null)
+                  if(a_set.Stages != null)
                   {
                      // A new PictureSet always has a stage list, so this always runs. A set whose
                      // Stages array is null makes the foreach throw, which fails the whole load.
-                     a_set.Stages2 = new List<Stage>();
+                     a_set.Stages = new List<Stage>();
                      foreach(FilePictureSetStage json_stage in json.Stages)
                      {
                         Stage stage = ConvertJsonToStage(json_stage);
                         if(stage != null)
                         {
-                           a_set.Stages2.Add(stage);
+                           a_set.Stages.Add(stage);
                         }
                      }
                   }
 
                   // Save the set, if it looks okay.
-                  if(a_set.Stages2 != null && a_set.Stages2.Count > 0)
+                  if(a_set.Stages != null && a_set.Stages.Count > 0)
                   {
                      // Set the check value and save the picture-set.
                      a_set.Marker = SetCheckValue;
@@ -502,10 +502,10 @@ namespace App.Pictures
                {
                   // Set the picture-set.
                   a_set = new PictureSet();
-                  a_set.Name2 = json_stage.Name;
-                  if(Common.StringUtil.IsEmpty(a_set.Name2) == true)
+                  a_set.Title = json_stage.Name;
+                  if(Common.StringUtil.IsEmpty(a_set.Title) == true)
                   {
-                     a_set.Name2 = "Layer " + sets.Count.ToString();
+                     a_set.Title = "Layer " + sets.Count.ToString();
                   }
 
                   // Load the stage.
@@ -513,7 +513,7 @@ namespace App.Pictures
                   if(stage != null)
                   {
                      // Save the stage, and save the set.
-                     a_set.Stages2.Add(stage);
+                     a_set.Stages.Add(stage);
                      a_set.Marker = SetCheckValue;
                      sets.Add(a_set);
                   }
@@ -663,11 +663,11 @@ namespace App.Pictures
          PictureSet newSet = new PictureSet();
          if(strTitle != null && Common.StringUtil.HasText(strTitle) == true)
          {
-            newSet.Name2 = strTitle;
+            newSet.Title = strTitle;
          }
          else
          {
-            newSet.Name2 = "Set " + sets.Count.ToString();
+            newSet.Title = "Set " + sets.Count.ToString();
          }
          // The cursor's start time is taken from the current game time, so the first stage's
          // timing begins when the set is added.
@@ -734,7 +734,7 @@ namespace App.Pictures
          }
 
          // Set the last picture stage.
-         Stage stage = set.Stages2[set.Stages2.Count - 1];
+         Stage stage = set.Stages[set.Stages.Count - 1];
          stage.TexNum2 = -1;
          stage.Transition.StartArea = new Engine.Dimension(0.0f, 0.0f, 1.0f, 1.0f);
          stage.TexCoords.InitialCoords = new Engine.TexCoords(0.0f, 0.0f, 1.0f, 1.0f);
@@ -888,14 +888,14 @@ namespace App.Pictures
             Common.Log.DBG_Error("Bad set num: " + grp.ToString());
             return;
          }
-         if(num < 0 || num >= sets[grp].Stages2.Count)
+         if(num < 0 || num >= sets[grp].Stages.Count)
          {
             Common.Log.DBG_Error("Bad stage num: " + num.ToString());
             return;
          }
 
          // Get the stage.
-         Stage stage = sets[grp].Stages2[num];
+         Stage stage = sets[grp].Stages[num];
 
          // Insert the texture coords.
          if(stage.TexCoords.UseDefault == true)
@@ -973,7 +973,7 @@ namespace App.Pictures
          {
             return false;
          }
-         if(stageNum < 0 || stageNum >= set.Stages2.Count)
+         if(stageNum < 0 || stageNum >= set.Stages.Count)
          {
             Common.Log.DBG_Error("Invalid stage num " + stageNum.ToString() + ".");
             return false;
@@ -984,15 +984,15 @@ namespace App.Pictures
          DisposeGraphics();
 
          // Remove it.
-         if(set.Stages2.Count == 1)
+         if(set.Stages.Count == 1)
          {
             // Only one stage, so clear the set.
-            set.Stages2.Clear();
+            set.Stages.Clear();
          }
          else
          {
             // Delete the stage.
-            set.Stages2.RemoveAt(stageNum);
+            set.Stages.RemoveAt(stageNum);
          }
 
          // Start it up again.
@@ -1218,7 +1218,7 @@ namespace App.Pictures
             return null;
          }
          // Sets without stages are treated as missing, so callers such as DrawSet skip them.
-         if(sets[setNum].Stages2.Count < 1)    // Nothing there?
+         if(sets[setNum].Stages.Count < 1)    // Nothing there?
          {
             Common.Log.DBG_Error("Set num " + setNum.ToString() + " has no stages.");
             return null;
@@ -1263,7 +1263,7 @@ namespace App.Pictures
          }
 
          // Good GetStageCount() call.
-         return set.Stages2.Count;
+         return set.Stages.Count;
       }
 
 
@@ -1281,14 +1281,14 @@ namespace App.Pictures
             Common.Log.DBG_Null(null);
             return null;
          }
-         if(stage_num < 0 || stage_num >= set.Stages2.Count)
+         if(stage_num < 0 || stage_num >= set.Stages.Count)
          {
             Common.Log.DBG_Error("Invalid stage num " + stage_num.ToString() + ".");
             return null;
          }
 
          // Return the stage.
-         return set.Stages2[stage_num];
+         return set.Stages[stage_num];
       }
 
 
@@ -1306,14 +1306,14 @@ namespace App.Pictures
             Common.Log.DBG_Null(null);
             return null;
          }
-         if(stage_num < 0 || stage_num >= set.Stages2.Count)
+         if(stage_num < 0 || stage_num >= set.Stages.Count)
          {
             Common.Log.DBG_Error("Invalid stage num " + stage_num.ToString() + ".");
             return null;
          }
 
          // Return the stage's state.
-         return set.Stages2[stage_num].State;
+         return set.Stages[stage_num].State;
       }
 
 
@@ -1356,9 +1356,9 @@ namespace App.Pictures
                   PictureSet set = GetSet(set_loop);
                   if(set != null)
                   {
-                     for(Int32 stage_loop = 0; stage_loop < set.Stages2.Count; stage_loop++)
+                     for(Int32 stage_loop = 0; stage_loop < set.Stages.Count; stage_loop++)
                      {
-                        Stage stage = set.Stages2[stage_loop];
+                        Stage stage = set.Stages[stage_loop];
                         if(stage.TexNum2 == tex_loop)
                         {
                            bool is_shown;
@@ -1368,12 +1368,12 @@ namespace App.Pictures
                            }
                            else
                            {
-                              is_shown = set.Stages2[0].Alpha.Show2;
+                              is_shown = set.Stages[0].Alpha.Show2;
                            }
                            if(is_shown == true)
                            {
                               is_used = true;
-                              stage_loop = set.Stages2.Count;
+                              stage_loop = set.Stages.Count;
                               set_loop = sets.Count;
                            }
                         }
@@ -1520,7 +1520,7 @@ namespace App.Pictures
             // Check some things that need checkin'.
             PictureSet set = sets[set_loop];
             SetCursor set_screen = set.Cursor;
-            if(set_screen.StageIndex < 0 || set_screen.StageIndex >= set.Stages2.Count)
+            if(set_screen.StageIndex < 0 || set_screen.StageIndex >= set.Stages.Count)
             {
                continue;
             }
@@ -1534,16 +1534,16 @@ namespace App.Pictures
             TransitionTimes alpha_val;
             TexCoordSettings tex_coords;
             TexCoordsState tex_val;
-            Stage stage = set.Stages2[set_screen.StageIndex];
-            StageState stage_internals = set.Stages2[set_screen.StageIndex].State;
+            Stage stage = set.Stages[set_screen.StageIndex];
+            StageState stage_internals = set.Stages[set_screen.StageIndex].State;
             // A single-stage set never advances and never uses the lock flags, since it has no
             // stage 0 to borrow from other than itself.
-            if(set.Stages2.Count > 1)
+            if(set.Stages.Count > 1)
             {
                // Check for the current stage.
                if(set_screen.StageIndex > 0 && stage.LockAlpha == true)
                {
-                  alpha_val = set.Stages2[0].State.Times;
+                  alpha_val = set.Stages[0].State.Times;
                }
                else
                {
@@ -1557,12 +1557,12 @@ namespace App.Pictures
                   // Wraps to stage 0 after the last stage, so a set cycles forever. The cursor is
                   // updated in place, so DrawSet sees the new stage on the same frame.
                   set_screen.StageIndex++;
-                  if(set_screen.StageIndex >= set.Stages2.Count)
+                  if(set_screen.StageIndex >= set.Stages.Count)
                   {
                      set_screen.StageIndex = 0;
                   }
-                  stage = set.Stages2[set_screen.StageIndex];
-                  stage_internals = set.Stages2[set_screen.StageIndex].State;
+                  stage = set.Stages[set_screen.StageIndex];
+                  stage_internals = set.Stages[set_screen.StageIndex].State;
                }
 
                // Lock flags only apply to stages after the first. When a stage locks an aspect, it
@@ -1573,8 +1573,8 @@ namespace App.Pictures
                   // Find all appropriate values.
                   if(stage.LockArea == true)
                   {
-                     transition = set.Stages2[0].Transition;
-                     area = set.Stages2[0].State.Area;
+                     transition = set.Stages[0].Transition;
+                     area = set.Stages[0].State.Area;
                   }
                   else
                   {
@@ -1583,8 +1583,8 @@ namespace App.Pictures
                   }
                   if(stage.LockRotation == true)
                   {
-                     rotate = set.Stages2[0].Rotation;
-                     rot_val = set.Stages2[0].State.Rotation;
+                     rotate = set.Stages[0].Rotation;
+                     rot_val = set.Stages[0].State.Rotation;
                   }
                   else
                   {
@@ -1593,8 +1593,8 @@ namespace App.Pictures
                   }
                   if(stage.LockAlpha == true)
                   {
-                     alpha = set.Stages2[0].Alpha;
-                     alpha_val = set.Stages2[0].State.Times;
+                     alpha = set.Stages[0].Alpha;
+                     alpha_val = set.Stages[0].State.Times;
                   }
                   else
                   {
@@ -1603,8 +1603,8 @@ namespace App.Pictures
                   }
                   if(stage.LockTexCoords == true)
                   {
-                     tex_coords = set.Stages2[0].TexCoords;
-                     tex_val = set.Stages2[0].State.TexCoords;
+                     tex_coords = set.Stages[0].TexCoords;
+                     tex_val = set.Stages[0].State.TexCoords;
                   }
                   else
                   {
@@ -1998,7 +1998,7 @@ namespace App.Pictures
          }
          // GetSet already rejects sets with no stages, and this guards against a cursor moved out
          // of range by SetCurrentStage, which does no range check of its own.
-         if(sets[set_num].Cursor.StageIndex < 0 || sets[set_num].Cursor.StageIndex >= set.Stages2.Count)
+         if(sets[set_num].Cursor.StageIndex < 0 || sets[set_num].Cursor.StageIndex >= set.Stages.Count)
          {
             return;
          }
@@ -2018,8 +2018,8 @@ namespace App.Pictures
          Microsoft.Xna.Framework.Matrix scr_xml_mat, pos_xml_mat;
 
          // Get the proper settings and states.
-         Stage stage = set.Stages2[set_screen.StageIndex];
-         StageState stage_internals = set.Stages2[set_screen.StageIndex].State;
+         Stage stage = set.Stages[set_screen.StageIndex];
+         StageState stage_internals = set.Stages[set_screen.StageIndex].State;
          // Stages with no texture (-1) are never drawn. This is the normal state for new blank
          // stages.
          if(stage.TexNum2 < 0)
@@ -2028,11 +2028,11 @@ namespace App.Pictures
             return;
          }
          // Check for the current stage.
-         if(set.Stages2.Count > 1 && set_screen.StageIndex > 0)
+         if(set.Stages.Count > 1 && set_screen.StageIndex > 0)
          {
             if(stage.LockAlpha == true)
             {
-               alpha2 = set.Stages2[0].Alpha;
+               alpha2 = set.Stages[0].Alpha;
             }
             else
             {
@@ -2048,13 +2048,13 @@ namespace App.Pictures
          {
             return;
          }
-         if(set.Stages2.Count > 1 && set_screen.StageIndex > 0)
+         if(set.Stages.Count > 1 && set_screen.StageIndex > 0)
          {
             // Find all appropriate values.
             if(stage.LockArea == true)
             {
-               transition = set.Stages2[0].Transition;
-               area = set.Stages2[0].State.Area;
+               transition = set.Stages[0].Transition;
+               area = set.Stages[0].State.Area;
             }
             else
             {
@@ -2063,8 +2063,8 @@ namespace App.Pictures
             }
             if(stage.LockRotation == true)
             {
-               rotate = set.Stages2[0].Rotation;
-               rot_val = set.Stages2[0].State.Rotation;
+               rotate = set.Stages[0].Rotation;
+               rot_val = set.Stages[0].State.Rotation;
             }
             else
             {
@@ -2073,7 +2073,7 @@ namespace App.Pictures
             }
             if(stage.LockAlpha == true)
             {
-               alpha_val = set.Stages2[0].State.Times;
+               alpha_val = set.Stages[0].State.Times;
             }
             else
             {
@@ -2081,7 +2081,7 @@ namespace App.Pictures
             }
             if(stage.LockTexCoords == true)
             {
-               tex_val = set.Stages2[0].State.TexCoords;
+               tex_val = set.Stages[0].State.TexCoords;
             }
             else
             {
@@ -2127,7 +2127,7 @@ namespace App.Pictures
          double step1, step2, step3;
          // Fade timing only applies when the set has more than one stage, because a single stage
          // never changes and would otherwise fade once and stay hidden.
-         if(set.Stages2.Count > 1)
+         if(set.Stages.Count > 1)
          {
             // Fade-in: alpha rises from 0 to 1 over FadeInTimes after the stage starts. For
             // example, with a fade-in of 2 seconds, 0.5 seconds into the stage gives 1 - (1.5 / 2)
@@ -2548,8 +2548,8 @@ namespace App.Pictures
       public class PictureSet
       {
          public sbyte Marker;                                        // Check value of a valid set.
-         public string Name2;                                        // Set title.
-         public List<Stage> Stages2 = new List<Stage>();             // Set stages.
+         public string Title;                                        // Set title.
+         public List<Stage> Stages = new List<Stage>();              // Set stages.
          public SetCursor Cursor = new SetCursor();                  // Set drawing cursor.
       }
 
