@@ -252,8 +252,9 @@ namespace App.Menus
         }
         /// <summary>
         /// Shows waste slots 1..3 according to WasteCount and scales two areas from the reference
-        /// width. For example, with a width of 200 and 4 foundations FoundationsMarker becomes 200*97/100 = 194;
-        /// with 8 tableau columns TableauMarker becomes 200*8/100 = 16. Both are kept at least 1 wide.
+        /// width. For example, with a width of 200 and 4 foundations FoundationsMarker becomes
+        /// 200*97/100 = 194; with 8 tableau columns TableauMarker becomes 200*8/100 = 16. Both are
+        /// kept at least 1 wide.
         /// </summary>
         public void ApplyLayoutSizes()
         {
@@ -882,9 +883,9 @@ namespace App.Menus
             {
                 return;
             }
-            // On desktop, the game is drawn inside PreviewBox shrunk by a 4-unit margin on each side. The
-            // result is scaled from a 640x480 design space to the actual size. For example, with
-            // X=100 on a 1280-wide target, X becomes 100*1280/640 = 200.
+            // On desktop, the game is drawn inside PreviewBox shrunk by a 4-unit margin on each
+            // side. The result is scaled from a 640x480 design space to the actual size. For
+            // example, with X=100 on a 1280-wide target, X becomes 100*1280/640 = 200.
             MenuItem button = PreviewBox;
             if (Platform2.IsMobileDetected())
             {

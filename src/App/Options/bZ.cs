@@ -6,8 +6,8 @@ namespace App.Options
 	/// <summary>
 	/// Generated layout of the help screen: the header, the "rules for" line, the rules text on its
 	/// background, a row of 16 glossary buttons (GlossaryButton1 to GlossaryButton16, chained in
-	/// that order), the tutorial button and the close button. Initialize makes a window of its own in the
-	/// collection "Help"; A adds the same items to the main menu's panel (menu type 1), where the
+	/// that order), the tutorial button and the close button. Initialize makes a window of its own
+	/// in the collection "Help"; A adds the same items to the main menu's panel (menu type 1), where the
 	/// header, the rules line and the close button are hidden. Both sets of items live on (the
 	/// window input builds the window once), so the fields point at the window's items while the
 	/// help state is shown and at the panel's otherwise.
