@@ -49,9 +49,7 @@ namespace App.CameraWindows {
 
         public override void ResetToDefault() {
             Engine.ColourHSV defaults = new Engine.ColourHSV(180, 0.5f, 0.5f);
-            this.hsv.H = 180;
-            this.hsv.S = 0.5f;
-            this.hsv.V = 0.5f;
+            this.hsv.CopyFrom(ref defaults);
 
             this.NeedsRefresh = true;
 
@@ -62,8 +60,8 @@ namespace App.CameraWindows {
                 this.CreateTextures();
             }
 
-            // When bars exist, the defaults are written again and pushed to the bars, so the bars
-            // match 180/0.5/0.5 rather than their old positions.
+            // RebuildScrollbars reads the old bar positions back into hsv, so when bars exist the
+            // defaults are written again and pushed to the bars.
             if (this.scrollbars[0] != null) {
                 this.hsv.CopyFrom(ref defaults);
                 this.SyncScrollbars();
