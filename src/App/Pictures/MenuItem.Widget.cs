@@ -810,12 +810,12 @@ public partial class MenuItem
 
 	public void AlignToParentLeft() {
 		if (Container == null) {Log.Missing(null); return;}
-		CentreHorizontally(Container.Bounds.CentreX);
+		CentreHorizontally(Container.Bounds.Left + Container.Bounds.W * ((float) 0.25));
 	}
 
 	public void AlignToParentCenter() {
 		if (Container == null) {Log.Missing(null); return;}
-		CentreHorizontally(Container.Bounds.Left + Container.Bounds.W * ((float) 0.25));
+		CentreHorizontally(Container.Bounds.CentreX);
 	}
 
 	public void AlignToParentThreeQuarters() {
