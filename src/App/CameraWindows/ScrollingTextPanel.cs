@@ -694,8 +694,8 @@ namespace App.CameraWindows {
 				if (pihCUIib_SCROLLBAR != null) {
 					pihCUIib_SCROLLBAR.SetContextClickHandler (null, 0, 0, false);
 					pihCUIib_SCROLLBAR = null;
-					pih_SELLIN_t.Set (0);
 				}
+				pih_SELLIN_t.Set (0);
 				Notify_ScrollChanged ();
 				return false;
 			}
