@@ -4,6 +4,7 @@ using System.Linq;
 using App.Pictures;
 using Common;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Tutorials;
 using Xunit;
 
@@ -35,6 +36,10 @@ namespace Game.Tests {
 			Color[] data = new Color[4];
 			texture.Texture.GetData(data);
 			Assert.Equal(new[] { Color.Blue, Color.White, Color.Red, new Color(0, 255, 0) }, data);
+			// Loading again into the same object frees the first texture.
+			Texture2D first = texture.Texture;
+			Assert.True(texture.LoadTexture(path, false, ManagedTexture.AlphaType.Default));
+			Assert.True(first.IsDisposed);
 			texture.Release();
 		}
 

@@ -172,7 +172,7 @@ namespace App.Pictures
 		/// </summary>
 		~ManagedTexture()
 		{
-			// The finalizer only drops the texture reference; the renderer is left as it is.
+			// The finalizer only releases the texture; the renderer is left as it is.
 			this.Release();
 		}
 		private bool Initialise(string name)
@@ -231,6 +231,9 @@ namespace App.Pictures
 		}
 		public void Release()
 		{
+			if (this.texture != null) {
+				this.texture.Dispose();
+			}
 			this.texture = null;
 		}
 		public int GetPixelWidth()
@@ -302,6 +305,7 @@ namespace App.Pictures
 			if (!this.EnsureQuad(true)) {
 				return false;
 			}
+			this.Release();
 			if (fileName.EndsWith(".xnb", StringComparison.OrdinalIgnoreCase)) fileName = Path.ChangeExtension(fileName, ".png");
 			// FileStorage.J decides whether the name is game content or a loose file; both paths
 			// divert .tga names to the TGA reader before anything else.
@@ -508,7 +512,7 @@ namespace App.Pictures
 				int hh = this.Height;
 				Color[] c = new Color[w * hh];
 				Rectangle recto = new Rectangle(0, 0, w, hh);
-				// The source pixels are copied out before Release drops the texture reference.
+				// The source pixels are copied out before Release disposes of the texture.
 				this.Texture.GetData<Color>(0, new Rectangle?(recto), c, 0, c.Length);
 				this.Release();
 				// Integer halving drops an odd last row or column: 101 x 51 becomes 50 x 25, and
