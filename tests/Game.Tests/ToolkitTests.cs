@@ -106,6 +106,11 @@ namespace Game.Tests {
 			Click(page.Bottom);
 			MenuItem.ChangeRecord change = Assert.Single(page.Changes);
 			Assert.Same(page.Bottom, change.Bed);
+			// Aligned left, an item sits left of where it sits centred.
+			page.Top.AlignToParentLeft();
+			float left = page.Top.Area.CentreX;
+			page.Top.AlignToParentCenter();
+			Assert.True(left < page.Top.Area.CentreX);
 			Key(InputCommand.Back);
 			Assert.Equal(App.Options.MainMenuScreen.StateMain, input.GetState());
 		}
@@ -184,6 +189,10 @@ namespace Game.Tests {
 			Assert.Equal(string.Join("\n", selected), Marshal.PtrToStringUTF8(SDL_GetClipboardText()));
 			Click(page.ClearButton);
 			Assert.Equal(0, panel.GetLineCount());
+			// Short text shows from its first line, wherever it is scrolled to.
+			panel.AddLines("one\ntwo\nthree");
+			panel.ScrollToLine(2);
+			Assert.Equal(0, panel.GetFirstVisibleLine());
 			Key(InputCommand.Back);
 			Assert.Equal(App.Options.MainMenuScreen.StateMain, input.GetState());
 		}
